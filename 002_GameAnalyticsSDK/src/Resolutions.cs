@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Graphics quality choice in options.
+/// </summary>
+public enum Resolutions
+{
+    LowResolution,
+    HighResolution
+}

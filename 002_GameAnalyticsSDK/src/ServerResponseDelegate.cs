@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Callback receiving the raw JSON text of a server response.
+/// </summary>
+public delegate void ServerResponseDelegate(string jsonString);

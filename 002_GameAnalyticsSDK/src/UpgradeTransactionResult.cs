@@ -1,0 +1,12 @@
+/// <summary>
+/// Outcome of an upgrade; MaximalUpgrade means the item cannot go higher.
+/// </summary>
+public enum UpgradeTransactionResult
+{
+    ItemSuccessfulUpgraded,
+    ItemNotExist,
+    ItemNotBought,
+    NotEnoughGold,
+    MaximalUpgrade,
+    NetworkError
+}
