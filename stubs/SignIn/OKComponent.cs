@@ -1,0 +1,27 @@
+// Stand-in for the Odnoklassniki (OK) plugin: sign-in is not available here. Never logged in;
+// requests and invitations answer Fail at once with no ids.
+using System;
+
+public static class OKComponent
+{
+	public enum TransactionResult
+	{
+		Accepted,
+		Fail
+	}
+
+	public static bool IsLoggedIn
+	{
+		get { return false; }
+	}
+
+	public static void SendRequestToFriend(string message, string friendId, Action<TransactionResult, string[]> callback)
+	{
+		callback(TransactionResult.Fail, new string[0]);
+	}
+
+	public static void InviteFriend(string message, string friendId, Action<TransactionResult, string[]> callback)
+	{
+		callback(TransactionResult.Fail, new string[0]);
+	}
+}

@@ -1,0 +1,22 @@
+// Stand-in for the VK plugin: sign-in is not available here. Never connected; a request box
+// answers Fail at once.
+using System;
+
+public static class VKComponent
+{
+	public enum TransactionResult
+	{
+		Accepted,
+		Fail
+	}
+
+	public static bool IsConnected()
+	{
+		return false;
+	}
+
+	public static void ShowRequestBox(string friendId, string message, string requestKey, Action<TransactionResult> callback)
+	{
+		callback(TransactionResult.Fail);
+	}
+}

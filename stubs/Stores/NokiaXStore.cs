@@ -1,0 +1,8 @@
+// Stand-in for the Nokia X store billing plugin: the store is not available here, so nothing is
+// paid or owned and there are no unfinished purchases to consume.
+public static class NokiaXStore
+{
+	public static void ConsumeNotEndedPurchase(string productId)
+	{
+	}
+}
