@@ -47,10 +47,10 @@ public class Localizations
     private static Dictionary<string, LocaleFileState> filesLoadingState = new Dictionary<string, LocaleFileState>();  // состояние загрузки локализаций
 
     /// <summary>
-    /// Sized to 1906 slots, the same count EnumeratedStrings builds; every LocalizationEnum value
-    /// plus any group_shift must stay below 1906 or lookups throw.
+    /// Sized to StringsCount slots, the same count EnumeratedStrings builds; every LocalizationEnum
+    /// value plus any group_shift must stay below StringsCount or lookups throw.
     /// </summary>
-    private static string[] enumerated_locale_strings = new string[1906];                               // enumerated strings  - LocalizationEnum
+    private static string[] enumerated_locale_strings = new string[(int)LocalizationEnum.StringsCount]; // enumerated strings  - LocalizationEnum
     private static Dictionary<string, string> dynamic_locale_strings = new Dictionary<string, string>();    // dynamic strings     - eg text keys for class attributes, buildings names, and so on
     private static Dictionary<string, Dictionary<string, string>> multilanguage_locale_strings = new Dictionary<string, Dictionary<string, string>>();
 
@@ -578,8 +578,8 @@ public class Localizations
             // after the first call.
             if (enumerated_strings == null && localizedString != null)
             {
-                enumerated_strings = new string[1906];
-                for (int i = 0; i < 1906; i++)
+                enumerated_strings = new string[(int)LocalizationEnum.StringsCount];
+                for (int i = 0; i < (int)LocalizationEnum.StringsCount; i++)
                 {
                     string e_value = ((LocalizationEnum)i).ToString();
 

@@ -158,7 +158,7 @@ public class CustomDialogLayer : BaseLayer
 				title.text = String.Empty;
 				requirementsLabel.text = Localizations.GetString(LocalizationEnum.Chests, 0);
 				allQuestsCompleteLabel.text = Localizations.GetString(LocalizationEnum.Chests, 0);
-				titleMismatchlabel.text = Localizations.GetString(LocalizationEnum.ChestsTitleMismatch, currentPoint.titleNeeded - 2);
+				titleMismatchlabel.text = Localizations.GetString(LocalizationEnum.ChestTitleMismatch0, currentPoint.titleNeeded - 2);
 				break;
 			}
 		}

@@ -55,7 +55,7 @@ public class DailyRewardDialogLayer: BaseLayer
 			cards[i].text_today.gameObject.SetActive( is_today );
 			cards[i].text_day.gameObject.SetActive( ! is_today );
 			
-			cards[i].text_day.text = "" + (i + 1) + " " + Localizations.GetString (LocalizationEnum.Days).ToUpper() ;
+			cards[i].text_day.text = "" + (i + 1) + " " + Localizations.GetString (LocalizationEnum.Day).ToUpper() ;
 			cards[i].text_day.alignment = (current_day > i) ? TextAnchor.UpperLeft : TextAnchor.UpperCenter;
 			
 			cards[i].image_checked.gameObject.SetActive( current_day > i);

@@ -243,7 +243,7 @@ public class FinishBattleMenu : MonoBehaviour
 								FriendsManager.OnFriendsChange(responseDict);
 						}
 						else if(resultString == "FriendInviteSended")
-							confirmString = Localizations.GetString(LocalizationEnum.friend_invite_sended);
+							confirmString = Localizations.GetString(LocalizationEnum.FriendInviteSended);
 						else if(resultString == "InviteAlreadyExist")
 							confirmString = Localizations.GetString(LocalizationEnum.invite_already_exist);
 						else if(resultString == "AlreadyInFriends")
@@ -255,7 +255,7 @@ public class FinishBattleMenu : MonoBehaviour
 			}
 			else
 			{
-                operationDialog.ContentObject = SpriteCreator.createTextLabel("OperationResult", Localizations.GetString(LocalizationEnum.friend_invite_sended), 0.12f, TextAnchor.MiddleCenter, TextAlignment.Center, MainMenu.GetBrownColor());
+                operationDialog.ContentObject = SpriteCreator.createTextLabel("OperationResult", Localizations.GetString(LocalizationEnum.FriendInviteSended), 0.12f, TextAnchor.MiddleCenter, TextAlignment.Center, MainMenu.GetBrownColor());
 			}
 		}
 	}

@@ -67,7 +67,7 @@ public class NotificationPopupLayer : BaseLayer
 
 		if (is_skill == true)
 		{
-			instance.text_info.text = Localizations.GetString(LocalizationEnum.skill_unlocked);
+			instance.text_info.text = Localizations.GetString(LocalizationEnum.SkillUnlocked);
 			instance.text_description.fontSize = 38;
 			instance.text_description.text = "+" + level.ToString();
 
