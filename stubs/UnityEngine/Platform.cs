@@ -1,0 +1,288 @@
+// Stand-in for the Unity engine: the player's platform services (Application, Time, Input, Screen,
+// PlayerPrefs, SystemInfo, Debug) and their enums. Time is simulated (EngineDriver moves it on by a
+// fixed step a frame); folders are on this machine; the settings come from environment variables:
+//   ENGINE_ROOT                  repository root (default: the folder above the program holding Game.csproj)
+//   ENGINE_PERSISTENT_DATA_PATH  Application.persistentDataPath (default: <root>/.player-data/persistent)
+//   ENGINE_DATA_PATH             Application.dataPath (default: <root>/.player-data/data)
+//   ENGINE_WEB_ROOT              the folder that stands for the web (default: <root>/stubs/web)
+//   ENGINE_SYSTEM_LANGUAGE       Application.systemLanguage, a SystemLanguage name (default: English)
+//   ENGINE_DEVICE_ID             SystemInfo.deviceUniqueIdentifier (default: a fixed id)
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        OSXWebPlayer = 3,
+        WindowsWebPlayer = 5,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        WebGLPlayer = 17,
+        WSAPlayerX86 = 18,
+        WSAPlayerX64 = 19,
+        WSAPlayerARM = 20,
+        WP8Player = 21
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6,
+        Czech = 7, Danish = 8, Dutch = 9, English = 10, Estonian = 11, Faroese = 12, Finnish = 13,
+        French = 14, German = 15, Greek = 16, Hebrew = 17, Hungarian = 18, Icelandic = 19,
+        Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23, Latvian = 24, Lithuanian = 25,
+        Norwegian = 26, Polish = 27, Portuguese = 28, Romanian = 29, Russian = 30, SerboCroatian = 31,
+        Slovak = 32, Slovenian = 33, Spanish = 34, Swedish = 35, Thai = 36, Turkish = 37,
+        Ukrainian = 38, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Menu = 319
+    }
+
+    public static class Application
+    {
+        internal static bool quitRequested;
+        private static string persistentPath;
+        private static string repositoryRoot;
+
+        /// <summary>This build is for Android only.</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static bool isWebPlayer { get { return false; } }
+        public static int targetFrameRate { get; set; }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (persistentPath == null) persistentPath = Setting("ENGINE_PERSISTENT_DATA_PATH") ?? Path.Combine(RepositoryRoot, ".player-data", "persistent");
+                Directory.CreateDirectory(persistentPath);
+                return persistentPath;
+            }
+        }
+
+        public static string dataPath
+        {
+            get
+            {
+                string path = Setting("ENGINE_DATA_PATH") ?? Path.Combine(RepositoryRoot, ".player-data", "data");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                SystemLanguage language;
+                string setting = Setting("ENGINE_SYSTEM_LANGUAGE");
+                return setting != null && Enum.TryParse(setting, true, out language) ? language : SystemLanguage.English;
+            }
+        }
+
+        /// <summary>Asks the player to exit (EngineDriver.QuitRequested).</summary>
+        public static void Quit() { quitRequested = true; }
+
+        internal static void Reset(string persistentDataPath)
+        {
+            quitRequested = false;
+            SetPersistentDataPath(persistentDataPath);
+        }
+
+        /// <summary>Null goes back to the setting or the default folder.</summary>
+        internal static void SetPersistentDataPath(string path) { persistentPath = path; }
+
+        internal static string Setting(string name)
+        {
+            string value = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(value) ? null : value;
+        }
+
+        /// <summary>The folder holding Game.csproj, found upwards from the program's folder.</summary>
+        internal static string RepositoryRoot
+        {
+            get
+            {
+                if (repositoryRoot != null) return repositoryRoot;
+                repositoryRoot = Setting("ENGINE_ROOT");
+                for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); repositoryRoot == null && d != null; d = d.Parent)
+                {
+                    if (File.Exists(Path.Combine(d.FullName, "Game.csproj"))) repositoryRoot = d.FullName;
+                }
+                if (repositoryRoot == null) repositoryRoot = Directory.GetCurrentDirectory();
+                return repositoryRoot;
+            }
+        }
+    }
+
+    public static class Time
+    {
+        private static float timeScaleValue = 1f;
+        private static double scaledSeconds;
+        private static double unscaledSeconds;
+
+        public static float time { get { return (float)scaledSeconds; } }
+        public static float deltaTime { get { return EngineDriver.FrameTime * timeScaleValue; } }
+        public static float unscaledTime { get { return (float)unscaledSeconds; } }
+        public static float unscaledDeltaTime { get { return EngineDriver.FrameTime; } }
+        public static float realtimeSinceStartup { get { return (float)unscaledSeconds; } }
+        public static int frameCount { get; private set; }
+
+        public static float timeScale
+        {
+            get { return timeScaleValue; }
+            set { timeScaleValue = Math.Max(0f, value); }
+        }
+
+        internal static void Advance(double step)
+        {
+            frameCount++;
+            unscaledSeconds += step;
+            scaledSeconds += step * timeScaleValue;
+        }
+
+        internal static void Reset()
+        {
+            scaledSeconds = 0;
+            unscaledSeconds = 0;
+            frameCount = 0;
+            timeScaleValue = 1f;
+        }
+    }
+
+    public static class Input
+    {
+        private static readonly Queue<KeyCode> presses = new Queue<KeyCode>();
+        private static KeyCode down = KeyCode.None;
+        private static KeyCode up = KeyCode.None;
+
+        public static bool GetKey(KeyCode key) { return key != KeyCode.None && key == down; }
+        public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == down; }
+        public static bool GetKeyUp(KeyCode key) { return key != KeyCode.None && key == up; }
+
+        // There is no mouse: the pointer rests at the corner and no button changes.
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static float GetAxis(string axisName) { return 0f; }
+
+        internal static void Press(KeyCode key) { presses.Enqueue(key); }
+
+        // A pressed key is down for one frame and up the next.
+        internal static void BeginFrame()
+        {
+            up = down;
+            down = KeyCode.None;
+            if (up == KeyCode.None && presses.Count > 0) down = presses.Dequeue();
+        }
+
+        internal static void Reset()
+        {
+            presses.Clear();
+            down = KeyCode.None;
+            up = KeyCode.None;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get { return 1280; } }
+        public static int height { get { return 720; } }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier { get { return Application.Setting("ENGINE_DEVICE_ID") ?? "5f3c2b1a9e8d7c6b5a4f3e2d1c0b9a87"; } }
+        public static string deviceModel { get { return "Stand-in Android device"; } }
+        public static string operatingSystem { get { return "Android OS 8.0.0 / API-26"; } }
+        public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
+    }
+
+    /// <summary>Saved in playerprefs.json in Application.persistentDataPath, written at each change.</summary>
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, JsonElement> values;
+        private static string loadedFrom;
+
+        private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
+
+        private static Dictionary<string, JsonElement> Values
+        {
+            get
+            {
+                string path = FilePath;
+                if (values == null || loadedFrom != path)
+                {
+                    values = File.Exists(path)
+                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)) ?? new Dictionary<string, JsonElement>()
+                        : new Dictionary<string, JsonElement>();
+                    loadedFrom = path;
+                }
+                return values;
+            }
+        }
+
+        private static void Set(string key, JsonElement value)
+        {
+            Values[key] = value;
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+        }
+
+        public static void SetInt(string key, int value) { Set(key, JsonSerializer.SerializeToElement(value)); }
+
+        public static int GetInt(string key, int defaultValue)
+        {
+            JsonElement e;
+            int result;
+            return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out result) ? result : defaultValue;
+        }
+
+        public static int GetInt(string key) { return GetInt(key, 0); }
+
+        public static void SetString(string key, string value) { Set(key, JsonSerializer.SerializeToElement(value ?? string.Empty)); }
+
+        public static string GetString(string key, string defaultValue)
+        {
+            JsonElement e;
+            return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
+        }
+
+        public static string GetString(string key) { return GetString(key, string.Empty); }
+
+        internal static void Reset()
+        {
+            values = null;
+            loadedFrom = null;
+        }
+    }
+
+    /// <summary>Writes to stderr, so that stdout stays the screen.</summary>
+    public static class Debug
+    {
+        public static void Log(object message) { Console.Error.WriteLine(message); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+    }
+}
