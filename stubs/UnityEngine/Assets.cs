@@ -62,7 +62,7 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 
-        public static ResourceRequest LoadAsync(string path, Type type)
+        private static ResourceRequest LoadAsync(string path, Type type)
         {
             return new ResourceRequest(Load(path, type));
         }
@@ -195,8 +195,6 @@ namespace UnityEngine
 
         internal Font() { }
 
-        public Font(string name) { this.name = name; }
-
         public Material material
         {
             get
@@ -247,8 +245,6 @@ namespace UnityEngine
 
         internal Material() { }
 
-        public Material(Shader shader) { m_Shader = shader; }
-
         public Material(Material source)
         {
             m_Shader = source.m_Shader;
@@ -269,20 +265,12 @@ namespace UnityEngine
         }
 
         public bool HasProperty(string name) { return properties.ContainsKey(name); }
-        public bool HasProperty(int nameID) { return HasProperty(Shader.PropertyName(nameID)); }
-
         public void SetColor(string name, Color value) { properties[name] = value; }
-        public void SetColor(int nameID, Color value) { SetColor(Shader.PropertyName(nameID), value); }
         public Color GetColor(string name) { return Get(name, Color.white); }
-        public Color GetColor(int nameID) { return GetColor(Shader.PropertyName(nameID)); }
         public void SetFloat(string name, float value) { properties[name] = value; }
         public void SetFloat(int nameID, float value) { SetFloat(Shader.PropertyName(nameID), value); }
-        public float GetFloat(string name) { return Get(name, 0f); }
         public void SetVector(string name, Vector4 value) { properties[name] = value; }
-        public void SetVector(int nameID, Vector4 value) { SetVector(Shader.PropertyName(nameID), value); }
         public void SetTexture(string name, Texture value) { properties[name] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.PropertyName(nameID), value); }
-        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 
         public Color color
         {
@@ -292,7 +280,7 @@ namespace UnityEngine
 
         public Texture mainTexture
         {
-            get { return GetTexture("_MainTex"); }
+            get { return Get<Texture>("_MainTex", null); }
             set { SetTexture("_MainTex", value); }
         }
 
@@ -336,7 +324,7 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromMemory(byte[] binary) { return FromBytes(binary, null); }
 
-        public static AssetBundle LoadFromFile(string path)
+        private static AssetBundle LoadFromFile(string path)
         {
             if (!File.Exists(path))
             {
@@ -370,7 +358,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest(LoadAsset(name)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(LoadAsset<T>(name)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type)); }
 
@@ -444,7 +431,6 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-        public string url { get { return address; } }
         public bool isDone { get { return Time.frameCount >= doneFrame; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !isDone; } }
@@ -464,15 +450,6 @@ namespace UnityEngine
             {
                 Read();
                 return data ?? new byte[0];
-            }
-        }
-
-        public string text
-        {
-            get
-            {
-                byte[] b = bytes;
-                using (var reader = new StreamReader(new MemoryStream(b), Encoding.UTF8, true)) return reader.ReadToEnd();
             }
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the UI event system (namespace UnityEngine.EventSystems): the
-// pointer handler interfaces, the event data, EventSystem and UIBehaviour. EngineDriver.Tap sends
-// the pointer events.
+// pointer handler interfaces, the event data and UIBehaviour. EngineDriver.Tap sends the pointer
+// events.
 using System;
 
 namespace UnityEngine.EventSystems
@@ -26,11 +26,6 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        /// <summary>The active event system, if the scene has one.</summary>
-        public static EventSystem current
-        {
-            get { return (EventSystem)Object.FindObjectOfType(typeof(EventSystem)); }
-        }
     }
 
     public class BaseEventData
@@ -38,8 +33,6 @@ namespace UnityEngine.EventSystems
         private readonly EventSystem m_EventSystem;
 
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
@@ -49,8 +42,6 @@ namespace UnityEngine.EventSystems
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public abstract class UIBehaviour : MonoBehaviour

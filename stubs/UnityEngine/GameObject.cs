@@ -19,18 +19,11 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             Init(name, false);
             EngineDriver.Register(this);
             EngineDriver.RefreshActive(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
         }
 
         private GameObject(string name, bool rect, bool detached)
@@ -47,7 +40,7 @@ namespace UnityEngine
             components.Add(t);
         }
 
-        /// <summary>A GameObject outside the scene lists, for clones and placeholders under construction.</summary>
+        /// <summary>A GameObject outside the scene lists, for a clone under construction.</summary>
         internal static GameObject CreateDetached(string name, bool rect)
         {
             return new GameObject(name, rect, true);
@@ -61,8 +54,6 @@ namespace UnityEngine
             get { return tagName; }
             set { tagName = value; }
         }
-
-        public bool CompareTag(string tag) { return tagName == tag; }
 
         public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy { get { return activeState; } }
@@ -149,15 +140,6 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && c.GetType().Name == type) return c;
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var result = new List<T>();
@@ -168,17 +150,7 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var result = new List<Component>();
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && type.IsInstanceOfType(c)) result.Add(c);
-            }
-            return result.ToArray();
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
+        private Component GetComponentInChildren(Type type, bool includeInactive)
         {
             List<Component> found = new List<Component>();
             Collect(this, type, includeInactive, found, true);
@@ -188,9 +160,7 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
@@ -203,13 +173,6 @@ namespace UnityEngine
             return result;
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            var found = new List<Component>();
-            Collect(this, type, includeInactive, found, false);
-            return found.ToArray();
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parentTransform)
@@ -219,17 +182,6 @@ namespace UnityEngine
                 if (c != null) return (T)(object)c;
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var result = new List<T>();
-            for (Transform t = transform; t != null; t = t.parentTransform)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy && !isAsset) continue;
-                result.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return result.ToArray();
         }
 
         private static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found, bool firstOnly)
@@ -257,18 +209,7 @@ namespace UnityEngine
             return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface;
         }
 
-        // ---- messages and scene search ----
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && !mb.destroyed) mb.CallMessage(methodName, value);
-            }
-        }
+        // ---- scene search ----
 
         /// <summary>The active scene object with this name, or at this path ("a/b", "/root/a").</summary>
         public static GameObject Find(string name)
@@ -313,30 +254,13 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
-
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(string type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return gameObject.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

@@ -31,23 +31,9 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = FindMethod(GetType(), methodName, 0);
-            return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null) routine.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in EngineDriver.coroutines)
-            {
-                if (c.owner == this && c.Root == routine) c.Stop();
-            }
         }
 
         public void StopAllCoroutines()
@@ -58,19 +44,12 @@ namespace UnityEngine
             }
         }
 
-        public static void print(object message) { Debug.Log(message); }
-
         // ---- messages ----
-
-        internal bool HasMessage(string name)
-        {
-            return FindMethod(GetType(), name, -1) != null;
-        }
 
         /// <summary>Calls the message if the class has it; an exception is logged, as the engine does.</summary>
         internal void CallMessage(string name, object arg = null)
         {
-            MethodInfo m = FindMethod(GetType(), name, -1);
+            MethodInfo m = FindMethod(GetType(), name);
             if (m == null) return;
             try
             {
@@ -85,7 +64,7 @@ namespace UnityEngine
             }
         }
 
-        private static MethodInfo FindMethod(Type type, string name, int paramCount)
+        private static MethodInfo FindMethod(Type type, string name)
         {
             Dictionary<string, MethodInfo> methods;
             lock (messageCache)
@@ -105,9 +84,7 @@ namespace UnityEngine
                 }
             }
             MethodInfo m;
-            if (!methods.TryGetValue(name, out m)) return null;
-            if (paramCount >= 0 && m.GetParameters().Length != paramCount) return null;
-            return m;
+            return methods.TryGetValue(name, out m) ? m : null;
         }
     }
 
@@ -142,8 +119,6 @@ namespace UnityEngine
 
         public bool isDone { get { return Time.frameCount >= doneFrame; } }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; }
     }
 
     /// <summary>A running coroutine: a stack of enumerators (nested IEnumerators run inside it) and
@@ -152,7 +127,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal readonly IEnumerator Root;
         internal bool done;
         private object waitingFor;
         private int yieldFrame;
@@ -162,7 +136,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            Root = routine;
             stack.Push(routine);
         }
 

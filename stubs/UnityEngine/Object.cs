@@ -74,45 +74,9 @@ namespace UnityEngine
 
         // ---- instantiation ----
 
+        /// <summary>A clone at the scene's root, where the original stands in the world; a
+        /// prefab's clone enters the scene and gets its messages.</summary>
         public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, true, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, null, true, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Clone(original, parent, true, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        private static Object Clone(Object original, Transform parent, bool worldSpace, bool placed, Vector3 position, Quaternion rotation)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject sourceObject = original as GameObject;
@@ -134,25 +98,17 @@ namespace UnityEngine
             {
                 if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
             }
-
-            // The clone is placed before its messages, so Awake sees where it stands.
+            // Placed before its messages, so Awake sees where it stands.
+            Transform source = sourceObject.transform, t = clone.transform;
+            t.position = source.position;
+            t.rotation = source.rotation;
+            t.localScale = source.lossyScale;
             EngineDriver.Register(clone);
-            Transform t = clone.transform;
-            t.Link(parent, false);
-            if (placed)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            else if (parent != null && worldSpace)
-            {
-                t.position = sourceObject.transform.position;
-                t.rotation = sourceObject.transform.rotation;
-            }
             EngineDriver.RefreshActive(clone);
-            if (sourceComponent != null) return map[sourceComponent];
-            return clone;
+            return sourceComponent != null ? map[sourceComponent] : clone;
         }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
         // The new objects of a clone are made without messages: they are sent once the whole
         // hierarchy stands and its fields are copied.

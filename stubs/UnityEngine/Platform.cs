@@ -17,7 +17,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
         WindowsPlayer = 2,
         OSXWebPlayer = 3,
         WindowsWebPlayer = 5,
@@ -45,15 +44,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Menu = 319
+        Escape = 27
     }
 
     public static class Application
@@ -142,7 +133,6 @@ namespace UnityEngine
 
         public static float time { get { return (float)scaledSeconds; } }
         public static float deltaTime { get { return EngineDriver.FrameTime * timeScaleValue; } }
-        public static float unscaledTime { get { return (float)unscaledSeconds; } }
         public static float unscaledDeltaTime { get { return EngineDriver.FrameTime; } }
         public static float realtimeSinceStartup { get { return (float)unscaledSeconds; } }
         public static int frameCount { get; private set; }
@@ -278,11 +268,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
     }
 }

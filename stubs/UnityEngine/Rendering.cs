@@ -39,20 +39,11 @@ namespace UnityEngine
         Overflow = 1
     }
 
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
-    }
-
     public sealed class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic;
         public float nearClipPlane = 0.3f;
         public float fieldOfView = 60f;
-        public float farClipPlane = 1000f;
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
         public static Camera main
@@ -86,8 +77,6 @@ namespace UnityEngine
 
     public sealed class Light : Behaviour
     {
-        public Color color = Color.white;
-        public float intensity = 1f;
     }
 
     public class Renderer : Component
@@ -153,9 +142,8 @@ namespace UnityEngine
     {
         public string text = string.Empty;
         public Font font;
-        public int fontSize;
-        public FontStyle fontStyle;
         public float characterSize = 1f;
+        public float lineSpacing = 1f;
         public TextAnchor anchor;
         public TextAlignment alignment;
         public Color color = Color.white;
@@ -164,10 +152,7 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
-        public int sortingOrder;
-        public bool overrideSorting;
     }
 
     /// <summary>The colour and alpha the canvas would draw its graphic with.</summary>
@@ -195,18 +180,15 @@ namespace UnityEngine
     public sealed class BoxCollider : Collider
     {
         public Vector3 center;
-        public Vector3 size = Vector3.one;
     }
 
     public sealed class BoxCollider2D : Behaviour
     {
-        public Vector2 offset;
         public Vector2 size = Vector2.one;
     }
 
     public static class RenderSettings
     {
         public static bool fog { get; set; }
-        public static Color ambientLight { get; set; }
     }
 }

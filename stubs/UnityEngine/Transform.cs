@@ -8,12 +8,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform parentTransform;
@@ -66,20 +60,10 @@ namespace UnityEngine
             set { m_LocalRotation = parentTransform != null ? Quaternion.Inverse(parentTransform.rotation) * value : value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return parentTransform != null ? Vector3.Scale(parentTransform.lossyScale, m_LocalScale) : m_LocalScale; }
         }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -96,16 +80,8 @@ namespace UnityEngine
 
         private static float SafeDivide(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
+        /// <summary>Rotates about the object's own axes.</summary>
+        public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
 
         // ---- hierarchy ----
 
@@ -129,18 +105,11 @@ namespace UnityEngine
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (Link(parent, worldPositionStays)) EngineDriver.RefreshActive(gameObject);
-        }
-
-        /// <summary>Moves the transform under the parent without sending messages; false when
-        /// nothing changed.</summary>
-        internal bool Link(Transform parent, bool worldPositionStays)
-        {
-            if (ReferenceEquals(parent, parentTransform)) return false;
+            if (ReferenceEquals(parent, parentTransform)) return;
             if (parent != null && parent.IsChildOf(this))
             {
                 Debug.LogError("Cannot set the parent of '" + name + "' to one of its children.");
-                return false;
+                return;
             }
             Vector3 worldPosition = Vector3.zero, worldScale = Vector3.one;
             Quaternion worldRotation = Quaternion.identity;
@@ -160,7 +129,7 @@ namespace UnityEngine
                 m_LocalScale = new Vector3(SafeDivide(worldScale.x, parentScale.x), SafeDivide(worldScale.y, parentScale.y), SafeDivide(worldScale.z, parentScale.z));
                 position = worldPosition;
             }
-            return true;
+            EngineDriver.RefreshActive(gameObject);
         }
 
         public bool IsChildOf(Transform parent)
@@ -204,15 +173,11 @@ namespace UnityEngine
             {
                 if (part.Length == 0) continue;
                 Transform next = null;
-                if (part == "..") next = t.parentTransform;
-                else
+                foreach (Transform child in t.children)
                 {
-                    foreach (Transform child in t.children)
-                    {
-                        if (child.gameObject.name == part && !child.destroyed && !child.gameObject.destroyed) { next = child; break; }
-                    }
+                    if (child.gameObject.name == part && !child.gameObject.destroyed) { next = child; break; }
                 }
-                if (next == null && t.gameObject.placeholder && !t.gameObject.destroyed && part != "..")
+                if (next == null && t.gameObject.placeholder && !t.gameObject.destroyed)
                 {
                     next = EngineDriver.CreatePlaceholderChild(part, t, t.gameObject.placeholderDepth).transform;
                 }
@@ -234,20 +199,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_AnchoredPosition;
@@ -327,36 +278,6 @@ namespace UnityEngine
         {
             m_AnchoredPosition = new Vector2(value.x, value.y) - AnchorReference();
             m_PositionZ = value.z;
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 parentSize = ParentRect().size;
-            Vector2 delta = m_SizeDelta;
-            delta[i] = size - parentSize[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-            m_SizeDelta = delta;
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            if (fourCornersArray == null || fourCornersArray.Length < 4)
-            {
-                Debug.LogError("Calling GetLocalCorners with an array that is null or has less than 4 elements.");
-                return;
-            }
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            if (fourCornersArray == null || fourCornersArray.Length < 4) return;
-            for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
         }
     }
 

@@ -85,7 +85,6 @@ namespace UnityEngine.UI
         private FontStyle m_FontStyle;
         private TextAnchor m_Alignment;
         private float m_LineSpacing = 1f;
-        private bool m_BestFit;
         private int m_MaxSize = 40;
         private HorizontalWrapMode m_HorizontalOverflow;
 
@@ -129,7 +128,6 @@ namespace UnityEngine.UI
         public FontStyle fontStyle { get { return m_FontStyle; } set { m_FontStyle = value; } }
         public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
         public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
-        public bool resizeTextForBestFit { get { return m_BestFit; } set { m_BestFit = value; } }
         public int resizeTextMaxSize { get { return m_MaxSize; } set { m_MaxSize = value; } }
         public HorizontalWrapMode horizontalOverflow { get { return m_HorizontalOverflow; } set { m_HorizontalOverflow = value; } }
 
@@ -384,8 +382,6 @@ namespace UnityEngine.UI
         private string m_Text = string.Empty;
         private SubmitEvent m_OnEndEdit = new SubmitEvent();
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        private int m_CharacterLimit;
-        [NonSerialized] private bool focused;
 
         public string text
         {
@@ -393,21 +389,18 @@ namespace UnityEngine.UI
             set
             {
                 string v = value ?? string.Empty;
-                if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
                 if (m_Text == v) return;
                 m_Text = v;
                 m_OnValueChanged.Invoke(v);
             }
         }
 
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = value; } }
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public bool isFocused { get { return focused; } }
-
-        public void ActivateInputField() { focused = true; }
+        /// <summary>There is no on-screen keyboard: text comes from EngineDriver.Type.</summary>
+        public void ActivateInputField() { }
     }
 
     public class ScrollRect : UIBehaviour
