@@ -244,8 +244,7 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(go)) result.Add(go);
                 foreach (Component c in go.components)
                 {
-                    Behaviour b = c as Behaviour;
-                    if (type.IsInstanceOfType(c) && !c.destroyed && (b == null || b.enabled)) result.Add(c);
+                    if (type.IsInstanceOfType(c) && !c.destroyed) result.Add(c);
                 }
             }
             return result.ToArray();
