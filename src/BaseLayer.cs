@@ -72,7 +72,8 @@ public class BaseLayer : MonoBehaviour
 		}
 		else
 		{
-			GameObject layerObject = Instantiate(Resources.Load<GameObject>("Prefabs/Layers/" + typeof(T).Name), mainCanvas, false);
+			GameObject layerObject = Instantiate(Resources.Load<GameObject>("Prefabs/Layers/" + typeof(T).Name));
+			layerObject.transform.SetParent(mainCanvas, false);
 			layerObject.name = typeof(T).Name;
 			layer = layerObject.GetComponent<T>();
 			registered_layers[typeof(T)] = layer;
@@ -210,7 +211,8 @@ public class BaseLayer : MonoBehaviour
 
 	private static T AttachComponent<T>(Transform parent, GameObject prefab) where T : BaseComponent
 	{
-		GameObject componentObject = Instantiate(prefab, parent, false);
+		GameObject componentObject = Instantiate(prefab);
+		componentObject.transform.SetParent(parent, false);
 		return componentObject.GetComponent<T>();
 	}
 }

@@ -10,7 +10,7 @@ public class ScrollElement : BaseComponent, IPointerDownHandler
 {
 	public RectTransform rtransform
 	{
-		get { return (RectTransform)transform; }
+		get { return GetComponent<RectTransform>(); }
 	}
 
 	public Button button

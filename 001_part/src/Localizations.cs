@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Linq;
 
 using UnityEngine;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Static store of localized strings: enumerated keys live in a fixed array indexed by

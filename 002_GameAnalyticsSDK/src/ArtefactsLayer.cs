@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 using System;
 /// <summary>
 /// The static scroll_component and instance always refer to the most recently initialised layer.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ConfigDescription;
 using System.Xml.Serialization;
 using System.Text;
 using UnityEngine.UI;

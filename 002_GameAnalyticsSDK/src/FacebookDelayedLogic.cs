@@ -1,6 +1,5 @@
 #pragma warning disable 649
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Static flags for Facebook steps, kept across scene loads.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using taldeZo;
 
 
 public class GuideManager

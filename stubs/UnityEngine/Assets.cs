@@ -245,6 +245,11 @@ namespace UnityEngine
 
         internal Material() { }
 
+        public Material(Shader shader)
+        {
+            m_Shader = shader;
+        }
+
         public Material(Material source)
         {
             m_Shader = source.m_Shader;

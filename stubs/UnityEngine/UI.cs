@@ -193,6 +193,14 @@ namespace UnityEngine.UI
 
         public virtual float preferredWidth { get { return m_Sprite != null ? m_Sprite.rect.width : 0f; } }
         public virtual float preferredHeight { get { return m_Sprite != null ? m_Sprite.rect.height : 0f; } }
+
+        public void SetNativeSize()
+        {
+            if (m_Sprite != null)
+            {
+                rectTransform.sizeDelta = new Vector2(m_Sprite.rect.width, m_Sprite.rect.height);
+            }
+        }
     }
 
     public class RawImage : MaskableGraphic

@@ -1,0 +1,4 @@
+/// <summary>
+/// What to do once an operation has ended.
+/// </summary>
+public delegate void ResultAction();
