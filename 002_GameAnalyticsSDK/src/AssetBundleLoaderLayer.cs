@@ -87,7 +87,7 @@ public class AssetBundleLoaderLayer : BaseLayer
         CheckLocalizations();
     }
 
-    static bool isLocalizationsLoaded = false;
+    public static bool isLocalizationsLoaded = false;
 
     public static void CheckLocalizations()
     {

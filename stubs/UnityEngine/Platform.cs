@@ -44,7 +44,16 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Escape = 27
+        Escape = 27,
+        T = 116
+    }
+
+    public enum LogType
+    {
+        Error = 0,
+        Warning = 2,
+        Log = 3,
+        Exception = 4
     }
 
     public static class Application
@@ -92,6 +101,17 @@ namespace UnityEngine
 
         /// <summary>Asks the player to exit (EngineDriver.QuitRequested).</summary>
         public static void Quit() { quitRequested = true; }
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>Raised for every Debug message.</summary>
+        public static event LogCallback logMessageReceived;
+
+        internal static void RaiseLog(object message, LogType type)
+        {
+            LogCallback handler = logMessageReceived;
+            if (handler != null) handler(message == null ? "Null" : message.ToString(), string.Empty, type);
+        }
 
         internal static void Reset(string persistentDataPath)
         {
@@ -268,9 +288,9 @@ namespace UnityEngine
     /// <summary>Writes to stderr, so that stdout stays the screen.</summary>
     public static class Debug
     {
-        public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+        public static void Log(object message) { Console.Error.WriteLine(message); Application.RaiseLog(message, LogType.Log); }
+        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); Application.RaiseLog(message, LogType.Warning); }
+        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); Application.RaiseLog(message, LogType.Error); }
+        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); Application.RaiseLog(exception, LogType.Exception); }
     }
 }

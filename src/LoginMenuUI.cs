@@ -1,0 +1,11 @@
+/// <summary>
+/// The login screen. Opening it signs in again the way the player signed in last time.
+/// </summary>
+public class LoginMenuUI : BaseMenu
+{
+	protected override void OnShow()
+	{
+		BaseLayer.Show<LoginLayer>();
+		LoginManager.StartAutoLogin();
+	}
+}
