@@ -47,6 +47,11 @@ public class Timer : MonoBehaviour
 		}
 	}
 
+	public static bool IsRunning(TimerUnit unit)
+	{
+		return units.Contains(unit);
+	}
+
 	private void Update()
 	{
 		// A copy, because callbacks add and stop timers while the list is walked.

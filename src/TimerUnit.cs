@@ -10,4 +10,18 @@ public class TimerUnit
 	public float time;
 	public Action<float> onUpdate;
 	public Action onFinish;
+
+	/// <summary>
+	/// Whether the timer still runs: neither finished nor stopped.
+	/// </summary>
+	public bool is_active
+	{
+		get { return Timer.IsRunning(this); }
+	}
+
+	public void Stop()
+	{
+		TimerUnit unit = this;
+		Timer.Stop(ref unit);
+	}
 }

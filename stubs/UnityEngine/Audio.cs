@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: AudioSource. It keeps whether it plays; nothing is heard.
+namespace UnityEngine
+{
+    public sealed class AudioSource : Behaviour
+    {
+        public bool loop;
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+}
