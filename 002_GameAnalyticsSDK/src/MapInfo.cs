@@ -115,7 +115,7 @@ public class MapInfo
             PlaySound.playSound("menu/ButtonClick");
             // A scenario dialog, when one exists for the point, replaces the generic custom
             // dialog.
-            if (!DialogManager.ShowScenarioDialogOnMap(point, dialogState))
+            if (!DialogManager.ShowScenarioDialogOnMap(point, dialogState, isCanIgnoreEquipment))
             {
                 BaseLayer.Show<CustomDialogLayer>();
                 CustomDialogLayer.SetMapPoint(point, dialogState);

@@ -40,6 +40,14 @@ public static class FacebookComponent
 		callback(TransactionResult.Fail);
 	}
 
+	/// <summary>
+	/// Publishing is not available: answers Fail at once.
+	/// </summary>
+	public static void PublishAction(string ogObjectId, string message, Action<TransactionResult> callback)
+	{
+		callback(TransactionResult.Fail);
+	}
+
 	public static void CloseSession()
 	{
 	}

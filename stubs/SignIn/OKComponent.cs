@@ -1,5 +1,5 @@
 // Stand-in for the Odnoklassniki (OK) plugin: sign-in is not available here. Never logged in;
-// requests and invitations answer Fail at once with no ids.
+// requests, invitations and posts answer Fail at once with no ids.
 using System;
 
 public static class OKComponent
@@ -23,5 +23,13 @@ public static class OKComponent
 	public static void InviteFriend(string message, string friendId, Action<TransactionResult, string[]> callback)
 	{
 		callback(TransactionResult.Fail, new string[0]);
+	}
+
+	/// <summary>
+	/// Posting is not available: answers Fail at once.
+	/// </summary>
+	public static void PostMediaTopic(string attachmentId, string message, Action<TransactionResult> callback)
+	{
+		callback(TransactionResult.Fail);
 	}
 }

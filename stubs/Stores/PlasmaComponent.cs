@@ -1,5 +1,8 @@
 // Stand-in for the Plasma (Samsung store) billing plugin: the store is not available here, so
 // nothing is paid or owned. No store prices are known: the given default is returned.
+// Billing connects, and every purchase answers unpaid.
+using System;
+
 public static class PlasmaComponent
 {
 	public static double getPriceUnit(string productId, double defaultPrice)
@@ -10,5 +13,23 @@ public static class PlasmaComponent
 	public static string getCurrency(string productId, string defaultCurrency)
 	{
 		return defaultCurrency;
+	}
+
+	/// <summary>
+	/// Connects to the store's billing: the stand-in connects, with nothing owned and no refunds
+	/// ever reported.
+	/// </summary>
+	public static void StartBilling(string[] productIds, Action<bool> onConnected, Action<string> onRefund)
+	{
+		onConnected(true);
+	}
+
+	/// <summary>
+	/// Asks the store to sell the product. Nothing is paid here: the answer is always unpaid (no
+	/// purchase data).
+	/// </summary>
+	public static void Purchase(string productId, string developerPayload, Action<string> onPurchased)
+	{
+		onPurchased(null);
 	}
 }

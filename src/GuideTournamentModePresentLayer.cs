@@ -1,0 +1,105 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Presents the tournament mode: the guide girl tells about it, then the map turns to the first
+/// tournament point, which pops up unlocked.
+/// </summary>
+public class GuideTournamentModePresentLayer : BaseLayer
+{
+	bool isCanBeClosed = false;
+	public Text helpText;
+	public Text tapToContinueText;
+	public DialogComponent dialog;
+	public Image girl;
+	int state = 0;
+
+	protected override void Init()
+	{
+		depth_level = 30;
+		state = 0;
+	}
+
+	protected override void OnShow()
+	{
+		OnResize();
+		HandleBackAction();
+		helpText.text = Localizations.GetString(LocalizationEnum.TournamentModeGuideText);
+		dialog.ShowContent(null);
+		tapToContinueText.color = new Color(1f, 1f, 1f, 0f);
+		// Closing stays blocked until this fade-in completes.
+		Timer.Add(-3f, 0.6f, delegate (float anim)
+		{
+			tapToContinueText.color = new Color(1f, 1f, 1f, anim);
+		}, delegate ()
+		{
+			tapToContinueText.color = new Color(1f, 1f, 1f, 1f);
+			isCanBeClosed = true;
+		});
+	}
+
+	/// <summary>
+	/// Hiding hands control back to the guide sequence.
+	/// </summary>
+	protected override void OnFinishHiding()
+	{
+		GuideManager.GuidesSequenceLoop();
+	}
+
+	public override bool OnBackActionApply()
+	{
+		if (isCanBeClosed && state == 0)
+		{
+			Timer.Add(0.3f, delegate (float anim)
+			{
+				girl.color = new Color(1f, 1f, 1f, 1f - anim);
+			});
+			dialog.HideContent(delegate ()
+			{
+				state = 1;
+				// The first existing point among Tournament_0 to Tournament_9, else Tournament_1.
+				int tournamentNumber = 1;
+				for (int i = 0; i < 10; i++)
+				{
+					if (MapCatalog.IsMapPointExist("Tournament_" + i))
+					{
+						tournamentNumber = i;
+						break;
+					}
+				}
+				string pointName = "Tournament_" + tournamentNumber;
+				MapController.RotateMap(MapController.angle, MapCatalog.GetPoint(pointName).position.y, new ResultAction(delegate ()
+				{
+					// The state is saved first so the refreshed list holds the point.
+					PlayerData.preferences.guides.SetGuideState("TournamentModePresentation", 2);
+					MapController.instance.UpdateVisibleObjects();
+					MapController.SetMarkerUnlockedAnimation(pointName);
+
+					GameObject tournamentMarker = MapController.GetMarkerObject(pointName);
+					tournamentMarker.transform.localScale = Vector3.zero;
+					Timer.Add(0.5f, delegate (float animationTime)
+					{
+						tournamentMarker.transform.localScale = Vector3.one * (Mathf.Sin(0.7f * animationTime * Mathf.PI) / Mathf.Sin(0.7f * Mathf.PI));
+					}, delegate ()
+					{
+						MapController.AnimatePointChanges();
+					});
+
+					Hide();
+					ServerOperations.SendStatisticsEvent(ServerOperations.ServerStatEvents.GuideTournament);
+				}));
+			});
+		}
+		return true;
+	}
+
+	public void OnCloseButtonClick()
+	{
+		OnBackActionApply();
+	}
+
+	protected override void OnResize()
+	{
+		helpText.fontSize = DynamicFont.GetFontSizeByAspect(35, 40);
+	}
+}
