@@ -322,7 +322,7 @@ public class FacebookPromoMenu : MonoBehaviour
             {
                 // In maintenance mode, closing opens the exit menu instead of returning to the
                 // game.
-                ExitMenu.OpenMenu();
+                ExitDialogLayer.ShowExitLayer();
             }
         }
     }

@@ -91,7 +91,7 @@ public class HelpMenu : MonoBehaviour
             };
 
             //При открытии меню - устанавливаем все флаги
-            MenuProcessor.RegisterInterface(menu, OnMenuShowing, null, ExitMenu.OpenMenu, null);
+            MenuProcessor.RegisterInterface(menu, OnMenuShowing, null, ExitDialogLayer.ShowExitLayer, null);
 
             menu.SetActive(false);
         }

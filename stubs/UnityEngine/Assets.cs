@@ -235,6 +235,9 @@ namespace UnityEngine
         }
 
         internal static string PropertyName(int id) { return propertyNames[id]; }
+
+        /// <summary>Nothing is drawn, so there is nothing to warm up.</summary>
+        public static void WarmupAllShaders() { }
     }
 
     /// <summary>Keeps the property values set on it; nothing is drawn.</summary>

@@ -42,6 +42,8 @@ namespace UnityEngine.EventSystems
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
+        /// <summary>The object the pointer is over; EngineDriver.Tap leaves it unset.</summary>
+        public GameObject pointerEnter { get; set; }
     }
 
     public abstract class UIBehaviour : MonoBehaviour

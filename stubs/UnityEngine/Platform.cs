@@ -171,6 +171,7 @@ namespace UnityEngine
 
         // There is no mouse: the pointer rests at the corner and no button changes.
         public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
 

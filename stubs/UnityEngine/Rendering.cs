@@ -180,6 +180,7 @@ namespace UnityEngine
     public sealed class BoxCollider : Collider
     {
         public Vector3 center;
+        public Vector3 size = Vector3.one;
     }
 
     public sealed class BoxCollider2D : Behaviour

@@ -206,8 +206,10 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         private Texture m_Texture;
+        private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
         public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
+        public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
 
         public override Texture mainTexture { get { return m_Texture; } }
     }
