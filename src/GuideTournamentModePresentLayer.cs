@@ -57,17 +57,16 @@ public class GuideTournamentModePresentLayer : BaseLayer
 			dialog.HideContent(delegate ()
 			{
 				state = 1;
-				// The first existing point among Tournament_0 to Tournament_9, else Tournament_1.
-				int tournamentNumber = 1;
-				for (int i = 0; i < 10; i++)
+				// The first tournament of the map; the points are sorted by level.
+				string pointName = string.Empty;
+				for (int i = 0; i < MapCatalog.points.Length; i++)
 				{
-					if (MapCatalog.IsMapPointExist("Tournament_" + i))
+					if (MapCatalog.points[i].icon == MapCatalog.IconType.Tournament)
 					{
-						tournamentNumber = i;
+						pointName = MapCatalog.points[i].id;
 						break;
 					}
 				}
-				string pointName = "Tournament_" + tournamentNumber;
 				MapController.RotateMap(MapController.angle, MapCatalog.GetPoint(pointName).position.y, new ResultAction(delegate ()
 				{
 					// The state is saved first so the refreshed list holds the point.
