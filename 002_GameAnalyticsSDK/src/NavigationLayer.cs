@@ -249,7 +249,7 @@ public class NavigationLayer : BaseLayer
 			return;
 		}
 		infoPanelComponent.HideBottomPanel();
-		if (!IsDisplayed<ClanLayer>())
+		if (!IsDisplayed<ArtefactsLayer>())
 		{
 			BaseMenu.ShowGround<ArtefactsMenu>();
 		}

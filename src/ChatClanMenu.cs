@@ -1,0 +1,11 @@
+/// <summary>
+/// The chat channel of the player's clan.
+/// </summary>
+public class ChatClanMenu : BaseMenu
+{
+	protected override void OnShow()
+	{
+		BaseLayer.Show<NavigationLayer>();
+		BaseLayer.Show<MoneyPanelLayer>();
+	}
+}

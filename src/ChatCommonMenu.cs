@@ -1,0 +1,12 @@
+/// <summary>
+/// The common chat channel.
+/// </summary>
+public class ChatCommonMenu : BaseMenu
+{
+	protected override void OnShow()
+	{
+		BaseLayer.Show<NavigationLayer>();
+		BaseLayer.Show<MoneyPanelLayer>();
+		Timer.Add(0f, GuideManager.ShowGuidesAndDailyQuestAfterNotifications);
+	}
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// The friends screen, opened from the multiplayer entry.
+/// </summary>
+public class FriendsMenu : BaseMenu
+{
+	protected override void OnShow()
+	{
+		BaseLayer.Show<NavigationLayer>();
+		BaseLayer.Show<MoneyPanelLayer>();
+		Timer.Add(0f, GuideManager.ShowGuidesAndDailyQuestAfterNotifications);
+	}
+}

@@ -1,0 +1,28 @@
+/// <summary>
+/// The leaderboards seen by one player: the local player's own, or another player's without the
+/// friends tab.
+/// </summary>
+public class LeaderboardMenu : BaseMenu
+{
+	private static int next_player_id = -1;
+
+	private int player_id = next_player_id;
+
+	/// <summary>
+	/// A negative id stands for the local player.
+	/// </summary>
+	public static void ShowForPlayer(int playerId)
+	{
+		next_player_id = playerId < 0 ? ConnectionManager.ClientToken : playerId;
+		Show<LeaderboardMenu>();
+	}
+
+	protected override void OnShow()
+	{
+		BaseLayer.Show<LeaderBoardLayer>();
+		BaseLayer.Show<NavigationLayer>();
+		BaseLayer.Show<MoneyPanelLayer>();
+		// The layer forgets its user on every show, so it is told again, also on the way back.
+		LeaderBoardLayer.SetCurrentUser(player_id);
+	}
+}
