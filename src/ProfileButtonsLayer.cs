@@ -1,4 +1,3 @@
-using UnityEngine.UI;
 
 /// <summary>
 /// The buttons of the local player's profile, each over its picture: battles, tournament battles,
