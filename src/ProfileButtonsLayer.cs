@@ -1,4 +1,3 @@
-
 /// <summary>
 /// The buttons of the local player's profile, each over its picture: battles, tournament battles,
 /// settings and achievements, in that order in resizedRawImages.
