@@ -8,6 +8,26 @@ using System;
 /// </summary>
 public class ClanCatalog
 {
+	/// <summary>
+	/// Clan leagues in the order of giftLivesCount; the number is what the server sends.
+	/// </summary>
+	public enum ClanLeagueType
+	{
+		gold,
+		silver,
+		bronze,
+		wood
+	}
+
+	/// <summary>
+	/// Whether a clan has a bonus running, won in a clan quest; the number is what the server sends.
+	/// </summary>
+	public enum ClanActiveBonusType
+	{
+		none_bonus,
+		quest_bonus
+	}
+
 	public static int	clanCreationCrystallCost	= 1000;
 	public static int	minimalClanCreationTitle	= 4;
 	public static int	maxAttackBonus				= 0;

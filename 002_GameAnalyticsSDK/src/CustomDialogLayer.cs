@@ -191,7 +191,7 @@ public class CustomDialogLayer : BaseLayer
 			{
 				avatarComponent.gameObject.SetActive(true);
 				avatarComponent.titleId = currentPoint.titleNeeded + 1;
-				avatarComponent.avatarData = new AvatarData(AvatarData.Type.king, avatarComponent.titleId - 2, 0);
+				avatarComponent.avatarData = new AvatarData(AvatarData.Type.Title, avatarComponent.titleId - 2, 0);
 				avatarComponent.isNeedUseMonsterShields = false;
 				avatarComponent.isLeftSide = false;
 			}
@@ -200,7 +200,7 @@ public class CustomDialogLayer : BaseLayer
 			{
 				avatarComponent.gameObject.SetActive(true);
 				avatarComponent.titleId = currentPoint.level;
-				avatarComponent.avatarData = new AvatarData(AvatarData.Type.monster, currentPoint.level, currentPoint.sublevel);
+				avatarComponent.avatarData = new AvatarData(AvatarData.Type.Monster, currentPoint.level, currentPoint.sublevel);
 				avatarComponent.isNeedUseMonsterShields = true;
 				avatarComponent.isLeftSide = false;
 			}
@@ -299,7 +299,7 @@ public class CustomDialogLayer : BaseLayer
 				avatarComponent.gameObject.SetActive(true);
 				avatarComponent.titleId = currentPoint.titleNeeded + 1;
 				avatarComponent.avatarData = currentPoint.avatar.Value;
-				avatarComponent.isNeedUseMonsterShields = currentPoint.avatar.Value.type == AvatarData.Type.monster;
+				avatarComponent.isNeedUseMonsterShields = currentPoint.avatar.Value.type == AvatarData.Type.Monster;
 				avatarComponent.isLeftSide = false;
 				
 				customImage.gameObject.SetActive(false);

@@ -72,7 +72,7 @@ public class FacebookLogic
     {
         // Dictionary.Add throws if "fb" is already present. FacebookLogOut removes the key, which
         // allows the next login.
-        LoginManager.loginedSocialIds.Add("fb", FacebookData.userInfo.socialId);
+        LoginManager.loginedSocialIds.Add("fb", FacebookData.userFacebookBaseInfo.socialId);
         LoginManager.isFacebookLogined = true;
         LoginManager.isLoginInProcess = false;
 

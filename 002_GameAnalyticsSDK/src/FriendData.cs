@@ -874,9 +874,9 @@ public class  FriendData
 
 	public bool IsSame(FriendData compared)
 	{
-		// Two entries match on a shared nonzero server id, or on an equal id on any network both
+		// Two entries match on a shared server id, or on an equal id on any network both
 		// have.
-		var result = serverId != 0 && serverId == compared.serverId;
+		var result = isHaveServerAccount && serverId == compared.serverId;
 		
 		if (isHaveFacebook && compared.isHaveFacebook && (socialIds ["fb"] == compared.socialIds ["fb"])) 
 			result = true;

@@ -294,7 +294,7 @@ public class FriendScrollElement : ScrollElement
 		string stat = string.Empty;
 		string sub_content = string.Empty;
 
-		if(friend.notificationState == FriendData.NotificationStatus.NotSetted)
+		if(friend.notificationState == FriendData.NotificationStatus.NotReceived)
 		{
 			if(!friend.isInviteSendingDelay)
 			{
@@ -327,9 +327,7 @@ public class FriendScrollElement : ScrollElement
 			}
 			else
 			{
-				if(friend.sendedInviteType == FriendData.InviteType.InviteOverServerBusy)
-                    stat = Localizations.GetString(LocalizationEnum.T215);
-				else if(friend.sendedInviteType == FriendData.InviteType.InviteOverServerButBusy)
+				if(friend.sendedInviteType == FriendData.InviteType.InviteOverServerButBusy)
                     stat = Localizations.GetString(LocalizationEnum.T742);
 				else if(friend.sendedInviteType == FriendData.InviteType.InviteOverFacebook)
                     stat = Localizations.GetString(LocalizationEnum.T743);

@@ -671,7 +671,7 @@ public class MapMarker : MonoBehaviour
 
         // The avatar takes titleId - 2 and the hat takes titleId - 1. With titleNeeded 3, titleId
         // is 4, which gives avatar index 2, the shield for 4 and hat_3.
-        string hatSpriteName = new AvatarData(AvatarData.Type.Titles, (int)(titleId - 2), 0).GetAvatarSpriteName();
+        string hatSpriteName = new AvatarData(AvatarData.Type.Title, (int)(titleId - 2), 0).GetAvatarSpriteName();
         SetSeparateMaterial(0, BundleSprite.GetSpriteFromAsset("Titles", hatSpriteName, "newui_titles"), BundleSprite.GetSpriteFromAsset("Titles", hatSpriteName + "_alpha8", "newui_titles"));
 
         hatSpriteName = AvatarComponent.GetShieldSpriteName(titleId, false);
@@ -692,7 +692,7 @@ public class MapMarker : MonoBehaviour
     {
         mainIconObject.name = objName;
 
-        AvatarData monsterAvatar = new AvatarData(AvatarData.Type.Monsters, monsterId, colorId);
+        AvatarData monsterAvatar = new AvatarData(AvatarData.Type.Monster, monsterId, colorId);
         string hatSpriteName = monsterAvatar.GetAvatarSpriteName();
         SetSeparateMaterial(0, BundleSprite.GetSpriteFromAsset("Titles", hatSpriteName, "newui_titles"), BundleSprite.GetSpriteFromAsset("Titles", hatSpriteName + "_alpha8", "newui_titles"));
 

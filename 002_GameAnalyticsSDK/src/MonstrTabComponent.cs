@@ -21,7 +21,7 @@ bool isMonstr;
 /// </summary>
 public void SetMonstr(int _monstrId){
 	isMonstr = true;
-	avatar.avatarData = new AvatarData(AvatarData.Type.MONSTR, _monstrId);
+	avatar.avatarData = new AvatarData(AvatarData.Type.Monster, _monstrId);
 	avatar.titleId = _monstrId;
 	avatar.isNeedUseMonsterShields = true;
 	avatar.UpdateImages ();
@@ -43,7 +43,7 @@ public void SetLord(int _id){
 	isMonstr = false;
 	// Overlord titles are offset by two from the overlord index, e.g. index 0 uses title 2.
 	int titleId = _id + 2;
-	avatar.avatarData = new AvatarData (AvatarData.Type.LORD, _id);
+	avatar.avatarData = new AvatarData (AvatarData.Type.Title, _id);
 	avatar.titleId = titleId;
 	avatar.isNeedUseMonsterShields = false;
 	avatar.UpdateImages ();

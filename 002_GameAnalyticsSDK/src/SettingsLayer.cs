@@ -201,7 +201,7 @@ public class SettingsLayer : BaseLayer {
 			bool logined = OKComponent.IsLoggedIn;
 			
 			text_login_ok.text = logined ? string_logout : string_unlogin;
-			text_ok_name.text = logined ? OKData.userInfo.userName : string.Empty;
+			text_ok_name.text = logined ? OKData.userOKBaseInfo.userName : string.Empty;
 		}
 		
 		if (obj_googleplay != null) {
@@ -262,7 +262,7 @@ public class SettingsLayer : BaseLayer {
 			bool logined = LoginManager.isFacebookLogined;
 			button_facebook.SetColoredType(logined ? WhiteButton.ButtonTypes.Red : WhiteButton.ButtonTypes.Yellow);
 			text_login_facebook.text = logined ? string_logout : string_unlogin;
-			text_facebook_name.text = logined ? FacebookData.userInfo.userName : string.Empty;
+			text_facebook_name.text = logined ? FacebookData.userFacebookBaseInfo.userName : string.Empty;
 			obj_facebook.GetComponent<RectTransform>().anchoredPosition = new Vector2(200, -95 - row_dy);
 		}
 

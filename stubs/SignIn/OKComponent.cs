@@ -1,5 +1,5 @@
 // Stand-in for the Odnoklassniki (OK) plugin: sign-in is not available here. Never logged in;
-// requests and invitations answer Fail at once with no ids.
+// login answers Fail, and requests and invitations answer Fail at once with no ids.
 using System;
 
 public static class OKComponent
@@ -13,6 +13,15 @@ public static class OKComponent
 	public static bool IsLoggedIn
 	{
 		get { return false; }
+	}
+
+	public static void Login(Action<TransactionResult> callback)
+	{
+		callback(TransactionResult.Fail);
+	}
+
+	public static void Logout()
+	{
 	}
 
 	public static void SendRequestToFriend(string message, string friendId, Action<TransactionResult, string[]> callback)

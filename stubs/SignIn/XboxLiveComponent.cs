@@ -1,5 +1,6 @@
 // Stand-in for the Xbox Live plugin: sign-in is not available here. The plugin has no instance
-// (not initialised), it is never connected, and profile and invite requests answer false at once.
+// (not initialised), it is never connected, and login, account switch, profile and invite requests
+// answer false at once.
 using System;
 
 public class XboxLiveComponent
@@ -11,6 +12,16 @@ public class XboxLiveComponent
 	public static bool isXboxConnected()
 	{
 		return false;
+	}
+
+	public static void Login(Action<bool> callback)
+	{
+		callback(false);
+	}
+
+	public static void SwitchAccount(Action<bool> callback)
+	{
+		callback(false);
 	}
 
 	public static void ShowXboxProfile(string userId, Action<bool> callback)

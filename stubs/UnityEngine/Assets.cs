@@ -458,6 +458,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The downloaded image as a texture; nothing is drawn, so its pixels are not read.</summary>
+        public Texture2D texture
+        {
+            get { return new Texture2D(); }
+        }
+
         public AssetBundle assetBundle
         {
             get { return AssetBundle.FromBytes(bytes, Resources.LastPart(LocalPath(address) ?? string.Empty)); }
