@@ -130,7 +130,7 @@ public class BattlePlayer
 
 	public bool IsMonster()
 	{
-		return avatarData.type == AvatarData.Type.monster || avatarData.type == AvatarData.Type.MONSTR;
+		return avatarData.type == AvatarData.Type.Monster;
 	}
 
 	/// <summary>
