@@ -58,7 +58,8 @@ public class AdvancedBattle : Battle
 	public bool needShowTrainingGuide;
 
 	/// <summary>
-	/// Turns set in advance for each side, when a battle follows a script.
+	/// Scripted turns of each side, for a battle that follows a script; none by default, and
+	/// BattleManager clears them for every new battle.
 	/// </summary>
 	public turn_param[] playerScenario;
 	public turn_param[] enemyScenario;

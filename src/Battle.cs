@@ -155,7 +155,6 @@ public class Battle
 	/// </summary>
 	public virtual void MadeTurn()
 	{
-		turnDictionary["round"] = roundCount.ToString();
 		turnDictionary["attack_zones"] = AdvancedBattle.ArrayToJson(player.attackZones.ToArray());
 		turnDictionary["defend_zones"] = AdvancedBattle.ArrayToJson(player.defendZones.ToArray());
 

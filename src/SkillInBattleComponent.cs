@@ -50,7 +50,10 @@ public class SkillInBattleComponent : MonoBehaviour
 		{
 			button.interactable = isAccessible;
 		}
-		skillPicture.skillImage.SetImageColor(isAccessible ? Color.white : lockedColor);
+		if (skillPicture.skillImage != null)
+		{
+			skillPicture.skillImage.SetImageColor(isAccessible ? Color.white : lockedColor);
+		}
 	}
 
 	/// <summary>
