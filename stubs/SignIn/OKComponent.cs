@@ -1,9 +1,5 @@
 // Stand-in for the Odnoklassniki (OK) plugin: sign-in is not available here. Never logged in;
-<<<<<<< HEAD
-// requests, invitations and posts answer Fail at once with no ids.
-=======
-// login answers Fail, and requests and invitations answer Fail at once with no ids.
->>>>>>> social
+// login, requests, invitations and posts answer Fail at once with no ids.
 using System;
 
 public static class OKComponent
