@@ -235,6 +235,9 @@ namespace UnityEngine
         }
 
         internal static string PropertyName(int id) { return propertyNames[id]; }
+
+        /// <summary>Nothing is drawn, so there is nothing to warm up.</summary>
+        public static void WarmupAllShaders() { }
     }
 
     /// <summary>Keeps the property values set on it; nothing is drawn.</summary>
@@ -456,6 +459,12 @@ namespace UnityEngine
                 Read();
                 return data ?? new byte[0];
             }
+        }
+
+        /// <summary>The downloaded image as a texture; nothing is drawn, so its pixels are not read.</summary>
+        public Texture2D texture
+        {
+            get { return new Texture2D(); }
         }
 
         public AssetBundle assetBundle
