@@ -184,19 +184,20 @@ public class ConnectionManager
 		}
 		else
 		{
-			// Invitations, game starts and turns go on as the JSON text their listeners read.
+			// Invitations (with the inviting player's opponent_id), game starts and turns go on as
+			// the JSON text their listeners read; the game sets only the invitation listener.
 			ServerResponseDelegate listener = null;
-			switch (message["message_type"] as string)
+			if (message.Contains("opponent_id"))
 			{
-			case "invitation":
 				listener = ServerOperations.invitationListener;
-				break;
-			case "game_start":
+			}
+			else if ((message["message_type"] as string) == "game_start")
+			{
 				listener = ServerOperations.gameStartListener;
-				break;
-			case "turn":
+			}
+			else if ((message["message_type"] as string) == "turn")
+			{
 				listener = ServerOperations.turnListener;
-				break;
 			}
 			if (listener != null)
 			{
