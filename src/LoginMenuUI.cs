@@ -6,6 +6,7 @@ public class LoginMenuUI : BaseMenu
 	protected override void OnShow()
 	{
 		BaseLayer.Show<LoginLayer>();
-		LoginManager.StartAutoLogin();
+		// Run once the menu is open: a failed sign-in opens the login screen again.
+		Timer.Add(0f, LoginManager.StartAutoLogin);
 	}
 }
