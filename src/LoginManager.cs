@@ -187,28 +187,27 @@ public class LoginManager
 		}, socialData);
 	}
 
+	/// <summary>
+	/// The social accounts linked to this account on the server: "fbId", "gpsId", "gcId", "vkId",
+	/// "okId", "msId" in the player info's social data.
+	/// </summary>
 	private static void SetLinkedSocialIds(IDictionary socialData)
 	{
+		string[] dataKeys = new string[] { "fbId", "gpsId", "gcId", "vkId", "okId", "msId" };
+		string[] socialKeys = new string[] { "fb", "gp", "gc", "vk", "ok", "ms" };
 		linkedSocialIds.Clear();
-		if (socialData.Contains("fbId"))
+		for (int i = 0; i < dataKeys.Length; i++)
 		{
-			linkedSocialIds["fb"] = (string)socialData["fbId"];
-		}
-		if (socialData.Contains("gpsId"))
-		{
-			linkedSocialIds["gp"] = (string)socialData["gpsId"];
-		}
-		if (socialData.Contains("gcId"))
-		{
-			linkedSocialIds["gc"] = (string)socialData["gcId"];
+			if (socialData.Contains(dataKeys[i]))
+			{
+				linkedSocialIds[socialKeys[i]] = (string)socialData[dataKeys[i]];
+			}
 		}
 	}
 
 	private static void OnLoginCompleted()
 	{
 		isLoginInProcess = false;
-		GamePreferences.UpdateAvailableContent();
-		GamePreferences.SavePreferences();
 		MainInterface.TrySendDeviceInfo();
 		SendToServerInviteStatus();
 		// Purchases paid for while the credit could not reach the server are credited now.
@@ -373,7 +372,7 @@ public class LoginManager
 		case ConnectionManager.LoginType.ByOK:
 			return "ok";
 		case ConnectionManager.LoginType.ByXboxLive:
-			return "xbox";
+			return "ms";
 		}
 		return loginType.ToString();
 	}
