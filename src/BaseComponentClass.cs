@@ -7,6 +7,11 @@ public class BaseComponentClass : MonoBehaviour
 {
 	private static BaseComponentClass instance;
 
+	public static bool isWeb
+	{
+		get { return MainInterface.isWeb; }
+	}
+
 	public static BaseComponentClass instanceForCoroutine
 	{
 		get

@@ -12,14 +12,15 @@ public class BundleSprite
 	public static Dictionary<string, Dictionary<string, int>> spriteNamesInAtlases = new Dictionary<string, Dictionary<string, int>>();
 	public static List<string> atlasLoadedToFull = new List<string>();
 
-	public string bundleName;
-	public string spriteName;
+	public string bundle_name;
+	public string asset_name;
+	public string texture_name;
 
 	public static BundleSprite Create(string bundleName, string spriteName)
 	{
 		BundleSprite bundleSprite = new BundleSprite();
-		bundleSprite.bundleName = bundleName;
-		bundleSprite.spriteName = spriteName;
+		bundleSprite.bundle_name = bundleName;
+		bundleSprite.texture_name = spriteName;
 		return bundleSprite;
 	}
 

@@ -65,8 +65,9 @@ public class ImageLoader : MonoBehaviour
 
 	public void ShowFromBSprite(BundleSprite bundleSprite)
 	{
-		bundleName = bundleSprite.bundleName;
-		imageName = bundleSprite.spriteName;
+		bundleName = bundleSprite.bundle_name;
+		assetName = bundleSprite.asset_name;
+		imageName = bundleSprite.texture_name;
 		ShowImage();
 	}
 

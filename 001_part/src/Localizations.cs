@@ -88,6 +88,11 @@ public class Localizations
         }
     }
 
+    /// <summary>
+    /// The key of the text put where no other text applies (e.g. the message of a social request).
+    /// </summary>
+    public const string notApplicableTag = "NotApplicable";
+
     public static string currentLangCode
     {
         get

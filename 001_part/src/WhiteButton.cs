@@ -12,7 +12,14 @@ public class WhiteButton : Button
 	{
 		Eligible,
 		Ineligible,
-		OldStyle
+		OldStyle,
+		NewType,
+		Default,
+		Blue,
+		Green,
+		BrownType,
+		Red,
+		Yellow
 	}
 
 	public Image backgroundImage;

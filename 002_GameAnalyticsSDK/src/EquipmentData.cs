@@ -10,6 +10,15 @@ using System.Xml.Serialization;
 public class EquipmentData
 {
     /// <summary>
+    /// The values of costType.
+    /// </summary>
+    public static class CostType
+    {
+        public const int Gold = 0;
+        public const int Crystals = 1;
+    }
+
+    /// <summary>
     /// Делегат функции обратного вызова
     /// </summary>
     public delegate void OnFinishLoadMaterial(Material loadedMaterial);

@@ -63,11 +63,11 @@ public class FastSkillsPanel : MonoBehaviour
 		EquipmentData skillInfo = EquipmentData.DataForSkill(skillPictureComponents[skillIndex].skillId);
 		// The currency checks come first and open the not-enough dialog; a purchase happens only
 		// below the maximum.
-		if (skillInfo.costType == EquipmentData.COST_TYPES.BLUE_CRYSTALS && PlayerData.preferences.crystallsCount < skillInfo.currentCost)
+		if (skillInfo.costType == EquipmentData.CostType.Crystals && PlayerData.preferences.crystallsCount < skillInfo.currentCost)
 		{
 			TradeOperation.ShowDialog_NotEnoughCrystals(skillInfo);
 		}
-		else if (skillInfo.costType == EquipmentData.COST_TYPES.GOLD && PlayerData.preferences.goldCount < skillInfo.currentCost)
+		else if (skillInfo.costType == EquipmentData.CostType.Gold && PlayerData.preferences.goldCount < skillInfo.currentCost)
 		{
 			TradeOperation.ShowDialog_NotEnoughGold(skillInfo);
 		}

@@ -12,6 +12,14 @@ using UnityEngine;
 public class GamePreferences
 {
 	private const string PREFS_FILE = "some.xml";
+
+	/// <summary>
+	/// The values of a guide state field such as friendMenuGuideState.
+	/// </summary>
+	public static class GuideState
+	{
+		public const int NotShowed = 0;
+	}
 	public static GamePreferences gamePreferences;
 
 	[XmlElementAttribute("q")] public bool  isMusicEnable;

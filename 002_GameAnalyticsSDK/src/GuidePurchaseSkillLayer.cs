@@ -585,7 +585,7 @@ public class GuidePurchaseSkillLayer : BaseLayer, IPointerDownHandler, IPointerU
         {
             RectTransform itemRect = detailButton.transform as RectTransform;
             Canvas c = MetaMenu.canvasRect.GetComponent<Canvas>();
-            Vector2 coordinates = c.worldCamera.WorldToScreenPoint(itemRect.position) * SkillsSlotsLayer.shk + new Vector2(-itemRect.rect.width * 0.5f + 133, -itemRect.rect.height * 0.5f);
+            Vector2 coordinates = (Vector2)c.worldCamera.WorldToScreenPoint(itemRect.position) * SkillsSlotsLayer.shk + new Vector2(-itemRect.rect.width * 0.5f + 133, -itemRect.rect.height * 0.5f);
 
             // Only the slot matching targetSkillIndex accepts the drop, so skill i always lands in
             // slot i.

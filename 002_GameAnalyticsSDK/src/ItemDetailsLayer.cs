@@ -248,13 +248,13 @@ public class ItemDetailsLayer : BaseLayer {
 
 			instance.description_scroll.movementType = dlineHeight < scrollviewHeight ? ScrollRect.MovementType.Clamped : ScrollRect.MovementType.Elastic;
 			instance.unavailableAlignScript.gameObject.SetActive(false);
-			SetCost(details_data.currentCost,details_data.costType == CardsCatalog.CostType.Gold);
+			SetCost(details_data.currentCost,details_data.costType == EquipmentData.CostType.Gold);
 
 			instance.img_border.gameObject.SetActive (false);
 
 			if (details_data.modelPart == ModelPart.Weapon) {
 				instance.upgradeValueLabel.text = Localizations.GetString((LocalizationEnum)1464,0);
-			} else if (details_data.modelPart == ModelPart.Equipment) {
+			} else if (details_data.modelPart == ModelPart.Armor) {
 				instance.upgradeValueLabel.text = Localizations.GetString((LocalizationEnum)1466,0);
 			} else {
 				// Integer division: a healthPerShieldLevel of 10 gives 2.

@@ -22,7 +22,9 @@ public class MapCatalog
 		GuideBattle,
 		GuardianBattle,
 		RandomBattle,
-		KnightTournament
+		KnightTournament,
+		Battle,
+		Default
 	}
 
 	public class MapPoint

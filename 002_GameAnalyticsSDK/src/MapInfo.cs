@@ -544,7 +544,7 @@ public class MapInfo
         MapController.GetMarkerObject(pointId).GetComponent<MapMarker>().MakeFirework(deltaGold);
         if (ParsePushNotifications.IsCanSendPushes())
         {
-            ParsePushNotifications.SendLocalPush(Localizations.GetString(LocalizationEnum.RES_RESOURCES_PRODUCED, priority: 0),
+            ParsePushNotifications.SendLocalPush(Localizations.GetString(LocalizationEnum.RES_RESOURCES_PRODUCED, 0),
                 NotificationsId.GoldFromMapAward, (int)(MapCatalog.GetPoint(pointId).delay));
         }
     }
@@ -558,7 +558,7 @@ public class MapInfo
         MapController.GetMarkerObject(pointId).GetComponent<MapMarker>().MakeFirework(deltaCrystal);
         if (ParsePushNotifications.IsCanSendPushes())
         {
-            ParsePushNotifications.SendLocalPush(Localizations.GetString(LocalizationEnum.RES_RESOURCES_RESIVED, priority: 0),
+            ParsePushNotifications.SendLocalPush(Localizations.GetString(LocalizationEnum.RES_RESOURCES_RESIVED, 0),
                 NotificationsId.CrystalFromMapAward, (int)(MapCatalog.GetPoint(pointId).delay));
         }
     }

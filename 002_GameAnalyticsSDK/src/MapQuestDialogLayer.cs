@@ -313,7 +313,7 @@ public class MapQuestDialogLayer : BaseLayer
         {
             NotEnoughBattlesDialogLayer.ShowDialog(null);
             ServerOperations.SendStatisticsEvent(ServerOperations.ServerStatEvents.ShowNoLives,
-                (int)ServerOperations.ServerStatEvents.ShowNoLivesSource.map);
+                (int)ServerOperations.ShowNoLivesSource.map);
         }
     }
 

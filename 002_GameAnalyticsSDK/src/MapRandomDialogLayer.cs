@@ -174,7 +174,7 @@ public class MapRandomDialogLayer : BaseLayer
         {
             NotEnoughBattlesDialogLayer.ShowDialog(null);
             ServerOperations.SendStatisticsEvent(ServerOperations.ServerStatEvents.ShowNoLives,
-                (int)ServerOperations.ServerStatEvents.ShowNoLivesSource.map);
+                (int)ServerOperations.ShowNoLivesSource.map);
         }
     }
 

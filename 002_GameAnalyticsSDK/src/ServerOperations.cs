@@ -271,6 +271,25 @@ public class ServerOperations
 
 	}
 
+	/// <summary>
+	/// Where the no-lives notice was shown, sent as the parameter of the ShowNoLives and
+	/// CancelNoLives events.
+	/// </summary>
+	public enum ServerTutorialEvents
+	{
+		NoLivesLord,
+		NoLivesKnight,
+		NoLivesMonster,
+		NoLivesTournament,
+		NoLivesChest,
+		CancelNoLivesMapPoint
+	}
+
+	public enum ShowNoLivesSource
+	{
+		map
+	}
+
     public static void ShowSmile(int smileIndex)
     {
         CallUniversallCommand(SHOW_SMILE, new []{"smile_index"}, new []{smileIndex.ToString()}, message => { });
