@@ -15,8 +15,9 @@ public class SkillTabComponent : MonoBehaviour
 	{
 		int skillId = MainCatalog.openSkillOrder[index];
 		BundleSprite icon = EquipmentData.DataForSkill(skillId).BSpriteForIcon();
-		skillImage.bundleName = icon.bundleName;
-		skillImage.imageName = icon.spriteName;
+		skillImage.bundleName = icon.bundle_name;
+		skillImage.assetName = icon.asset_name;
+		skillImage.imageName = icon.texture_name;
 		skillImage.SetImageColor(Color.black);
 		skillImage.ShowImage(null);
 
