@@ -355,7 +355,7 @@ public class InventoryHelper
 		                                delegate(string result, bool success) {
 			if(success) {
 				Debug.Log("Inventory Updates: " + result);
-				IDictionary data = (IDictionary)MiniJSON_maxnick.jsonDecode(result);
+				IDictionary data = (IDictionary)MiniJSON_dortador.jsonDecode(result);
 				ParseItemsAndSkillsData(data);
 				PlayerData.preferences.ParseGoldAndCrystals(data);
 				if (action != null)
@@ -372,7 +372,7 @@ public class InventoryHelper
 		                                new string[] { itemType.ToString(), itemId.ToString(), itemIndex.ToString() }, 
 		                                delegate(string result, bool success) {
 			if(success) {
-				IDictionary data = (IDictionary)MiniJSON_maxnick.jsonDecode(result);
+				IDictionary data = (IDictionary)MiniJSON_dortador.jsonDecode(result);
 				ParseItemsAndSkillsData(data);
 				PlayerData.preferences.ParseGoldAndCrystals(data);				
 				
@@ -400,7 +400,7 @@ public class InventoryHelper
 		                                new string[] { skillId.ToString() }, 
 		                                delegate(string result, bool success) {
 			if(success) {
-				IDictionary data = (IDictionary)MiniJSON_maxnick.jsonDecode(result);
+				IDictionary data = (IDictionary)MiniJSON_dortador.jsonDecode(result);
 				PlayerData.preferences.ParseGoldAndCrystals(data);
 				ParseItemsAndSkillsData(data);
 				
@@ -450,7 +450,7 @@ public class InventoryHelper
 		                                new string[] { skinId.ToString() }, 
 		                                delegate(string result, bool success) {
 			if(success) {
-				IDictionary data = (IDictionary)MiniJSON_maxnick.jsonDecode(result);
+				IDictionary data = (IDictionary)MiniJSON_dortador.jsonDecode(result);
 				ParseItemsAndSkillsData(data);
 				PlayerData.preferences.ParseGoldAndCrystals(data);
 			}
@@ -467,7 +467,7 @@ public class InventoryHelper
 		                                new string[] { itemType.ToString(), itemId.ToString() }, 
 		                                delegate(string result, bool success) {
 			if(success) {
-				IDictionary data = (IDictionary)MiniJSON_maxnick.jsonDecode(result);
+				IDictionary data = (IDictionary)MiniJSON_dortador.jsonDecode(result);
 				ParseItemsAndSkillsData(data);
 				PlayerData.preferences.ParseGoldAndCrystals(data);
 			}
@@ -484,7 +484,7 @@ public class InventoryHelper
 		                                new string[] { skillId.ToString() }, 
 		                                delegate(string result, bool success) {
 			if(success) {
-				IDictionary data = (IDictionary)MiniJSON_maxnick.jsonDecode(result);
+				IDictionary data = (IDictionary)MiniJSON_dortador.jsonDecode(result);
 				ParseItemsAndSkillsData(data);
 				PlayerData.preferences.ParseGoldAndCrystals(data);
 			}
@@ -501,7 +501,7 @@ public class InventoryHelper
 		                                new string[] { skinId.ToString() }, 
 		                                delegate(string result, bool success) {
 			if(success) {
-				IDictionary data = (IDictionary)MiniJSON_maxnick.jsonDecode(result);
+				IDictionary data = (IDictionary)MiniJSON_dortador.jsonDecode(result);
 				ParseItemsAndSkillsData(data);
 				PlayerData.preferences.ParseGoldAndCrystals(data);
 			}
