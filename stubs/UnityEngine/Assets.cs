@@ -425,12 +425,17 @@ namespace UnityEngine
     /// <summary>
     /// Reads the URL from the folder that stands for the web: http(s)://host/path is
     /// &lt;web root&gt;/host/path (see ENGINE_WEB_ROOT in Application), file:// a local file. It
-    /// completes on the next frame; a missing file gives error "404 Not Found" and no bytes.
+    /// completes after DownloadTime of game time, its progress growing evenly; a missing file gives
+    /// error "404 Not Found" and no bytes.
     /// </summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
+        /// <summary>Seconds of game time that a download takes.</summary>
+        private const float DownloadTime = 1f;
+
         private readonly string address;
         private readonly int doneFrame = Time.frameCount + 1;
+        private readonly float startTime = Time.time;
         private byte[] data;
         private string failure;
         private bool read;
@@ -439,8 +444,8 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-        public bool isDone { get { return Time.frameCount >= doneFrame; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
+        public bool isDone { get { return Time.frameCount >= doneFrame && Time.time - startTime >= DownloadTime; } }
+        public float progress { get { return isDone ? 1f : Mathf.Clamp01((Time.time - startTime) / DownloadTime); } }
         public override bool keepWaiting { get { return !isDone; } }
 
         public string error
