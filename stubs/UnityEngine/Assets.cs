@@ -431,7 +431,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         /// <summary>Seconds of game time that a download takes.</summary>
-        private const float DownloadTime = 1f;
+        private const float DownloadTime = 0.5f;
 
         private readonly string address;
         private readonly int doneFrame = Time.frameCount + 1;

@@ -15,6 +15,8 @@ namespace UnityEngine
         [NonSerialized] internal bool isAsset;
         [NonSerialized] internal bool placeholder;
         [NonSerialized] internal int placeholderDepth;
+        /// <summary>A blank that fills a slot of a placeholder's array (see EngineDriver).</summary>
+        [NonSerialized] internal bool arraySlot;
         [NonSerialized] internal string tagName = "Untagged";
 
         public int layer;
