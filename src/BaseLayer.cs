@@ -100,6 +100,7 @@ public class BaseLayer : MonoBehaviour
 		transform.SetSiblingIndex(index);
 		BaseMenu.OnLayerShown(this);
 		OnShow();
+		NotifyBackHandlers();
 	}
 
 	public void Hide()
@@ -110,11 +111,16 @@ public class BaseLayer : MonoBehaviour
 		}
 		is_displayed = false;
 		gameObject.SetActive(false);
-		if (back_handlers.Remove(this) && back_handlers_changing_delegate != null)
+		NotifyBackHandlers();
+		OnFinishHiding();
+	}
+
+	private void NotifyBackHandlers()
+	{
+		if (back_handlers.Contains(this) && back_handlers_changing_delegate != null)
 		{
 			back_handlers_changing_delegate();
 		}
-		OnFinishHiding();
 	}
 
 	public static bool IsDisplayed<T>() where T : BaseLayer
@@ -128,16 +134,14 @@ public class BaseLayer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Makes this layer take the back action while it is shown; the last one to ask takes it first.
+	/// Makes this layer take the back action whenever it is shown; the last one to ask takes it
+	/// first.
 	/// </summary>
 	public void HandleBackAction()
 	{
 		back_handlers.Remove(this);
 		back_handlers.Add(this);
-		if (back_handlers_changing_delegate != null)
-		{
-			back_handlers_changing_delegate();
-		}
+		NotifyBackHandlers();
 	}
 
 	/// <summary>

@@ -6,6 +6,7 @@ public class ProgressBarTests
 	[Fact]
 	public void AnimatedValueRunsThroughTheFramesAndShowsOnTheScreen()
 	{
+		if (FreshGame.Run(this)) return;
 		EngineDriver.Reset();
 		GameObject barObject = EngineDriver.CreatePlaceholder("DownloadBar", true);
 		ProgressBar bar = barObject.AddComponent<ProgressBar>();

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game as the player does, on a fresh device (a new storage folder) with the main
+/// scene; run it in a fresh copy of the game (FreshGame). The game server's replies can be changed
+/// for one session.
+/// </summary>
+public static class GameSession
+{
+	private static readonly string repliesSource = Path.Combine(FindRoot(), "stubs", "GameServer", "replies");
+
+	public static string Replies;
+
+	public static void Start(string language = "English")
+	{
+		Environment.SetEnvironmentVariable("ENGINE_SYSTEM_LANGUAGE", language);
+		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		EngineDriver.Reset(Path.Combine(folder, "device"));
+		Replies = Path.Combine(folder, "replies");
+		Directory.CreateDirectory(Replies);
+		foreach (string file in Directory.GetFiles(repliesSource))
+		{
+			File.Copy(file, Path.Combine(Replies, Path.GetFileName(file)));
+		}
+		GameServer.repliesFolder = Replies;
+		MainScene.Build();
+	}
+
+	/// <summary>
+	/// From the start to the login screen, then the device login to the main menu.
+	/// </summary>
+	public static void LogIn()
+	{
+		RunUntil(() => BaseLayer.IsDisplayed<LoginLayer>(), 60f);
+		EngineDriver.TapHandler("LoginLayer", "OnButtonLogin");
+		RunUntil(() => BaseMenu.current_menu is BattleMapMenu && BaseLayer.IsDisplayed<MoneyPanelLayer>(), 10f);
+		EngineDriver.RunFor(1f);
+	}
+
+	public static void SetReply(string command, string json)
+	{
+		File.WriteAllText(Path.Combine(Replies, command + ".json"), json);
+	}
+
+	public static void RemoveReply(string command)
+	{
+		File.Delete(Path.Combine(Replies, command + ".json"));
+	}
+
+	public static void RunUntil(Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; t < seconds && !condition(); t += EngineDriver.FrameTime)
+		{
+			EngineDriver.Frame();
+		}
+		if (!condition())
+		{
+			throw new TimeoutException("not reached in " + seconds + " s; the screen:\n" + EngineDriver.Screen());
+		}
+	}
+
+	private static string FindRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+		{
+			dir = Path.GetDirectoryName(dir);
+		}
+		return dir;
+	}
+}
