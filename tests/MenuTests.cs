@@ -1,0 +1,98 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Menus and layers: opening, stacking, going back.
+/// </summary>
+public class MenuTests
+{
+	[Fact]
+	public void MenuOverMenuThenBackShowsTheFirstMenuAgain()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+
+		EngineDriver.TapHandler("NavigationLayer", "OnButtonShop");
+		EngineDriver.RunFor(0.5f);
+		BaseLayer entry = BaseLayer.registered_layers[typeof(ShopEntryLayer)];
+		Assert.True(BaseMenu.current_menu is EquipMenu);
+		Assert.False(BaseLayer.IsDisplayed<BattleMapLayer>());
+
+		Assert.True(EngineDriver.Tap("ShopEntryLayer/buttonSwords"));
+		EngineDriver.RunFor(0.5f);
+		Assert.True(BaseMenu.current_menu is ShopSectionSwordsMenu);
+		Assert.True(BaseLayer.IsDisplayed<ShopSectionSwordsLayer>());
+		Assert.False(BaseLayer.IsDisplayed<ShopEntryLayer>());
+		Assert.Contains("button_Back [button]", EngineDriver.Screen());
+
+		EngineDriver.TapHandler("NavigationLayer", "OnButtonBack");
+		EngineDriver.RunFor(0.5f);
+
+		Assert.True(BaseMenu.current_menu is EquipMenu);
+		Assert.True(BaseLayer.IsDisplayed<ShopEntryLayer>());
+		Assert.False(BaseLayer.IsDisplayed<ShopSectionSwordsLayer>());
+		Assert.Same(entry, BaseLayer.registered_layers[typeof(ShopEntryLayer)]);
+		Assert.Contains("buttonSwords [button]", EngineDriver.Screen());
+		Assert.DoesNotContain("button_Back [button]", EngineDriver.Screen());
+	}
+
+	[Fact]
+	public void BackKeyHidesTheDialogAndTheMenuStays()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+
+		EngineDriver.TapHandler("NavigationLayer", "OnButtonSettings");
+		EngineDriver.RunFor(1f);
+		Assert.True(BaseLayer.IsDisplayed<SettingsLayer>());
+
+		EngineDriver.PressKey(KeyCode.Escape);
+		EngineDriver.RunFor(2f);
+
+		Assert.False(BaseLayer.IsDisplayed<SettingsLayer>());
+		Assert.True(BaseMenu.current_menu is BattleMapMenu);
+		Assert.True(BaseLayer.IsDisplayed<BattleMapLayer>());
+		Assert.True(BaseLayer.IsDisplayed<NavigationLayer>());
+	}
+
+	[Fact]
+	public void GroundMenuLeavesNothingToGoBackTo()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		Assert.False(BaseMenu.IsBackactionAvailable());
+
+		// Back with nothing to go back to changes nothing.
+		BaseMenu.BackActionApply();
+		Assert.True(BaseMenu.current_menu is BattleMapMenu);
+		Assert.True(BaseLayer.IsDisplayed<BattleMapLayer>());
+
+		BaseMenu.Show<ShopSectionMoneyMenu>();
+		Assert.True(BaseMenu.IsBackactionAvailable());
+		BaseMenu.ShowGround<EquipMenu>();
+		Assert.False(BaseMenu.IsBackactionAvailable());
+		Assert.False(BaseLayer.IsDisplayed<ShopSectionMoneyLayer>());
+	}
+
+	[Fact]
+	public void LayerThatDeclinesTheBackActionPassesItToTheMenu()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		EngineDriver.TapHandler("NavigationLayer", "OnButtonShop");
+		EngineDriver.RunFor(0.5f);
+		EngineDriver.Tap("ShopEntryLayer/buttonSkills");
+		EngineDriver.RunFor(0.5f);
+		Assert.Same(BaseLayer.registered_layers[typeof(ShopSectionSkillsLayer)], BaseLayer.BackHandleLayer());
+
+		EngineDriver.PressKey(KeyCode.Escape);
+		EngineDriver.RunFor(0.5f);
+
+		Assert.True(BaseMenu.current_menu is EquipMenu);
+		Assert.False(BaseLayer.IsDisplayed<ShopSectionSkillsLayer>());
+	}
+}
