@@ -2,12 +2,17 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Tells the player he lacks crystals and offers the crystal packs of the shop, as
-/// NotEnoughBattlesDialogLayer offers the battle packs.
+/// Tells the player he lacks crystals (or gold: NotEnoughGoldDialogLayer) and offers those packs of
+/// the shop, as NotEnoughBattlesDialogLayer offers the battle packs.
 /// </summary>
 public class NotEnoughCrystalsDialogLayer : BaseLayer
 {
 	public static NotEnoughCrystalsDialogLayer instance;
+
+	/// <summary>
+	/// The money lacked: 0 gold, 1 crystals.
+	/// </summary>
+	protected int moneyType = 1;
 
 	public DialogComponent contentScript;
 	public GameObject mainPanelObject;
@@ -33,7 +38,8 @@ public class NotEnoughCrystalsDialogLayer : BaseLayer
 	protected override void OnShow()
 	{
 		HandleBackAction();
-		captionLabel.text = Localizations.GetString(LocalizationEnum.NotEnoughtCrystalsToPurchase);
+		captionLabel.text = Localizations.GetString(moneyType == 0 ? LocalizationEnum.NotEnoughtGoldToPurchase : LocalizationEnum.NotEnoughtCrystalsToPurchase);
+		PurchaseHelper.GamePurchases[] packs = moneyType == 0 ? CurrencyCatalog.order_gold : CurrencyCatalog.order_crystals;
 		processPurchaseLabel.gameObject.SetActive(false);
 		processPurchaseBar.gameObject.SetActive(false);
 		// A purchase slides the panel down; it starts in place.
@@ -42,11 +48,11 @@ public class NotEnoughCrystalsDialogLayer : BaseLayer
 		// One pack per element, in the shop's order; elements without a pack are hidden.
 		for (int i = 0; i < purchaseElements.Length; i++)
 		{
-			bool hasPack = i < CurrencyCatalog.order_crystals.Length;
+			bool hasPack = i < packs.Length;
 			purchaseElements[i].gameObject.SetActive(hasPack);
 			if (hasPack)
 			{
-				purchaseElements[i].SetProductNRow(CurrencyCatalog.order_crystals[i], 0);
+				purchaseElements[i].SetProductNRow(packs[i], 0);
 			}
 			// Nothing can be bought before the show animation ends.
 			purchaseElements[i].GetComponent<Button>().enabled = false;
@@ -61,8 +67,8 @@ public class NotEnoughCrystalsDialogLayer : BaseLayer
 
 		BannerOnNotEnoughMoneyLayer banner = Show<BannerOnNotEnoughMoneyLayer>();
 		banner.transform.SetAsLastSibling();
-		BannerOnNotEnoughMoneyLayer.UpdateContent(1);
-		ServerOperations.SendStatisticsEvent(ServerOperations.ServerStatEvents.ShowNoCrystals);
+		BannerOnNotEnoughMoneyLayer.UpdateContent(moneyType);
+		ServerOperations.SendStatisticsEvent(moneyType == 0 ? ServerOperations.ServerStatEvents.ShowNoGold : ServerOperations.ServerStatEvents.ShowNoCrystals);
 		OnResize();
 	}
 
@@ -77,7 +83,7 @@ public class NotEnoughCrystalsDialogLayer : BaseLayer
 
 	public override bool OnBackActionApply()
 	{
-		ServerOperations.SendStatisticsEvent(ServerOperations.ServerStatEvents.CancelNoCrystals);
+		ServerOperations.SendStatisticsEvent(moneyType == 0 ? ServerOperations.ServerStatEvents.CancelNoGold : ServerOperations.ServerStatEvents.CancelNoCrystals);
 		CloseDialog();
 		return true;
 	}
@@ -95,7 +101,7 @@ public class NotEnoughCrystalsDialogLayer : BaseLayer
 			processPurchaseLabel.gameObject.SetActive(true);
 			processPurchaseBar.gameObject.SetActive(true);
 			processPurchaseBar.StartAnimation();
-			ServerOperations.SendStatisticsEvent(ServerOperations.ServerStatEvents.ApplyNoCrystals);
+			ServerOperations.SendStatisticsEvent(moneyType == 0 ? ServerOperations.ServerStatEvents.ApplyNoGold : ServerOperations.ServerStatEvents.ApplyNoCrystals);
 			ShopSectionMoneyLayer.OnSelectStartTrade(purchaseElements[purchaseIndex]);
 		});
 	}
