@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine: assets and their loading (Resources, AssetBundle, WWW and the
 // async requests; TextAsset, Sprite, Texture, Texture2D, Font, Material, Shader). No art exists:
 // a load gives a blank placeholder of the asked type named after the path's last part, a prefab
-// placeholder being an asset GameObject outside the scene until instantiated. Text data comes from
-// src/Resources/<path>.<ext>; the web is the folder stubs/web/<host>/<path>; nothing goes over a
-// network. An asset bundle file there is text listing its asset names, one per line.
+// placeholder being an asset GameObject outside the scene until instantiated (an untyped load gives
+// a font or a material where a blank src/Resources/<path>.ttf or .mat stands for one). Text data
+// comes from src/Resources/<path>.<ext>; the web is the folder stubs/web/<host>/<path>; nothing
+// goes over a network. An asset bundle file there is text listing its asset names, one per line.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,8 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly string[] textExtensions = { ".txt", ".xml", ".json", ".bytes" };
+        /// <summary>Blank files in src/Resources that stand for art an untyped load must tell apart.</summary>
+        private static readonly Dictionary<string, Type> artExtensions = new Dictionary<string, Type> { { ".ttf", typeof(Font) }, { ".mat", typeof(Material) } };
         private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -39,6 +42,10 @@ namespace UnityEngine
                 if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = assetName };
                 if (type == typeof(TextAsset)) return null;
                 type = typeof(GameObject);
+                foreach (KeyValuePair<string, Type> art in artExtensions)
+                {
+                    if (File.Exists(Path.Combine(Application.RepositoryRoot, "src", "Resources", path + art.Key))) type = art.Value;
+                }
             }
             return BlankAsset(type, assetName, true);
         }
