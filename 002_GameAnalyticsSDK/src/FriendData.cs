@@ -71,7 +71,8 @@ public class  FriendData
 		InviteOverVk,
 		InviteOverGP,
 		InviteOverXbox,
-		InviteOverGameCenter
+		InviteOverGameCenter,
+		InviteOverServerBusy
 	}
 	
 	public enum NotificationStatus

@@ -327,7 +327,9 @@ public class FriendScrollElement : ScrollElement
 			}
 			else
 			{
-				if(friend.sendedInviteType == FriendData.InviteType.InviteOverServerButBusy)
+				if(friend.sendedInviteType == FriendData.InviteType.InviteOverServerBusy)
+                    stat = Localizations.GetString(LocalizationEnum.T215);
+				else if(friend.sendedInviteType == FriendData.InviteType.InviteOverServerButBusy)
                     stat = Localizations.GetString(LocalizationEnum.T742);
 				else if(friend.sendedInviteType == FriendData.InviteType.InviteOverFacebook)
                     stat = Localizations.GetString(LocalizationEnum.T743);
