@@ -9,7 +9,9 @@ using UnityEngine;
 /// </summary>
 public static class GameSession
 {
-	private static readonly string repliesSource = Path.Combine(FindRoot(), "stubs", "GameServer", "replies");
+	public static readonly string Root = FindRoot();
+
+	private static readonly string repliesSource = Path.Combine(Root, "stubs", "GameServer", "replies");
 
 	public static string Replies;
 

@@ -49,13 +49,24 @@ public static class GameServer
         answer(reply ?? string.Empty, reply != null);
     }
 
-    /// <summary>Hands a pushed message (JSON) to the listener.</summary>
+    /// <summary>Hands a pushed message (JSON) to the listener; as on the game's network thread, an
+    /// exception of the listener is logged and the game goes on.</summary>
     public static void Push(string json)
     {
         IDictionary message = MiniJSON_dortador.jsonDecode(json) as IDictionary;
         if (message == null) Console.Error.WriteLine("push: not a JSON object: " + json);
-        else if (onPush != null) onPush(message);
-        else Console.Error.WriteLine("no listener");
+        else if (onPush == null) Console.Error.WriteLine("no listener");
+        else
+        {
+            try
+            {
+                onPush(message);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
     }
 
     private static string RepliesFolder

@@ -1,7 +1,9 @@
 // Stand-in for the engine's player: the start of the game. It builds the main scene, runs the
 // frames and takes the user's input as lines on stdin; stdout is the screen, logs go to stderr.
-//   tap PATH                     a click on the displayed object at that path
-//   tap COMPONENT.METHOD [ARG]   the public handler a prefab's button would call
+//   tap PATH                     a click on the displayed object at that path (PATH#N: the N-th
+//                                of several at that path)
+//   tap COMPONENT.METHOD [ARG]   the public handler a prefab's button would call (COMPONENT#N:
+//                                on the N-th of several such components)
 //   type PATH TEXT               typing into an input field (PATH in quotes if it has spaces)
 //   key KEYCODE                  a key press (key Escape: the Android back key)
 //   wait SECONDS                 lets the game run
@@ -42,9 +44,10 @@ public static class Program
         switch (command)
         {
             case "tap":
-                Match handler = Regex.Match(rest, @"^([A-Za-z_][A-Za-z0-9_]*)\.([A-Za-z_][A-Za-z0-9_]*)(?:\s+(.*))?$");
-                if (handler.Success && EngineDriver.TapHandler(handler.Groups[1].Value, handler.Groups[2].Value,
-                        handler.Groups[3].Success ? handler.Groups[3].Value : null))
+                Match handler = Regex.Match(rest, @"^([A-Za-z_][A-Za-z0-9_]*)(?:#(\d+))?\.([A-Za-z_][A-Za-z0-9_]*)(?:\s+(.*))?$");
+                if (handler.Success && EngineDriver.TapHandler(handler.Groups[1].Value, handler.Groups[3].Value,
+                        handler.Groups[4].Success ? handler.Groups[4].Value : null,
+                        handler.Groups[2].Success ? int.Parse(handler.Groups[2].Value, CultureInfo.InvariantCulture) : 0))
                     return;
                 if (!EngineDriver.Tap(rest)) Console.WriteLine("error: nothing to tap at " + rest);
                 return;

@@ -14,7 +14,8 @@ namespace UnityEngine
         [NonSerialized] internal bool activeState;
         [NonSerialized] internal bool isAsset;
         [NonSerialized] internal bool placeholder;
-        [NonSerialized] internal int placeholderDepth;
+        /// <summary>The prefab's values for the component about to be added to this blank (see EngineDriver).</summary>
+        [NonSerialized] internal KeyValuePair<Type, System.Text.Json.JsonElement>? layoutEntry;
         /// <summary>A blank that fills a slot of a placeholder's array (see EngineDriver).</summary>
         [NonSerialized] internal bool arraySlot;
         [NonSerialized] internal string tagName = "Untagged";

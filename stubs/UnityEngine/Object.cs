@@ -119,7 +119,6 @@ namespace UnityEngine
             copy.layer = source.layer;
             copy.activeSelfFlag = source.activeSelfFlag;
             copy.placeholder = source.placeholder;
-            copy.placeholderDepth = source.placeholderDepth;
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (Component c in source.components)

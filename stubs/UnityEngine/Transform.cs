@@ -179,7 +179,7 @@ namespace UnityEngine
                 }
                 if (next == null && t.gameObject.placeholder && !t.gameObject.destroyed)
                 {
-                    next = EngineDriver.CreatePlaceholderChild(part, t, t.gameObject.placeholderDepth).transform;
+                    next = EngineDriver.CreatePlaceholderChild(part, t).transform;
                 }
                 if (next == null) return null;
                 t = next;
