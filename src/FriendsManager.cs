@@ -193,10 +193,11 @@ public class FriendsManager
 	}
 
 	/// <summary>
-	/// Redraws the friend rows on screen and the badges that count friend requests.
+	/// Redraws the friends list and its rows on screen and the badges that count friend requests.
 	/// </summary>
 	public static void UpdateUIContents()
 	{
+		FriendsLayer.UpdateUIContent();
 		FriendScrollElement[] rows = UnityEngine.Object.FindObjectsOfType<FriendScrollElement>();
 		for (int i = 0; i < rows.Length; i++)
 		{

@@ -5,6 +5,7 @@ public class FriendsMenu : BaseMenu
 {
 	protected override void OnShow()
 	{
+		BaseLayer.Show<FriendsLayer>();
 		BaseLayer.Show<NavigationLayer>();
 		BaseLayer.Show<MoneyPanelLayer>();
 		Timer.Add(0f, GuideManager.ShowGuidesAndDailyQuestAfterNotifications);

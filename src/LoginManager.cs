@@ -212,6 +212,8 @@ public class LoginManager
 		SendToServerInviteStatus();
 		// Purchases paid for while the credit could not reach the server are credited now.
 		PurchaseHelper.ProcessSavedPurchases();
+		// The friends in the game come with any login; those of signed-in networks join them.
+		FriendsManager.GetInitialFriendData(null);
 
 		if (GuideManager.IsMainGuideEnded())
 		{

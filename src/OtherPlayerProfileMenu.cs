@@ -1,6 +1,8 @@
+using System.Collections;
+
 /// <summary>
 /// Another player's profile, with that player's model stage. The layer keeps its controls hidden
-/// until OtherPlayerProfileLayer.ShowAdvance gives it the player's advance.
+/// until OtherPlayerProfileLayer.ShowAdvance gives it the player's advance, as the server sends it.
 /// </summary>
 public class OtherPlayerProfileMenu : BaseMenu
 {
@@ -23,5 +25,14 @@ public class OtherPlayerProfileMenu : BaseMenu
 		BaseLayer.Show<PlayerModelLayer>();
 		BaseLayer.Show<NavigationLayer>();
 		BaseLayer.Show<MoneyPanelLayer>();
+		// The layer shows the player once the server has sent the profile; a refusal leaves it empty.
+		ServerOperations.CallUniversallCommand("get_player_advance", new string[] { "player_id" }, new string[] { user_id.ToString() }, (string response) =>
+		{
+			IDictionary data = MiniJSON_dortador.jsonDecode(response) as IDictionary;
+			if (data != null && current_menu == this)
+			{
+				OtherPlayerProfileLayer.ShowAdvance(new PlayerAdvance(data), true);
+			}
+		});
 	}
 }

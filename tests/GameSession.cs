@@ -23,9 +23,11 @@ public static class GameSession
 		EngineDriver.Reset(Path.Combine(folder, "device"));
 		Replies = Path.Combine(folder, "replies");
 		Directory.CreateDirectory(Replies);
-		foreach (string file in Directory.GetFiles(repliesSource))
+		foreach (string file in Directory.GetFiles(repliesSource, "*", SearchOption.AllDirectories))
 		{
-			File.Copy(file, Path.Combine(Replies, Path.GetFileName(file)));
+			string copy = Path.Combine(Replies, Path.GetRelativePath(repliesSource, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
 		}
 		GameServer.repliesFolder = Replies;
 		MainScene.Build();

@@ -31,8 +31,8 @@ public class TitleRibbon : MonoBehaviour
 			UnityEngine.Object.DestroyImmediate(this.textObject);
 		}
 		// titleId is 1-based while the localization index and the image suffix are 0-based.
-		string @string = Localizations.GetString((!this.is_male) ? LocalizationEnum.CARRENT_NAME : LocalizationEnum.HERO_NAME, this.titleId - 1);
-		float sizeOfString = Localizations.GetSizeOfString((!this.is_male) ? LocalizationEnum.CARRENT_NAME : LocalizationEnum.HERO_NAME, this.titleId - 1);
+		string @string = Localizations.GetString((!this.is_male) ? LocalizationEnum.TitleNameFem0 : LocalizationEnum.TitleName0, this.titleId - 1);
+		float sizeOfString = Localizations.GetSizeOfString((!this.is_male) ? LocalizationEnum.TitleNameFem0 : LocalizationEnum.TitleName0, this.titleId - 1);
 		this.textObject = RadialText.CreateRadialText(@string, Mathf.RoundToInt((float)this.textSize * this.imageSizes), Color.yellow, this.radialValue, null, true);
 		// Only the x scale uses the per-string size factor, so long titles are squeezed
 		// horizontally.
