@@ -1,9 +1,8 @@
-using System.Collections;
 using UnityEngine.UI;
 
 /// <summary>
 /// The friends list: a row for each friend of FriendsManager, and a friend request to the player
-/// whose id is typed in. Showing the list asks the server for the friends' statuses.
+/// whose id is typed in.
 /// </summary>
 public class FriendsLayer : BaseLayer
 {
@@ -25,19 +24,6 @@ public class FriendsLayer : BaseLayer
 	protected override void OnShow()
 	{
 		UpdateUIContent();
-		string[] ids = new string[FriendsManager.friendsData.Count];
-		for (int i = 0; i < ids.Length; i++)
-		{
-			ids[i] = FriendsManager.friendsData[i].serverId.ToString();
-		}
-		ServerOperations.GetFriendsStatusesByUID(ids, (string response) =>
-		{
-			IDictionary data = MiniJSON_dortador.jsonDecode(response) as IDictionary;
-			if (data != null && data.Contains("friends_data"))
-			{
-				FriendsManager.OnFriendsChange(data);
-			}
-		});
 	}
 
 	/// <summary>
