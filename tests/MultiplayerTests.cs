@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,25 +14,33 @@ public class MultiplayerTests
 		return GameServer.requests.Any(r => r.command == "send_message_to_game_activity" && r.parameters["command_type"] == gameActivityCommand);
 	}
 
+	/// <summary>
+	/// The pushes of a session file of stubs/GameServer (the README's player input).
+	/// </summary>
+	private static string[] Pushes(string file)
+	{
+		return File.ReadAllLines(Path.Combine(GameSession.Root, "stubs", "GameServer", file))
+			.Where(line => line.StartsWith("push ")).Select(line => line.Substring(5)).ToArray();
+	}
+
 	[Fact]
 	public void TheGridRollsToTheFoundOpponentAndTheBattleStarts()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
 		GameSession.LogIn();
-		GameServer.Push("{\"command_parameters\":{\"command_type\":\"start_multiplayer_layer\",\"data\":{\"state\":0}}}");
+		string[] pushes = Pushes("random_battle.txt");
+		GameServer.Push(pushes[0]);
 		GameSession.RunUntil(() => Sent("ready_to_find_opponent"), 3f);
 
-		GameServer.Push("{\"command_parameters\":{\"command_type\":\"update_enemy_avatar\",\"data\":{\"nickname\":\"Quintus\","
-			+ "\"avatar_data\":{\"type\":0,\"id\":9},\"flag_form\":2,\"flag_color\":[40,90,200],\"flag_data\":{\"LeaderBoardScore\":\"120\","
-			+ "\"WinCount\":\"8\",\"LoseCount\":\"3\",\"LeaderBoardScorePerTitle\":\"40\",\"WinCountPerTitle\":\"2\",\"LoseCountPerTitle\":\"1\"}}}}");
+		GameServer.Push(pushes[1]);
 		GameSession.RunUntil(() => Sent("ready_to_start_battle"), 10f);
 		Assert.Equal("Quintus", RandomBattleGridLayer.instance.flagComponent2.playerNameText.text);
 
-		string newBattle = System.IO.File.ReadLines(System.IO.Path.Combine(GameSession.Root, "stubs", "GameServer", "battle.txt")).First().Substring(5);
-		GameServer.Push(newBattle);
-		GameSession.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>(), 10f);
+		GameServer.Push(pushes[2]);
+		GameSession.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>() && BattleLayer.instance.IsPlayerTurn, 10f);
 		Assert.False(BaseLayer.IsDisplayed<RandomBattleGridLayer>());
+		Assert.True(Battle.currentBattle.isRealPlayer);
 	}
 
 	[Fact]
@@ -40,9 +49,7 @@ public class MultiplayerTests
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
 		GameSession.LogIn();
-		GameServer.Push("{\"command_parameters\":{\"command_type\":\"start_tournament\",\"data\":{\"opponents\":["
-			+ "{\"nickname\":\"Decimus\",\"title_id\":1,\"avatar_data\":{},\"flag_form\":1,\"flag_color\":[220,40,40],\"award\":30,\"is_award_in_gold\":true,\"state\":1},"
-			+ "{\"nickname\":\"Gaius\",\"title_id\":2,\"avatar_data\":{},\"flag_form\":2,\"flag_color\":[40,150,60],\"award\":60,\"is_award_in_gold\":true,\"state\":0}]}}}");
+		GameServer.Push(Pushes("tournament.txt")[0]);
 		EngineDriver.RunFor(0.5f);
 		Assert.True(BaseMenu.current_menu is TournamentMenuNew);
 		string[] names = Object.FindObjectsOfType<GuardianFlagComponent>().Select(flag => flag.playerNameText.text).ToArray();
