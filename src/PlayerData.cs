@@ -157,7 +157,7 @@ public class PlayerData
 		}
 
 		GetGuides(data);
-		GetArtifacts(data);
+		GetArtifacts(data, false);
 		GetMapProgress(data);
 		GetBoosters(data);
 		if (data.Contains("map_timers"))
@@ -313,15 +313,40 @@ public class PlayerData
 		}
 	}
 
-	public void GetArtifacts(IDictionary data)
+	/// <summary>
+	/// Takes the artefacts the server lists; those the player did not hold before are announced
+	/// with the artefact dialog, one after another, once the screen the message leads to is open.
+	/// </summary>
+	public void GetArtifacts(IDictionary data, bool isNewAnnounced = true)
 	{
 		if (data.Contains("artifacts"))
 		{
+			List<int> held = artifacts;
+			List<int> received = new List<int>();
 			artifacts = new List<int>();
 			foreach (object artifactId in (IList)data["artifacts"])
 			{
 				artifacts.Add((int)(double)artifactId);
+				if (!held.Contains(artifacts[artifacts.Count - 1]))
+				{
+					received.Add(artifacts[artifacts.Count - 1]);
+				}
 			}
+			if (isNewAnnounced && received.Count > 0)
+			{
+				Timer.Add(0f, delegate { AnnounceArtifacts(received); });
+			}
+		}
+	}
+
+	private static void AnnounceArtifacts(List<int> received)
+	{
+		if (received.Count > 0)
+		{
+			int artifactId = received[0];
+			received.RemoveAt(0);
+			GiveArtefactDialogLayer.GiveArtefact(artifactId, Localizations.GetString("Artifact_" + artifactId, 0, true),
+				Localizations.GetString("artifact_desription_" + artifactId, 0, true), delegate { AnnounceArtifacts(received); });
 		}
 	}
 
@@ -365,7 +390,7 @@ public class PlayerData
 	public bool IsAllBoostersTaken(int boosterLevel)
 	{
 		int taken = boostersInfo.ContainsKey(boosterLevel) ? boostersInfo[boosterLevel].Count : 0;
-		return boosterLevel - 1 < BoostersCatalog.boostersTable.Count
+		return boosterLevel > 0 && boosterLevel - 1 < BoostersCatalog.boostersTable.Count
 			&& taken >= BoostersCatalog.boostersTable[boosterLevel - 1].maxAvailableBoostersToPick;
 	}
 
@@ -452,6 +477,7 @@ public class PlayerData
 			skins.shieldSkin.modelType = item.modelType;
 		}
 		RefreshShownModel();
+		InventoryHelper.UpdateItemsUIContent(item.itemType == ItemType.Weapon, item.itemType == ItemType.Shield, item.itemType == ItemType.Armor, false, item.isSkin);
 		SendCharacterInfo(null);
 	}
 
@@ -477,6 +503,7 @@ public class PlayerData
 			}
 		}
 		preferences.activeSkills[slot] = skillId;
+		InventoryHelper.UpdateItemsUIContent(false, false, false, true, false);
 		ServerOperations.UpdateActiveSkills();
 	}
 

@@ -51,6 +51,18 @@ public class ShopAmmunitionScrollElement : ScrollElement
 		TradeOperation.StartTrade(edata);
 	}
 
+	/// <summary>
+	/// The select action of the sword, shield, armour and skin catalogs: a tap on a cell opens the
+	/// item's details beside the catalog, with the equipped item of its kind.
+	/// </summary>
+	public static void ShowDetails(ScrollElement element)
+	{
+		EquipmentData data = ((ShopAmmunitionScrollElement)element).edata;
+		BaseLayer.Show<ItemDetailsLayer>();
+		ItemDetailsLayer.UpdateItemState(data);
+		ItemDetailsLayer.SetEquippedContent(data.itemType == ItemType.Armor, data.itemType == ItemType.Shield, data.itemType == ItemType.Weapon);
+	}
+
 	private void UpdateContent()
 	{
 		text_name.text = edata.GetLocalizedName().Replace("\n", " ");

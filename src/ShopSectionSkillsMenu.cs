@@ -1,13 +1,21 @@
 /// <summary>
-/// The skills catalog with the three slots the skills are dragged into. While the skills guide is
-/// at the purchase or the equipping, its layer leads the player through them.
+/// The skills catalog with the three slots the skills are dragged into; a tap on a card or a slot
+/// opens the skill's details. While the skills guide is at the purchase or the equipping, its layer
+/// leads the player through them.
 /// </summary>
 public class ShopSectionSkillsMenu : BaseMenu
 {
 	protected override void OnShow()
 	{
 		BaseLayer.Show<ShopSectionSkillsLayer>();
+		ShopSectionSkillsLayer.scroll_component.select_action = ShopSkillScrollElement.ShowDetails;
+		ShopSectionSkillsLayer.scroll_component.point_down_action = ShopSkillScrollElement.PickUp;
 		BaseLayer.Show<SkillsSlotsLayer>();
+		// Set once the slots are shown: their OnShow clears them.
+		SkillsSlotsLayer.onElementSelected = delegate (int skillId)
+		{
+			ShopSkillScrollElement.ShowDetails(EquipmentData.DataForSkill(skillId));
+		};
 		BaseLayer.Show<NavigationLayer>();
 		BaseLayer.Show<MoneyPanelLayer>();
 		if (!GuideManager.IsSkillsGuideEnded() &&

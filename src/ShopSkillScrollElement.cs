@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// One skill card of the skills shop: its picture, name, how many the player holds, whether it is
@@ -22,6 +23,42 @@ public class ShopSkillScrollElement : ScrollElement
 	new public static ShopSkillScrollElement Create()
 	{
 		return ScrollElement.Create("ShopSkillScrollElement") as ShopSkillScrollElement;
+	}
+
+	/// <summary>
+	/// The select action of the skills catalog: a tap on a card opens the skill's details.
+	/// </summary>
+	public static void ShowDetails(ScrollElement element)
+	{
+		ShowDetails(((ShopSkillScrollElement)element).edata);
+	}
+
+	/// <summary>
+	/// The skill's details beside the catalog, from where the skill is bought or dragged into a slot.
+	/// </summary>
+	public static void ShowDetails(EquipmentData data)
+	{
+		BaseLayer.Show<ItemSkillDeailsLayer>();
+		ItemSkillDeailsLayer.point_down_action = delegate (EquipmentData skill, Vector2 position, PointerEventData eventData)
+		{
+			SkillsSlotsLayer.MakeTouched(skill.itemId, ItemSkillDeailsLayer.instance.img_back.rectTransform.rect.size, position, eventData, true);
+		};
+		ItemSkillDeailsLayer.UpdateSkillState(data);
+	}
+
+	/// <summary>
+	/// The point-down action of the skills catalog: a skill the player holds and has in no slot is
+	/// picked up from its card, to be dragged into a slot.
+	/// </summary>
+	public static void PickUp(ScrollElement element, PointerEventData eventData)
+	{
+		EquipmentData data = ((ShopSkillScrollElement)element).edata;
+		if (data.isAlreadyBurchased && !data.isEquipped)
+		{
+			Canvas canvas = MetaMenu.canvasRect.GetComponent<Canvas>();
+			Vector2 position = canvas.worldCamera.WorldToScreenPoint(element.rtransform.position) * SkillsSlotsLayer.shk;
+			SkillsSlotsLayer.MakeTouched(data.itemId, element.current_size, position, eventData);
+		}
 	}
 
 	public void SetEquipmentData(EquipmentData data)

@@ -3,7 +3,8 @@ using System;
 /// <summary>
 /// Buying in the shop: an item not owned is bought (a skill card: more copies), owned gear is
 /// upgraded for gold, and an upgrade still running is finished at once for crystals. The trade
-/// dialog asks first; without the money the not-enough dialog comes instead.
+/// dialog (for a skill, the skills' pack dialog) asks first; without the money the not-enough
+/// dialog comes instead.
 /// </summary>
 public class TradeOperation
 {
@@ -49,8 +50,16 @@ public class TradeOperation
 		return data.currentCost;
 	}
 
+	/// <summary>
+	/// Asks before the trade: a skill with the skills' own pack dialog, which trades on its OK.
+	/// </summary>
 	public static void ShowDialog_StartBuying(EquipmentData data)
 	{
+		if (data.itemType == ItemType.Skill)
+		{
+			SkillsBuyDialogLayer.ShowForSkill(data);
+			return;
+		}
 		DialogLayer.ShowForTradeOperation(data, delegate {
 			RealizeBuyUpgrade(data, data.isUpgradingNow, null);
 		});

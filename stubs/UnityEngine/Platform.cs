@@ -189,19 +189,31 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == down; }
         public static bool GetKeyUp(KeyCode key) { return key != KeyCode.None && key == up; }
 
-        // There is no mouse: the pointer rests at the corner and no button changes.
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        // The pointer is the player's taps: it rests where the last tap was, and a tap's button is
+        // up (released) during the frame after it; no button is held.
+        private static Vector3 pointer = Vector3.zero;
+        private static bool releasing, released;
+
+        public static Vector3 mousePosition { get { return pointer; } }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && released; }
         public static float GetAxis(string axisName) { return 0f; }
 
         internal static void Press(KeyCode key) { presses.Enqueue(key); }
+
+        internal static void Tap(Vector2 position)
+        {
+            pointer = position;
+            releasing = true;
+        }
 
         // A pressed key is down for one frame and up the next.
         internal static void BeginFrame()
         {
             up = down;
             down = KeyCode.None;
+            released = releasing;
+            releasing = false;
             if (up == KeyCode.None && presses.Count > 0) down = presses.Dequeue();
         }
 
@@ -210,6 +222,8 @@ namespace UnityEngine
             presses.Clear();
             down = KeyCode.None;
             up = KeyCode.None;
+            pointer = Vector3.zero;
+            releasing = released = false;
         }
     }
 
