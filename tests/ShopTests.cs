@@ -116,7 +116,9 @@ public class ShopTests
 
 		Assert.True(PlayerData.preferences.IsHaveBooster(1, 0));
 		Assert.Contains(GameServer.requests, r => r.command == "try_add_booster" && r.parameters["booster_level"] == "1" && r.parameters["boster_index"] == "0");
-		Assert.Contains("glow [sprite booster_glow]", EngineDriver.Screen());
+		string screen = EngineDriver.Screen();
+		Assert.Contains("glow [sprite booster_glow]", screen);
+		Assert.Contains("titleLabel \"You took all the boosters of this title\"", screen);
 	}
 
 	[Fact]
@@ -183,23 +185,18 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void BoostersOfATitleStopAtItsCountToChoose()
+	public void BoostersAboveThePlayersTitleOnlyShowThemselves()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
 		GameSession.LogIn();
-		PushBackToMainMenu("{\"title_id\": 2, \"guide_data\": {\"main_guide\": 8, \"StartSkillsGuide\": 6, \"need_show_boosters\": 1}}");
-		Assert.False(PlayerData.preferences.IsAllBoostersTaken(0));
-		Assert.False(PlayerData.preferences.IsAllBoostersTaken(1));
+		PushBackToMainMenu("{\"guide_data\": {\"main_guide\": 8, \"StartSkillsGuide\": 6, \"need_show_boosters\": 1}}");
+		Assert.Contains("titleLabel \"Reach this title to take its boosters\"", EngineDriver.Screen());
 
 		Tap("BoosterComponent", "OnBoosterClick", 1);
-		Tap("BoosterViewDialogLayer", "OnAddBoosterButtonClick");
-		Assert.True(PlayerData.preferences.IsAllBoostersTaken(1));
-		Assert.False(PlayerData.preferences.IsAllBoostersTaken(2));
-
-		Tap("BoosterComponent", "OnBoosterClick", 2);
 		Assert.True(Dialog().nextButton.activeSelf);
 		Assert.False(Dialog().addButton.activeSelf);
-		Assert.Contains("titleLabel \"You took all the boosters of this title\"", EngineDriver.Screen());
+		Assert.False(PlayerData.preferences.IsAllBoostersTaken(0));
+		Assert.False(PlayerData.preferences.IsAllBoostersTaken(2));
 	}
 }
