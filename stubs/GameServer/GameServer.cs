@@ -1,10 +1,13 @@
 // Stand-in for the game server, in process. ConnectionManager hands it each request; it answers on
 // a later frame, as over the network, with the reply file of the command
 // (replies/<command>.json: a JSON string is the message itself, anything else goes as its JSON
-// text; the n-th request of a command takes replies/<command>.<n>.json where there is one, as the
-// server's state moves on in a session), and with a failure when the command has no reply file. Every request is kept in
-// `requests` and written to stderr. Messages the server pushes come in through Push (the player's
-// `push JSON` line) and go to the listener of the open session (onPush).
+// text), and with a failure when the command has no reply file. Where the server's answer depends
+// on the request, a more particular file answers first: replies/<command>.<parameter>=<value>.json
+// a request with that parameter value (e.g. get_clan_info.clan_id=7.json), then
+// replies/<command>.<n>.json the n-th request of the command in a session, as the server's state
+// moves on (e.g. upgrade_item.2.json). Every request is kept in `requests` and written to stderr.
+// Messages the server pushes come in through Push (the player's `push JSON` line) and go to the
+// listener of the open session (onPush).
 // Setting: GAME_SERVER_REPLIES, the folder of the reply files (default stubs/GameServer/replies).
 using System;
 using System.Collections;
@@ -35,8 +38,11 @@ public static class GameServer
     {
         requests.Add(new Received { command = command, parameters = new Dictionary<string, string>(parameters) });
         Console.Error.WriteLine("server <- " + command + " " + MiniJSON_dortador.jsonEncode(parameters));
-        string file = Path.Combine(RepliesFolder, command + "." + requests.FindAll(r => r.command == command).Count + ".json");
-        if (!File.Exists(file)) file = Path.Combine(RepliesFolder, command + ".json");
+        var files = new List<string>();
+        foreach (KeyValuePair<string, string> parameter in parameters) files.Add(command + "." + parameter.Key + "=" + parameter.Value + ".json");
+        files.Add(command + "." + requests.FindAll(r => r.command == command).Count + ".json");
+        files.Add(command + ".json");
+        string file = Path.Combine(RepliesFolder, files.Find(name => File.Exists(Path.Combine(RepliesFolder, name))) ?? command + ".json");
         string reply = File.Exists(file) ? File.ReadAllText(file).Trim() : null;
         if (reply != null && reply.StartsWith("\"", StringComparison.Ordinal))
         {
