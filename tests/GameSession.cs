@@ -23,11 +23,9 @@ public static class GameSession
 		EngineDriver.Reset(Path.Combine(folder, "device"));
 		Replies = Path.Combine(folder, "replies");
 		Directory.CreateDirectory(Replies);
-		foreach (string file in Directory.GetFiles(repliesSource, "*", SearchOption.AllDirectories))
+		foreach (string file in Directory.GetFiles(repliesSource))
 		{
-			string copy = Path.Combine(Replies, Path.GetRelativePath(repliesSource, file));
-			Directory.CreateDirectory(Path.GetDirectoryName(copy));
-			File.Copy(file, copy);
+			File.Copy(file, Path.Combine(Replies, Path.GetFileName(file)));
 		}
 		GameServer.repliesFolder = Replies;
 		MainScene.Build();
