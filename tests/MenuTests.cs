@@ -63,12 +63,13 @@ public class MenuTests
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
 		GameSession.LogIn();
+		BaseMenu.ShowGround<EquipMenu>();
 		Assert.False(BaseMenu.IsBackactionAvailable());
 
 		// Back with nothing to go back to changes nothing.
 		BaseMenu.BackActionApply();
-		Assert.True(BaseMenu.current_menu is BattleMapMenu);
-		Assert.True(BaseLayer.IsDisplayed<BattleMapLayer>());
+		Assert.True(BaseMenu.current_menu is EquipMenu);
+		Assert.True(BaseLayer.IsDisplayed<ShopEntryLayer>());
 
 		BaseMenu.Show<ShopSectionMoneyMenu>();
 		Assert.True(BaseMenu.IsBackactionAvailable());
@@ -94,5 +95,29 @@ public class MenuTests
 
 		Assert.True(BaseMenu.current_menu is EquipMenu);
 		Assert.False(BaseLayer.IsDisplayed<ShopSectionSkillsLayer>());
+	}
+
+	[Fact]
+	public void BackKeyOnTheMainMenuOffersToLeaveTheGame()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+
+		EngineDriver.PressKey(KeyCode.Escape);
+		EngineDriver.RunFor(1f);
+		Assert.True(BaseLayer.IsDisplayed<ExitDialogLayer>());
+		EngineDriver.TapHandler("ExitDialogLayer", "OnCancelClick");
+		EngineDriver.RunFor(1f);
+		Assert.False(BaseLayer.IsDisplayed<ExitDialogLayer>());
+		Assert.False(EngineDriver.QuitRequested);
+
+		EngineDriver.PressKey(KeyCode.Escape);
+		EngineDriver.RunFor(1f);
+		EngineDriver.TapHandler("ExitDialogLayer", "OnOkClick");
+		EngineDriver.RunFor(1f);
+		Assert.True(EngineDriver.QuitRequested);
+		EngineDriver.Quit();
+		Assert.Equal(ConnectionManager.LOGOUT, GameServer.requests[GameServer.requests.Count - 1].command);
 	}
 }
