@@ -224,6 +224,22 @@ public class LoginManager
 		// The menu runs the guides once the notices saved from the last session are shown.
 		InGameNotifications.CallNotificationLoop();
 		onConnectCallBack();
+		CheckLicence();
+	}
+
+	/// <summary>
+	/// When the server asks for it, the store checks this copy's licence and the server gets its
+	/// answer.
+	/// </summary>
+	private static void CheckLicence()
+	{
+		ServerOperations.IsNeedCheckLisence((bool isNeedCheck) =>
+		{
+			if (isNeedCheck)
+			{
+				LicenseCheckComponent.CheckLicense(ServerOperations.SendLisenceCheckResult);
+			}
+		});
 	}
 
 	/// <summary>

@@ -61,4 +61,16 @@ public class StartTests
 		Assert.False(BaseLayer.IsDisplayed<MoneyPanelLayer>());
 		Assert.Contains(GameServer.requests, r => r.command == ServerOperations.GET_PLAYER_INFO);
 	}
+
+	[Fact]
+	public void LicenceCheckAskedAfterLoginIsReportedRefused()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+
+		Assert.Contains(GameServer.requests, r => r.command == ServerOperations.NEED_CHECK_LICENCE);
+		GameServer.Received report = GameServer.requests.Find(r => r.command == ServerOperations.SEND_LICENCE_RESULT);
+		Assert.Equal(((int)LicenseCheckComponent.LicenseStatus.NotLicensed).ToString(), report.parameters["result"]);
+	}
 }
