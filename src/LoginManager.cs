@@ -105,6 +105,16 @@ public class LoginManager
 	}
 
 	/// <summary>
+	/// MainInterface's reconnect timer ran out while the server was under maintenance: the sign-in
+	/// is tried again, and a refusal for technical work sets the state again.
+	/// </summary>
+	public static void ReconnectAfterTechnicalWork()
+	{
+		isTechnicalWorkOnServer = false;
+		StartAutoLogin();
+	}
+
+	/// <summary>
 	/// Registers this device with the server and signs in with the id the server gives it.
 	/// </summary>
 	public static void ConnectByDeviceId()
@@ -154,6 +164,10 @@ public class LoginManager
 			return;
 		}
 		isConnectedToServer = true;
+		if (FacebookPromoMenu.isTechnicalWorkMode)
+		{
+			MenuProcessor.DetachInterface("FacebookPromoMenu");
+		}
 		isTechnicalWorkOnServer = false;
 		Catalogs.LoadFromServer((bool isLoadingSuccessful) =>
 		{
@@ -266,8 +280,10 @@ public class LoginManager
 			message = LocalizationEnum.NoInternetConnection;
 			break;
 		case DisconnectReason.TechnicalWork:
-			message = LocalizationEnum.UiMenuTechnicalDescription;
-			break;
+			// The maintenance notice stays until MainInterface's reconnect timer gets through.
+			FacebookPromoMenu.CreateFacebookPromoMenu("FacebookPromoMenu");
+			FacebookPromoMenu.ShowTechnicalModeMenu();
+			return;
 		case DisconnectReason.AnotherClientLoggined:
 			message = LocalizationEnum.AnotherClientLogined;
 			break;

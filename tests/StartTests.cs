@@ -73,4 +73,24 @@ public class StartTests
 		GameServer.Received report = GameServer.requests.Find(r => r.command == ServerOperations.SEND_LICENCE_RESULT);
 		Assert.Equal(((int)LicenseCheckComponent.LicenseStatus.NotLicensed).ToString(), report.parameters["result"]);
 	}
+
+	[Fact]
+	public void LoginRefusedForTechnicalWorkShowsTheNoticeThenReconnects()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		string login = File.ReadAllText(Path.Combine(GameSession.Replies, "login.json"));
+		GameSession.SetReply("login", "{ \"error\": \"TechnicalWork\" }");
+		GameSession.RunUntil(() => BaseLayer.IsDisplayed<LoginLayer>(), 60f);
+
+		EngineDriver.TapHandler("LoginLayer", "OnButtonLogin");
+		EngineDriver.RunFor(1f);
+		Assert.True(MainInterface.isTechnicalWorkOnServer);
+		Assert.Contains("WorkTitle \"Maintenance\"", EngineDriver.Screen());
+
+		GameSession.SetReply("login", login);
+		GameSession.RunUntil(() => BaseMenu.current_menu is BattleMapMenu, 12f);
+		Assert.False(MainInterface.isTechnicalWorkOnServer);
+		Assert.DoesNotContain("WorkTitle", EngineDriver.Screen());
+	}
 }

@@ -91,8 +91,8 @@ public class MainInterface : UIBase
 
         if (isTechnicalWorkOnServer)
         {
-            // Counts down from 10 s and refills to 10 when empty. Pausing zeroes it, so the next
-            // frame with technical work refills it.
+            // Counts down from 10 s, then refills to 10 and reconnects. Pausing zeroes it, so the
+            // next frame with technical work reconnects.
             if (reconnectTimerForTechnicalWork > 0.0f)
             {
                 reconnectTimerForTechnicalWork -= Time.deltaTime;
@@ -100,6 +100,7 @@ public class MainInterface : UIBase
             else
             {
                 reconnectTimerForTechnicalWork = 10.0f;
+                LoginManager.ReconnectAfterTechnicalWork();
             }
         }
 
