@@ -1,9 +1,12 @@
 // Stand-in for the device plugin (native functions of the phone): there is no phone here.
 // The system language comes from UnityEngine.Application.systemLanguage (set by the engine
-// stand-in), alerts and dialogs are answered at once with their first button, the network counts
-// as available, there are no local notifications, and wake lock, badge, backup flag and the
-// calling delegate are accepted and do nothing. NSlog writes to stderr.
+// stand-in), alerts are answered at once with their only button, a two-button dialog waits on the
+// screen (a DeviceDialog object with its title, message and left and right buttons) for the user's
+// tap, the network counts as available, there are no local notifications, and wake lock, badge,
+// backup flag and the calling delegate are accepted and do nothing. NSlog writes to stderr.
 using System;
+using UnityEngine;
+using UnityEngine.UI;
 
 public static class BaseFunctions
 {
@@ -67,14 +70,35 @@ public static class BaseFunctions
 	}
 
 	/// <summary>
-	/// Answers at once with the first (left) button.
+	/// Shows the dialog over the game; a tap on DeviceDialog/left or DeviceDialog/right closes it
+	/// with that button.
 	/// </summary>
 	public static void ShowDialog(string title, string message, string leftButtonText, string rightButtonText, Action<DialogResult> onClose)
 	{
-		if (onClose != null)
+		GameObject dialog = new GameObject("DeviceDialog");
+		AddText(dialog, "title", title);
+		AddText(dialog, "message", message);
+		foreach (DialogResult result in new[] { DialogResult.Left, DialogResult.Right })
 		{
-			onClose(DialogResult.Left);
+			DialogResult answer = result;
+			GameObject button = AddText(dialog, answer.ToString().ToLowerInvariant(), answer == DialogResult.Left ? leftButtonText : rightButtonText);
+			button.AddComponent<Button>().onClick.AddListener(() =>
+			{
+				UnityEngine.Object.Destroy(dialog);
+				if (onClose != null)
+				{
+					onClose(answer);
+				}
+			});
 		}
+	}
+
+	private static GameObject AddText(GameObject dialog, string name, string text)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.SetParent(dialog.transform, false);
+		child.AddComponent<Text>().text = text;
+		return child;
 	}
 
 	public static void NSlog(string message)
