@@ -283,7 +283,13 @@ public class MapController : MonoBehaviour
 		for (int i = 0; i < MapCatalog.points.Length; i++)
 		{
 			MapCatalog.MapPoint point = MapCatalog.points[i];
-			markers[point.id] = MapMarker.Create(markersAnchor, point, OnMarkerClick);
+			MapMarker marker = MapMarker.Create(markersAnchor, point, OnMarkerClick);
+			// The templates' prefabs hold the pointer handler that hands a tap to the click.
+			if (marker.GetComponent<MouseInput>() == null)
+			{
+				marker.gameObject.AddComponent<MouseInput>();
+			}
+			markers[point.id] = marker;
 		}
 		// The drag area spans the wheel's front face.
 		MouseInput.MakeButton(dragArea, wheelRadius * 4f, wheelRadius * 2f, OnWheelDrag);

@@ -82,7 +82,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private bool m_Enabled = true;
-        private Material m_Material;
+        // A renderer of a prefab or scene object holds the material the editor gave it.
+        [SerializeField] private Material m_Material;
         public int lightmapIndex = -1;
         public Vector4 lightmapScaleOffset = new Vector4(1f, 1f, 0f, 0f);
 
