@@ -7,8 +7,8 @@ using UnityEngine.UI;
 /// </summary>
 public class WinLabelComponent : MonoBehaviour
 {
-	public GameObject winLabel;
-	public GameObject loseLabel;
+	public Image winLabel;
+	public Image loseLabel;
 	public Text technicalWinText;
 
 	private const float showTime = 0.5f;
@@ -28,8 +28,8 @@ public class WinLabelComponent : MonoBehaviour
 	{
 		bool isWin = CharacterAnimation.isPlayerWin[0];
 		gameObject.SetActive(true);
-		winLabel.SetActive(isWin);
-		loseLabel.SetActive(!isWin);
+		winLabel.gameObject.SetActive(isWin);
+		loseLabel.gameObject.SetActive(!isWin);
 		technicalWinText.gameObject.SetActive(isWin && Battle.currentBattle.isTechnicalWin);
 		technicalWinText.text = Localizations.GetString(LocalizationEnum.technical_victory);
 
