@@ -42,6 +42,25 @@ public static class GameSession
 		EngineDriver.RunFor(1f);
 	}
 
+	/// <summary>
+	/// Plays the player's input lines of a file under the root (wait, push, tap PATH, tap
+	/// COMPONENT.METHOD [ARG]), a frame after each, as the player does; with until, up to the
+	/// first line that holds it.
+	/// </summary>
+	public static void Play(string file, string until = null)
+	{
+		foreach (string line in File.ReadAllLines(Path.Combine(Root, file)))
+		{
+			if (until != null && line.Contains(until)) return;
+			string[] parts = line.Split(' ', 3);
+			if (parts[0] == "wait") EngineDriver.RunFor(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
+			else if (parts[0] == "push") GameServer.Push(line.Substring(5));
+			else if (parts[0] == "tap" && parts[1].Contains('.')) EngineDriver.TapHandler(parts[1].Split('.')[0], parts[1].Split('.')[1], parts.Length > 2 ? parts[2] : null);
+			else if (parts[0] == "tap") EngineDriver.Tap(parts[1]);
+			EngineDriver.Frame();
+		}
+	}
+
 	public static void SetReply(string command, string json)
 	{
 		File.WriteAllText(Path.Combine(Replies, command + ".json"), json);
