@@ -5,6 +5,7 @@ public class ClanLeaderboardsMenu : BaseMenu
 {
 	protected override void OnShow()
 	{
+		BaseLayer.Show<ClanLeaderboardsLayer>();
 		BaseLayer.Show<NavigationLayer>();
 		BaseLayer.Show<MoneyPanelLayer>();
 	}

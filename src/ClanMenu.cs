@@ -61,6 +61,11 @@ public class ClanMenu : BaseMenu
 	private static void Open(Clan clan, MenuType menuType, bool isGround)
 	{
 		currentClan = clan;
+		// The player's own clan, as the server gave it last, is also what the clans button opens.
+		if (clan != null && clan.id == PlayerData.preferences.clanId)
+		{
+			PlayerData.preferences.clan = clan;
+		}
 		next_type = menuType;
 		if (isGround)
 		{

@@ -2071,6 +2071,8 @@ public enum LocalizationEnum
     reach_x_level_to_get_rewards_for_boosters_on_this_level,
     I_will_give_out,
     lives,
+    lives_1,
+    lives_2,
     New_lives_will_be_available_after,
     one_chest_remain,
     two_chest_remain,

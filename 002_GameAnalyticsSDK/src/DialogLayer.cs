@@ -101,11 +101,11 @@ public class DialogLayer : BaseLayer {
             // Length is read.
             if (okText.Length>0)
             {
-                content.buttons[0].GetComponentInChildren<UnityEngine.UI.Text>().text = okText;
+                content.buttons[is_inverted_buttons ? 1 : 0].GetComponentInChildren<UnityEngine.UI.Text>().text = okText;
             }
             if (cancelText.Length > 0)
             {
-                content.buttons[1].GetComponentInChildren<UnityEngine.UI.Text>().text = cancelText;
+                content.buttons[is_inverted_buttons ? 0 : 1].GetComponentInChildren<UnityEngine.UI.Text>().text = cancelText;
             }
 
             SetContentResizing(content);

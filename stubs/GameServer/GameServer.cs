@@ -1,7 +1,9 @@
 // Stand-in for the game server, in process. ConnectionManager hands it each request; it answers on
 // a later frame, as over the network, with the reply file of the command
 // (replies/<command>.json: a JSON string is the message itself, anything else goes as its JSON
-// text), and with a failure when the command has no reply file. Every request is kept in
+// text; replies/<command>.<parameter>=<value>.json, where there is one, answers the requests with
+// that value, e.g. get_clan_info.clan_id=7.json), and with a failure when the command has no reply
+// file. Every request is kept in
 // `requests` and written to stderr. Messages the server pushes come in through Push (the player's
 // `push JSON` line) and go to the listener of the open session (onPush).
 // Setting: GAME_SERVER_REPLIES, the folder of the reply files (default stubs/GameServer/replies).
@@ -35,6 +37,11 @@ public static class GameServer
         requests.Add(new Received { command = command, parameters = new Dictionary<string, string>(parameters) });
         Console.Error.WriteLine("server <- " + command + " " + MiniJSON_dortador.jsonEncode(parameters));
         string file = Path.Combine(RepliesFolder, command + ".json");
+        foreach (KeyValuePair<string, string> p in parameters)
+        {
+            string given = Path.Combine(RepliesFolder, command + "." + p.Key + "=" + p.Value + ".json");
+            if (File.Exists(given)) file = given;
+        }
         string reply = File.Exists(file) ? File.ReadAllText(file).Trim() : null;
         if (reply != null && reply.StartsWith("\"", StringComparison.Ordinal))
         {
