@@ -19,7 +19,13 @@ public class LeaderboardMenu : BaseMenu
 
 	protected override void OnShow()
 	{
-		BaseLayer.Show<LeaderBoardLayer>();
+		LeaderBoardLayer layer = BaseLayer.Show<LeaderBoardLayer>();
+		// The labels the prefab's texts take from the localization: the caption and the tabs in order.
+		layer.caption.text = Localizations.GetString(LocalizationEnum.LeaderboardsLabel);
+		for (int i = 0; i < layer.tab_buttons_text.Length; i++)
+		{
+			layer.tab_buttons_text[i].text = Localizations.GetString(LocalizationEnum.LeaderBoardTabLabel1, i);
+		}
 		BaseLayer.Show<NavigationLayer>();
 		BaseLayer.Show<MoneyPanelLayer>();
 		// The layer forgets its user on every show, so it is told again, also on the way back.
