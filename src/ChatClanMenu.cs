@@ -5,6 +5,7 @@ public class ChatClanMenu : BaseMenu
 {
 	protected override void OnShow()
 	{
+		BaseLayer.Show<ChatLayer>().SetChannel(ChatManager.CLAN_CHANNEL, null);
 		BaseLayer.Show<NavigationLayer>();
 		BaseLayer.Show<MoneyPanelLayer>();
 	}

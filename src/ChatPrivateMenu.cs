@@ -7,7 +7,7 @@ public class ChatPrivateMenu : BaseMenu
 
 	/// <summary>
 	/// The player whose conversation this menu opens at; null when it was opened from the
-	/// navigation bar.
+	/// navigation bar or a tab, which open the conversation of ChatManager.PrivateAbonent.
 	/// </summary>
 	public ChatManager.SenderData sender = next_sender;
 
@@ -20,6 +20,7 @@ public class ChatPrivateMenu : BaseMenu
 
 	protected override void OnShow()
 	{
+		BaseLayer.Show<ChatLayer>().SetChannel(ChatManager.PRIVATE_CHANNEL, sender ?? ChatManager.PrivateAbonent());
 		BaseLayer.Show<NavigationLayer>();
 		BaseLayer.Show<MoneyPanelLayer>();
 	}

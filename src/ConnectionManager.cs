@@ -182,6 +182,10 @@ public class ConnectionManager
 		{
 			MapInfo.OnUpdateMapPointsFromServerReceived(message);
 		}
+		else if (message.Contains("chat_channel"))
+		{
+			ChatManager.OnMessageReceived(message);
+		}
 		else
 		{
 			// Invitations (with the inviting player's opponent_id), game starts and turns go on as
