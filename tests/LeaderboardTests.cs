@@ -1,0 +1,54 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Leaderboards: the served boards in their tabs, the player's own row.
+/// </summary>
+public class LeaderboardTests
+{
+	[Fact]
+	public void BoardShowsThePlayersInTheServersOrderAndAnotherTabItsOwn()
+	{
+		if (FreshGame.Run(this)) return;
+		OpenLeaderboards();
+		string screen = EngineDriver.Screen();
+		Assert.True(screen.IndexOf("\"Marcus\"") < screen.IndexOf("\"Livia\"") && screen.IndexOf("\"Livia\"") < screen.IndexOf("\"Rufus\""));
+
+		EngineDriver.TapHandler("LeaderBoardLayer", "OnTabClick", "2");
+		EngineDriver.RunFor(1f);
+
+		Assert.Equal("3", GameServer.requests.FindLast(r => r.command == "get_leader_board").parameters["board_type"]);
+		screen = EngineDriver.Screen();
+		Assert.True(screen.IndexOf("\"Brutus\"") < screen.IndexOf("\"Player 1001\"") && screen.IndexOf("\"Player 1001\"") < screen.IndexOf("\"Marcus\""));
+		Assert.DoesNotContain("\"Rufus\"", screen);
+	}
+
+	[Fact]
+	public void PlayersOwnRowIsPinnedWithItsPlaceOnlyWhenHeIsNotAmongTheRows()
+	{
+		if (FreshGame.Run(this)) return;
+		OpenLeaderboards();
+		LeaderboardTabComponent periodTab = LeaderBoardLayer.instance.leaderboardTabs[0];
+		Assert.Equal(57, periodTab.pinnedRowParent.GetChild(0).GetComponent<LeaderboardShortRowComponent>().position);
+		Assert.DoesNotContain(periodTab.tabRecords, row => row.isPlayer);
+
+		EngineDriver.TapHandler("LeaderBoardLayer", "OnTabClick", "2");
+		EngineDriver.RunFor(1f);
+
+		LeaderboardTabComponent allTimeTab = LeaderBoardLayer.instance.leaderboardTabs[2];
+		Assert.Equal(0, allTimeTab.pinnedRowParent.childCount);
+		Assert.True(allTimeTab.tabRecords[1].isPlayer);
+		Assert.True(allTimeTab.tabRecords[1].playerHighlight.activeSelf);
+	}
+
+	private static void OpenLeaderboards()
+	{
+		GameSession.Start();
+		GameSession.LogIn();
+		EngineDriver.TapHandler("NavigationLayer", "OnButtonFriends");
+		EngineDriver.RunFor(1f);
+		EngineDriver.TapHandler("MultiplayerLayer", "OnButtonLeaderboards");
+		EngineDriver.RunFor(1f);
+		Assert.True(BaseLayer.IsDisplayed<LeaderBoardLayer>());
+	}
+}
