@@ -295,6 +295,9 @@ public class MapController : MonoBehaviour
 		MouseInput.MakeButton(dragArea, wheelRadius * 4f, wheelRadius * 2f, OnWheelDrag);
 		UpdateVisibleObjects();
 		ApplyRotation();
+		// Objects loaded into the map lose their baked light: the saved lightmap data puts it back,
+		// in the quality that the device's memory allows.
+		MapLightmapSaver.LoadLigtmapData(gameObject, BundleManager.isLowRamDevice ? MapLightmapSaver.LightmapQuality.Low : MapLightmapSaver.LightmapQuality.High);
 	}
 
 	void OnEnable()

@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The map's points: a quest point's dialog and the battle it leads to, and the way out of lives.
+/// The map's points: a quest point's dialog and the battle it leads to, the way out of lives, and
+/// the markers' lightmaps.
 /// </summary>
 public class MapTests
 {
@@ -45,5 +46,21 @@ public class MapTests
 		Assert.True(BaseLayer.IsDisplayed<NotEnoughBattlesDialogLayer>());
 		Assert.DoesNotContain(GameServer.requests, r => r.command == "start_map_point");
 		Assert.Contains("text_price \"19.99 USD\"", EngineDriver.Screen());
+	}
+
+	[Fact]
+	public void LoadedMarkersCarryTheLightmapSavedUnderTheirName()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+
+		LightmapMarker[] marked = MapController.GetMarkerObject("Gold_0").GetComponentsInChildren<LightmapMarker>(true);
+		Renderer first = marked.First(m => m.lighmapMarker == "marker_model_0").GetComponent<Renderer>();
+		Renderer second = marked.First(m => m.lighmapMarker == "marker_model_1").GetComponent<Renderer>();
+		Assert.Equal(0, first.lightmapIndex);
+		Assert.Equal(new Vector4(0.5f, 0.5f, 0f, 0f), first.lightmapScaleOffset);
+		Assert.Equal(1, second.lightmapIndex);
+		Assert.Equal(new Vector4(0.5f, 0.5f, 0.5f, 0f), second.lightmapScaleOffset);
 	}
 }
