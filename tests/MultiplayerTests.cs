@@ -24,23 +24,24 @@ public class MultiplayerTests
 	}
 
 	[Fact]
-	public void TheGridRollsToTheFoundOpponentAndTheBattleStarts()
+	public void TheRandomPointLeadsThroughTheGridToTheFoundOpponentsBattle()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
 		GameSession.LogIn();
-		string[] pushes = Pushes("random_battle.txt");
-		GameServer.Push(pushes[0]);
-		GameSession.RunUntil(() => Sent("ready_to_find_opponent"), 3f);
 
-		GameServer.Push(pushes[1]);
-		GameSession.RunUntil(() => Sent("ready_to_start_battle"), 10f);
+		GameSession.Play("stubs/GameServer/random_battle.txt", "new_battle");
+
+		Assert.Equal("Multiplayer_0", GameServer.requests.Single(r => r.command == "start_map_point").parameters["point_id"]);
+		Assert.True(Sent("ready_to_find_opponent"));
+		Assert.True(Sent("ready_to_start_battle"));
 		Assert.Equal("Quintus", RandomBattleGridLayer.instance.flagComponent2.playerNameText.text);
 
-		GameServer.Push(pushes[2]);
+		GameServer.Push(Pushes("random_battle.txt").Last());
 		GameSession.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>() && BattleLayer.instance.IsPlayerTurn, 10f);
 		Assert.False(BaseLayer.IsDisplayed<RandomBattleGridLayer>());
 		Assert.True(Battle.currentBattle.isRealPlayer);
+		Assert.Equal("Quintus", Battle.currentBattle.enemy.alias);
 	}
 
 	[Fact]
