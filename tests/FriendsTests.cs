@@ -29,16 +29,16 @@ public class FriendsTests
 
 		EngineDriver.TapHandler("FriendScrollElement", "OnButtonAction", null, 2);
 		EngineDriver.RunFor(0.5f);
-		Assert.Equal("2003", GameServer.requests.Last(r => r.command == "invite_friend_for_battle").parameters["friend_id"]);
+		Assert.Equal("2002", GameServer.requests.Last(r => r.command == "invite_friend_for_battle").parameters["friend_id"]);
 		Assert.Contains("\"Busy now: the invitation waits\"", EngineDriver.Screen());
 
-		GameServer.Push("{\"opponent_id\": 2002}");
+		GameServer.Push("{\"opponent_id\": 2001}");
 		EngineDriver.RunFor(0.5f);
 		Assert.Equal(FriendData.RowMode.NotificationConfirm, FriendsManager.friendsData[0].GetRowMode());
 		Assert.Contains("\"Invites you to a battle\"", EngineDriver.Screen());
 		EngineDriver.TapHandler("FriendScrollElement", "OnButtonAction", null, 1);
 		EngineDriver.RunFor(0.5f);
-		Assert.Contains(GameServer.requests, r => r.command == "invite_friend_for_battle_confirm" && r.parameters["opponent_id"] == "2002");
+		Assert.Contains(GameServer.requests, r => r.command == "invite_friend_for_battle_confirm" && r.parameters["opponent_id"] == "2001");
 	}
 
 	[Fact]
@@ -47,7 +47,7 @@ public class FriendsTests
 		if (FreshGame.Run(this)) return;
 		OpenFriends();
 
-		Assert.True(EngineDriver.Type("FriendsLayer/friendIdInput", "2002"));
+		Assert.True(EngineDriver.Type("FriendsLayer/friendIdInput", "2001"));
 		EngineDriver.TapHandler("FriendsLayer", "OnAddFriendClick");
 		EngineDriver.TapHandler("AddFriendDialogLayer", "ConfirmAddFriend");
 		EngineDriver.RunFor(0.5f);
@@ -72,7 +72,7 @@ public class FriendsTests
 		GameServer.Push("{\"command_parameters\":{\"command_type\":\"start_multiplayer_layer\",\"data\":{\"state\":0}}}");
 		EngineDriver.RunFor(0.5f);
 
-		GameServer.Push("{\"opponent_id\": 2002}");
+		GameServer.Push("{\"opponent_id\": 2001}");
 		EngineDriver.RunFor(0.5f);
 
 		Assert.Equal("0", GameServer.requests.Last(r => r.command == "invite_confirm").parameters["confirm_invite"]);
@@ -82,9 +82,9 @@ public class FriendsTests
 	[Fact]
 	public void FriendsMatchOnTheServerIdOrOnAnIdOfANetworkBothHave()
 	{
-		FriendData marcus = Friend("{\"id\": 2002, \"avatar_data\": {}, \"fb_id\": \"fb-17\"}");
-		Assert.True(marcus.IsSame(Friend("{\"id\": 2002, \"avatar_data\": {}}")));
-		Assert.False(marcus.IsSame(Friend("{\"id\": 2003, \"avatar_data\": {}}")));
+		FriendData marcus = Friend("{\"id\": 2001, \"avatar_data\": {}, \"fb_id\": \"fb-17\"}");
+		Assert.True(marcus.IsSame(Friend("{\"id\": 2001, \"avatar_data\": {}}")));
+		Assert.False(marcus.IsSame(Friend("{\"id\": 2002, \"avatar_data\": {}}")));
 		Assert.True(marcus.IsSame(new FriendData(new SocialData { net = SocialNet.Facebook, socialId = "fb-17" })));
 		Assert.False(marcus.IsSame(new FriendData(new SocialData { net = SocialNet.VK, socialId = "fb-17" })));
 		// Without a server account the shared -1 is no match.
