@@ -10,6 +10,10 @@ public class AchievementEntity
 	/// </summary>
 	public int fulfillment;
 	public int received_awards;
+	/// <summary>
+	/// The count the server keeps for the achievement, which the thresholds of its levels measure.
+	/// </summary>
+	public int progress;
 
 	public AchievementEntity(AchievementsCatalog.AchievementShape _shape)
 	{
@@ -25,6 +29,23 @@ public class AchievementEntity
 	}
 
 	/// <summary>
+	/// Takes the progress: a level is reached once the progress comes to its threshold (a level
+	/// without one is never reached). True when it reaches a level it had not.
+	/// </summary>
+	public bool SetProgress(int _progress)
+	{
+		progress = _progress;
+		int levels = 0;
+		while (levels < AchievementsCatalog.ACHIEVEMENT_LEVELS_CNT && shape.thresholds[levels] > 0 && progress >= shape.thresholds[levels])
+		{
+			levels++;
+		}
+		bool isNewLevel = levels > fulfillment;
+		fulfillment = levels;
+		return isNewLevel;
+	}
+
+	/// <summary>
 	/// A level is reached whose reward was not taken yet.
 	/// </summary>
 	public bool IsRewardAvailable()
@@ -33,11 +54,15 @@ public class AchievementEntity
 	}
 
 	/// <summary>
-	/// Takes the reward of the reached levels; the server answers with the new count of taken
-	/// rewards, and the profile badge is refreshed.
+	/// Takes the reward of the reached levels, once: the server answers with the new count of taken
+	/// rewards, the profile badge is refreshed, onTaken runs and the award is offered to publish.
 	/// </summary>
-	public void GetRevard()
+	public void GetRevard(System.Action onTaken = null)
 	{
+		if (!IsRewardAvailable())
+		{
+			return;
+		}
 		ServerOperations.GetAchievementReward(shape.anum, shape.aid, fulfillment, (bool isSuccess, int receivedAwards) =>
 		{
 			if (isSuccess)
@@ -45,6 +70,14 @@ public class AchievementEntity
 				received_awards = receivedAwards;
 			}
 			NavigationLayer.UpdateUIContent();
+			if (isSuccess)
+			{
+				if (onTaken != null)
+				{
+					onTaken();
+				}
+				DialogLayer.ShowForAchievementPublish(this);
+			}
 		});
 	}
 }

@@ -36,8 +36,7 @@ public class AchievementScrollElement : ScrollElement
 
 	public void OnGetClick()
 	{
-		achievement_component.achievement.GetRevard();
-		UpdateContent();
+		achievement_component.achievement.GetRevard(UpdateContent);
 	}
 
 	public override void Resize()

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 
 /// <summary>
@@ -28,6 +29,43 @@ public class Achievements
 			}
 		}
 		achievement_list = list;
+	}
+
+	/// <summary>
+	/// Another player's achievements, one for each shape, with the progress the server sends.
+	/// </summary>
+	public static AchievementEntity[] FromProgress(IList progressList)
+	{
+		AchievementEntity[] list = new AchievementEntity[AchievementsCatalog.shapes.Length];
+		for (int i = 0; i < list.Length; i++)
+		{
+			list[i] = new AchievementEntity(AchievementsCatalog.shapes[i]);
+		}
+		ParseProgress(list, progressList, false);
+		return list;
+	}
+
+	/// <summary>
+	/// The server's count of each achievement by its "aid": "progress" and, when given, "rac" (the
+	/// rewards taken). A level newly reached is announced by the popup when isAnnounced.
+	/// </summary>
+	public static void ParseProgress(AchievementEntity[] list, IList progressList, bool isAnnounced)
+	{
+		foreach (IDictionary item in progressList)
+		{
+			for (int i = 0; i < list.Length; i++)
+			{
+				if (list[i].shape.aid == Catalogs.GetStringField(item, "aid"))
+				{
+					list[i].received_awards = Catalogs.GetIntField(item, "rac", list[i].received_awards);
+					if (list[i].SetProgress(Catalogs.GetIntField(item, "progress", list[i].progress)) && isAnnounced)
+					{
+						NotificationPopupLayer.ShowWithAchievement(list[i], list[i].fulfillment);
+					}
+				}
+			}
+		}
+		NavigationLayer.UpdateUIContent();
 	}
 
 	/// <summary>

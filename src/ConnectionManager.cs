@@ -182,6 +182,17 @@ public class ConnectionManager
 		{
 			MapInfo.OnUpdateMapPointsFromServerReceived(message);
 		}
+		else if (message.Contains("quests"))
+		{
+			// The daily quest (the answer to update_daily_quest and get_daily_award), with the money
+			// when an award was given.
+			PlayerData.preferences.ParseGoldAndCrystals(message);
+			DailyQuestMenu.ParseQuestData(message);
+		}
+		else if (message.Contains("achievements"))
+		{
+			Achievements.ParseProgress(Achievements.achievement_list, (IList)message["achievements"], true);
+		}
 		else
 		{
 			// Invitations (with the inviting player's opponent_id), game starts and turns go on as

@@ -95,12 +95,12 @@ public class DailyQuestMenu : BaseMenu
 	}
 
 	/// <summary>
-	/// Shows a quest the player has not seen yet, through the start awards; false when there is
-	/// none.
+	/// Shows a daily reward due or a quest the player has not seen yet, through the start awards;
+	/// false when there is neither.
 	/// </summary>
 	public static bool ShowNewDailyQuest()
 	{
-		if (questInfo == null || isFirstViewSuccess)
+		if (!DailyRewardControl.is_reward_due && (questInfo == null || isFirstViewSuccess))
 		{
 			return false;
 		}

@@ -13,6 +13,11 @@ public class DailyRewardControl
 	/// </summary>
 	public static int current_day = 0;
 	/// <summary>
+	/// The player info says the reward of current_day is due; asking for it clears this (a failed
+	/// request sets it again), so a second take the same day is refused.
+	/// </summary>
+	public static bool is_reward_due = false;
+	/// <summary>
 	/// Per day: 0 gold, 1 crystals, 2 battles.
 	/// </summary>
 	public static int[] reward_type = new int[0];
@@ -55,16 +60,23 @@ public class DailyRewardControl
 	}
 
 	/// <summary>
-	/// Asks the server for the reward and credits what it sends. onTaken runs only when the reward
-	/// was given, so a failed request leaves it to take again.
+	/// Asks the server for the reward due and credits what it sends. onTaken runs only when the
+	/// reward was given, so a failed request leaves it to take again.
 	/// </summary>
 	public static void TakeReward(Action onTaken)
 	{
+		if (!is_reward_due)
+		{
+			Debug.Log("The daily reward is already taken");
+			return;
+		}
+		is_reward_due = false;
 		ServerOperations.CallUniversallCommand("take_daily_reward", new string[0], new string[0], (string response) =>
 		{
 			IDictionary data = MiniJSON_dortador.jsonDecode(response) as IDictionary;
 			if (data == null || data.Contains("error"))
 			{
+				is_reward_due = true;
 				return;
 			}
 			PlayerData.preferences.ParseGoldAndCrystals(data);

@@ -41,5 +41,6 @@ public class PlayerAdvance
 		}
 		boardScore = Catalogs.GetIntField(data, "leaderboard_score", 0);
 		map_progress = data.Contains("map_progress") ? (IDictionary)data["map_progress"] : new Hashtable();
+		achievement_list = Achievements.FromProgress(data.Contains("achievements") ? (IList)data["achievements"] : new ArrayList());
 	}
 }

@@ -157,6 +157,17 @@ public class PlayerData
 		}
 
 		GetGuides(data);
+		// The daily quest the server has for the player, and the day (from 0) of a daily reward due.
+		if (data.Contains("daily_quest"))
+		{
+			DailyQuestMenu.ParseQuestData((IDictionary)data["daily_quest"]);
+		}
+		DailyRewardControl.is_reward_due = data.Contains("daily_reward_day");
+		DailyRewardControl.current_day = Catalogs.GetIntField(data, "daily_reward_day", DailyRewardControl.current_day);
+		if (data.Contains("achievements"))
+		{
+			Achievements.ParseProgress(Achievements.achievement_list, (IList)data["achievements"], false);
+		}
 		GetArtifacts(data);
 		GetMapProgress(data);
 		GetBoosters(data);

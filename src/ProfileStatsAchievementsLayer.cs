@@ -25,6 +25,7 @@ public class ProfileStatsAchievementsLayer : BaseLayer
 		{
 			AchievementScrollElement element = ScrollElement.Create("AchievementScrollElement") as AchievementScrollElement;
 			element.achievement_component.SetContent(achievementList[i], isOtherPlayer);
+			element.UpdateContent();
 			scroll_component.AddElement(element);
 		}
 		scroll_component.UpdatecontentSize();

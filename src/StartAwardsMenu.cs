@@ -1,8 +1,9 @@
 using System;
 
 /// <summary>
-/// What the player is given before the map: a daily quest not seen yet, over the start awards'
-/// background. When nothing is left to show, the map opens and the waiting actions run.
+/// What the player is given before the map: the daily reward due, then a daily quest not seen yet,
+/// over the start awards' background. When nothing is left to show, the map opens and the waiting
+/// actions run.
 /// </summary>
 public class StartAwardsMenu : BaseMenu
 {
@@ -24,6 +25,16 @@ public class StartAwardsMenu : BaseMenu
 		if (onFinish != null)
 		{
 			on_sequence_finish += onFinish;
+		}
+		if (DailyRewardControl.is_reward_due)
+		{
+			// Taking the reward goes on with the sequence.
+			if (!BaseLayer.IsDisplayed<DailyRewardDialogLayer>())
+			{
+				DailyRewardDialogLayer.on_finish = () => TryStartSequence(null);
+				BaseLayer.Show<DailyRewardDialogLayer>();
+			}
+			return;
 		}
 		if (DailyQuestMenu.questInfo != null && !DailyQuestMenu.isFirstViewSuccess)
 		{

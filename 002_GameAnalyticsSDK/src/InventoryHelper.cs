@@ -117,6 +117,7 @@ public class InventoryHelper
 				case 0:
 					weaponContainsInUpgradeInfo = true;
 					EquipmentData sword = EquipmentData.DataForSword(itemId);
+					NotificationPopupLayer.ShowWithEquipment(sword, sword.itemLevel);
 					// Only a sword with a higher catalog index than the equipped one is equipped.
 					// Equipping it removes any full skin, and the armour flag records that so the
 					// model is rebuilt. The colour is read from the still-equipped weapon before
@@ -138,6 +139,7 @@ public class InventoryHelper
 				case 1:
 					shieldContainsInUpgradeInfo = true;
 					EquipmentData shield = EquipmentData.DataForShield(itemId);
+					NotificationPopupLayer.ShowWithEquipment(shield, shield.itemLevel);
 					if (shield.catalogIndex > PlayerData.preferences.equippedShield)
 					{
 						armorEquiped = UnEquipSkin();
@@ -150,6 +152,7 @@ public class InventoryHelper
 				case 2:
 					armorContainsInUpgradeInfo = true;
 					EquipmentData armor = EquipmentData.DataForArmor(itemId, 0);
+					NotificationPopupLayer.ShowWithEquipment(armor, armor.itemLevel);
 					if (armor.catalogIndex > PlayerData.preferences.equippedArmor)
 					{
 						armor.skinColor = EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Armor, PlayerData.preferences.equippedArmor);
@@ -163,6 +166,8 @@ public class InventoryHelper
 					break;
 				case 3:
 					skillContainsInUpgradeInfo = true;
+					EquipmentData skill = EquipmentData.DataForSkill(itemId);
+					NotificationPopupLayer.ShowWithEquipment(skill, skill.itemLevel);
 					break;
 				case 4:
 					skinContainsInUpgradeInfo = true;

@@ -37,9 +37,19 @@ namespace UnityEngine.UI
             set { m_Color = value; }
         }
 
+        private static Material s_DefaultUI;
+
+        /// <summary>The material of a graphic that has none of its own, shared by all of them.</summary>
+        public static Material defaultGraphicMaterial
+        {
+            get { return s_DefaultUI != null ? s_DefaultUI : (s_DefaultUI = new Material { name = "Default UI Material" }); }
+        }
+
+        public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
+
         public virtual Material material
         {
-            get { return m_Material; }
+            get { return m_Material != null ? m_Material : defaultMaterial; }
             set { m_Material = value; }
         }
 
