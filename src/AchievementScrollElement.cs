@@ -28,9 +28,14 @@ public class AchievementScrollElement : ScrollElement
 		AchievementEntity achievement = achievement_component.achievement;
 		achievement_component.UpdateContent();
 		text_name.text = achievement.shape.name;
-		// The text of the level reached, or of the first level before any.
-		int level = Mathf.Clamp(achievement.fulfillment, 1, AchievementsCatalog.ACHIEVEMENT_LEVELS_CNT) - 1;
-		text_description.text = achievement.CurrentCompleteTitle(level).Replace("\\n", " ");
+		// The text of the level reached, or what the first level asks before any; then how far the
+		// progress is from the next level, where the catalog has that text.
+		int level = achievement.fulfillment;
+		text_description.text = (level > 0 ? achievement.CurrentCompleteTitle(level - 1) : achievement.shape.TitleQuest(0)).Replace("\\n", " ");
+		if (level < AchievementsCatalog.ACHIEVEMENT_LEVELS_CNT && achievement.shape.thresholds[level] > 0 && achievement.shape.IsTitleRelativeExist())
+		{
+			text_description.text += " " + achievement.shape.TitleRelativeQuest(achievement.shape.thresholds[level] - achievement.progress);
+		}
 		button_get.gameObject.SetActive(achievement.IsRewardAvailable());
 	}
 
