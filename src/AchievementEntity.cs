@@ -55,9 +55,9 @@ public class AchievementEntity
 
 	/// <summary>
 	/// Takes the reward of the reached levels, once: the server answers with the new count of taken
-	/// rewards, the profile badge is refreshed, onTaken runs and the award is offered to publish.
+	/// rewards, the profile badge and rows are refreshed and the award is offered to publish.
 	/// </summary>
-	public void GetRevard(System.Action onTaken = null)
+	public void GetRevard()
 	{
 		if (!IsRewardAvailable())
 		{
@@ -72,10 +72,7 @@ public class AchievementEntity
 			NavigationLayer.UpdateUIContent();
 			if (isSuccess)
 			{
-				if (onTaken != null)
-				{
-					onTaken();
-				}
+				ProfileStatsAchievementsLayer.UpdateRows();
 				DialogLayer.ShowForAchievementPublish(this);
 			}
 		});

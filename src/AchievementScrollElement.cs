@@ -10,7 +10,7 @@ public class AchievementScrollElement : ScrollElement
 	public AchievementComponent achievement_component;
 	public Text text_name;
 	public Text text_description;
-	public Button button_get;
+	public WhiteButton button_get;
 
 	new public static AchievementScrollElement Create()
 	{
@@ -41,7 +41,7 @@ public class AchievementScrollElement : ScrollElement
 
 	public void OnGetClick()
 	{
-		achievement_component.achievement.GetRevard(UpdateContent);
+		achievement_component.achievement.GetRevard();
 	}
 
 	public override void Resize()

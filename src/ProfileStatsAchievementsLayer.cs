@@ -30,4 +30,23 @@ public class ProfileStatsAchievementsLayer : BaseLayer
 		}
 		scroll_component.UpdatecontentSize();
 	}
+
+	/// <summary>
+	/// Shows each row's achievement again, as it is now.
+	/// </summary>
+	public static void UpdateRows()
+	{
+		if (scroll_component == null)
+		{
+			return;
+		}
+		foreach (ScrollElement element in scroll_component.elements)
+		{
+			AchievementScrollElement row = element as AchievementScrollElement;
+			if (row != null)
+			{
+				row.UpdateContent();
+			}
+		}
+	}
 }
