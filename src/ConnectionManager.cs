@@ -193,6 +193,10 @@ public class ConnectionManager
 		{
 			Achievements.ParseProgress(Achievements.achievement_list, (IList)message["achievements"], true);
 		}
+		else if (message.Contains("chat_channel"))
+		{
+			ChatManager.OnMessageReceived(message);
+		}
 		else
 		{
 			// Invitations (with the inviting player's opponent_id), game starts and turns go on as

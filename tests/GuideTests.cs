@@ -1,15 +1,16 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The guides of a new player (no guides done), from the first step.
+/// The guides of a new player (no guides done): stubs/GameServer/new_player.txt from the first step.
 /// </summary>
 public class GuideTests
 {
 	[Fact]
-	public void ANewPlayerIsShownTheBossAndLedToItsPoint()
+	public void ANewPlayerIsLedFromTheBossThroughTheShopAndHisBattleToTheSkills()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
@@ -21,14 +22,15 @@ public class GuideTests
 		Assert.True(BaseMenu.current_menu is StartMenu);
 		EngineDriver.RunFor(4f);
 
-		EngineDriver.TapHandler("GuideShowBossAndStartBattleLayer", "OnCloseBossMarkerClick");
-		EngineDriver.RunFor(2f);
-		Assert.Contains("bossMarkerButton [button]", EngineDriver.Screen());
-		EngineDriver.TapHandler("GuideShowBossAndStartBattleLayer", "OnBossMarkerClick");
-		EngineDriver.RunFor(1f);
+		GameSession.Play("stubs/GameServer/new_player.txt");
 
-		Assert.False(BaseLayer.IsDisplayed<GuideShowBossAndStartBattleLayer>());
-		Assert.True(BaseLayer.IsDisplayed<GuideMaster_0_overlay>());
-		Assert.Contains(GameServer.requests, r => r.command == "update_guide_data" && r.parameters["guide_state"] == "42");
+		Assert.Contains(GameServer.requests, r => r.command == "update_guide_data" && r.parameters["guide_name"] == Guides.crixusAlertGuideName && r.parameters["guide_state"] == "1");
+		Assert.Contains(GameServer.requests, r => r.command == "start_map_point" && r.parameters["point_id"] == "Master_0");
+		string[] commands = GameServer.requests.Select(r => r.command).ToArray();
+		Assert.Contains("upgrade_item", commands);
+		Assert.Equal(2, commands.Count(c => c == "make_turn"));
+		Assert.Equal(6, PlayerData.Guides[Guides.crixusAlertGuideName]);
+		Assert.True(BaseMenu.current_menu is ShopSectionSkillsMenu);
+		Assert.True(BaseLayer.IsDisplayed<GuidePurchaseSkillLayer>());
 	}
 }
