@@ -61,4 +61,36 @@ public class StartTests
 		Assert.False(BaseLayer.IsDisplayed<MoneyPanelLayer>());
 		Assert.Contains(GameServer.requests, r => r.command == ServerOperations.GET_PLAYER_INFO);
 	}
+
+	[Fact]
+	public void LicenceCheckAskedAfterLoginIsReportedRefused()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+
+		Assert.Contains(GameServer.requests, r => r.command == ServerOperations.NEED_CHECK_LICENCE);
+		GameServer.Received report = GameServer.requests.Find(r => r.command == ServerOperations.SEND_LICENCE_RESULT);
+		Assert.Equal(((int)LicenseCheckComponent.LicenseStatus.NotLicensed).ToString(), report.parameters["result"]);
+	}
+
+	[Fact]
+	public void LoginRefusedForTechnicalWorkShowsTheNoticeThenReconnects()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		string login = File.ReadAllText(Path.Combine(GameSession.Replies, "login.json"));
+		GameSession.SetReply("login", "{ \"error\": \"TechnicalWork\" }");
+		GameSession.RunUntil(() => BaseLayer.IsDisplayed<LoginLayer>(), 60f);
+
+		EngineDriver.TapHandler("LoginLayer", "OnButtonLogin");
+		EngineDriver.RunFor(1f);
+		Assert.True(MainInterface.isTechnicalWorkOnServer);
+		Assert.Contains("WorkTitle \"Maintenance\"", EngineDriver.Screen());
+
+		GameSession.SetReply("login", login);
+		GameSession.RunUntil(() => BaseMenu.current_menu is BattleMapMenu, 12f);
+		Assert.False(MainInterface.isTechnicalWorkOnServer);
+		Assert.DoesNotContain("WorkTitle", EngineDriver.Screen());
+	}
 }
