@@ -25,8 +25,28 @@ public class ProfileStatsAchievementsLayer : BaseLayer
 		{
 			AchievementScrollElement element = ScrollElement.Create("AchievementScrollElement") as AchievementScrollElement;
 			element.achievement_component.SetContent(achievementList[i], isOtherPlayer);
+			element.UpdateContent();
 			scroll_component.AddElement(element);
 		}
 		scroll_component.UpdatecontentSize();
+	}
+
+	/// <summary>
+	/// Shows each row's achievement again, as it is now.
+	/// </summary>
+	public static void UpdateRows()
+	{
+		if (scroll_component == null)
+		{
+			return;
+		}
+		foreach (ScrollElement element in scroll_component.elements)
+		{
+			AchievementScrollElement row = element as AchievementScrollElement;
+			if (row != null)
+			{
+				row.UpdateContent();
+			}
+		}
 	}
 }
