@@ -1,0 +1,69 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The multiplayer modes the game server drives with its pushes: the random battle and the
+/// tournament.
+/// </summary>
+public class MultiplayerTests
+{
+	private static bool Sent(string gameActivityCommand)
+	{
+		return GameServer.requests.Any(r => r.command == "send_message_to_game_activity" && r.parameters["command_type"] == gameActivityCommand);
+	}
+
+	/// <summary>
+	/// The pushes of a session file of stubs/GameServer (the README's player input).
+	/// </summary>
+	private static string[] Pushes(string file)
+	{
+		return File.ReadAllLines(Path.Combine(GameSession.Root, "stubs", "GameServer", file))
+			.Where(line => line.StartsWith("push ")).Select(line => line.Substring(5)).ToArray();
+	}
+
+	[Fact]
+	public void TheRandomPointLeadsThroughTheGridToTheFoundOpponentsBattle()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+
+		GameSession.Play("stubs/GameServer/random_battle.txt", "new_battle");
+
+		Assert.Equal("Multiplayer_0", GameServer.requests.Single(r => r.command == "start_map_point").parameters["point_id"]);
+		Assert.True(Sent("ready_to_find_opponent"));
+		Assert.True(Sent("ready_to_start_battle"));
+		Assert.Equal("Quintus", RandomBattleGridLayer.instance.flagComponent2.playerNameText.text);
+
+		GameServer.Push(Pushes("random_battle.txt").Last());
+		GameSession.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>() && BattleLayer.instance.IsPlayerTurn, 10f);
+		Assert.False(BaseLayer.IsDisplayed<RandomBattleGridLayer>());
+		Assert.True(Battle.currentBattle.isRealPlayer);
+		Assert.Equal("Quintus", Battle.currentBattle.enemy.alias);
+	}
+
+	[Fact]
+	public void TheTournamentShowsItsOpponentsAndLeavingAsksFirst()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		GameServer.Push(Pushes("tournament.txt")[0]);
+		EngineDriver.RunFor(0.5f);
+		Assert.True(BaseMenu.current_menu is TournamentMenuNew);
+		string[] names = Object.FindObjectsOfType<GuardianFlagComponent>().Select(flag => flag.playerNameText.text).ToArray();
+		Assert.Equal(new[] { "Decimus", "Gaius" }, names);
+
+		EngineDriver.PressKey(KeyCode.Escape);
+		EngineDriver.RunFor(0.5f);
+		Assert.True(BaseLayer.IsDisplayed<LeaveFromTournamentDialogLayer>());
+		Assert.True(BaseLayer.IsDisplayed<TournamentGridLayer>());
+		Assert.False(Sent("player_want_exit_from_tournament"));
+
+		EngineDriver.TapHandler("LeaveFromTournamentDialogLayer", "OnConfirmLeave");
+		EngineDriver.RunFor(0.5f);
+		Assert.True(Sent("player_want_exit_from_tournament"));
+	}
+}
