@@ -21,8 +21,8 @@ public class LeaderBoardQuickViewComponent : BaseComponent
 		crownComponent.titleId = row.level;
 		crownComponent.UpdateImages();
 		nameText.text = row.playerName;
-		// Title names are consecutive keys from titles_0, which is title 1.
-		titleText.text = Localizations.GetString((LocalizationEnum)((int)LocalizationEnum.titles_0 + row.level - 1));
+		// Title names are consecutive keys from TitleName0, which is title 1.
+		titleText.text = Localizations.GetString((LocalizationEnum)((int)LocalizationEnum.TitleName0 + row.level - 1));
 		positionText.text = row.position.ToString();
 		scoreText.text = row.score.ToString();
 	}

@@ -2033,8 +2033,6 @@ public enum LocalizationEnum
     defeatTerracottaKnight,
     defeatUltramarineKnight,
 
-    CARRENT_NAME,
-    HERO_NAME,
     key_77,
     key_79,
     key_585,
@@ -2088,7 +2086,6 @@ public enum LocalizationEnum
     menu_clan_member_confirm_exclusion,
     dialog_button_yes,
     dialog_button_no,
-    titles_0,
     menu_clan_error_name,
     menu_clan_level_cond,
     menu_clan_confirm_create,

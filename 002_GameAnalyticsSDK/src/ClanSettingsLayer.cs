@@ -77,9 +77,9 @@ public class ClanSettingsLayer : BaseLayer {
 		clanName.gameObject.SetActive(true);
 		leagueComponent.gameObject.SetActive(false);
 		clanLeaderNickname.text = PlayerData.preferences.playerName;
-		// Title names are assumed to be consecutive enum entries starting at titles_0, with level
-		// 1 mapping to titles_0. For example, level 3 maps to titles_0 + 2.
-		clanLeaderTitle.text = Localizations.GetString((LocalizationEnum)((int)LocalizationEnum.titles_0 + PlayerData.preferences.level - 1));
+		// Title names are assumed to be consecutive enum entries starting at TitleName0, with level
+		// 1 mapping to TitleName0. For example, level 3 maps to TitleName0 + 2.
+		clanLeaderTitle.text = Localizations.GetString((LocalizationEnum)((int)LocalizationEnum.TitleName0 + PlayerData.preferences.level - 1));
 		leaderAvatar.titleId = PlayerData.preferences.level;
 		leaderAvatar.avatarData = PlayerData.preferences.avatarData;
 		leaderAvatar.UpdateImages();
@@ -136,7 +136,7 @@ public class ClanSettingsLayer : BaseLayer {
 		ClanMember clanLeader = clanInfo.ClanLeader;
 		if(clanLeader != null) {
 			clanLeaderNickname.text = clanLeader.nickname;
-			clanLeaderTitle.text = Localizations.GetString((LocalizationEnum)((int)LocalizationEnum.titles_0 + clanLeader.titleId - 1), 0);
+			clanLeaderTitle.text = Localizations.GetString((LocalizationEnum)((int)LocalizationEnum.TitleName0 + clanLeader.titleId - 1), 0);
 			leaderAvatar.titleId = clanLeader.titleId;
 			leaderAvatar.avatarData = clanLeader.avatar;
 			leaderAvatar.UpdateImages();
