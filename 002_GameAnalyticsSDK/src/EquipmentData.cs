@@ -308,11 +308,11 @@ public class EquipmentData
         if (modelType == ModelType.Man || modelType == ModelType.Woman)
         {
             if (modelPart == ModelPart.Helmet || modelPart == ModelPart.Armor)
-                return Localizations.GetString(LocalizationEnum.skin, skinNumber);
+                return Localizations.GetString(LocalizationEnum.ArmorSkin0, skinNumber);
             else if (modelPart == ModelPart.Weapon)
-                return Localizations.GetString(LocalizationEnum.item_name_sword, skinNumber);
+                return Localizations.GetString(LocalizationEnum.WeaponSkin0, skinNumber);
             else if (modelPart == ModelPart.Shield)
-                return Localizations.GetString(LocalizationEnum.item_name_shield, skinNumber);
+                return Localizations.GetString(LocalizationEnum.ShieldSkin0, skinNumber);
             else if (modelPart == ModelPart.Skill)
                 return BaseSkill.GetSkillName(catalogIndex);
             else
