@@ -74,13 +74,7 @@ public class GuardianGridLayer : BaseLayer
 		for (int i = 0; i < guardians.Count; i++)
 		{
 			IDictionary guardian = (IDictionary)guardians[i];
-			GuardianFlagComponent flag = Instantiate(flagPrefab).GetComponent<GuardianFlagComponent>();
-			RectTransform flagTransform = flag.GetComponent<RectTransform>();
-			flagTransform.SetParent(guardiansContent, false);
-			// Each card is centred in an equal share of the width: with 3 cards at 1/6, 3/6, 5/6.
-			float position = (i * 2 + 1) / (guardians.Count * 2f);
-			flagTransform.anchorMin = new Vector2(position, 0.5f);
-			flagTransform.anchorMax = new Vector2(position, 0.5f);
+			GuardianFlagComponent flag = CreateCard(flagPrefab, guardiansContent, i, guardians.Count);
 			flag.SetComponentParameters(
 				Catalogs.GetStringField(guardian, "nickname"),
 				Catalogs.GetIntField(guardian, "title_id"),
@@ -113,7 +107,22 @@ public class GuardianGridLayer : BaseLayer
 		}
 	}
 
-	private static Color32 ReadColor(IList rgb)
+	/// <summary>
+	/// The index-th of count cards under content, centred in an equal share of the width: with 3
+	/// cards at 1/6, 3/6, 5/6.
+	/// </summary>
+	public static GuardianFlagComponent CreateCard(GameObject flagPrefab, RectTransform content, int index, int count)
+	{
+		GuardianFlagComponent flag = Instantiate(flagPrefab).GetComponent<GuardianFlagComponent>();
+		RectTransform flagTransform = flag.GetComponent<RectTransform>();
+		flagTransform.SetParent(content, false);
+		float position = (index * 2 + 1) / (count * 2f);
+		flagTransform.anchorMin = new Vector2(position, 0.5f);
+		flagTransform.anchorMax = new Vector2(position, 0.5f);
+		return flag;
+	}
+
+	public static Color32 ReadColor(IList rgb)
 	{
 		return new Color32((byte)(double)rgb[0], (byte)(double)rgb[1], (byte)(double)rgb[2], 255);
 	}

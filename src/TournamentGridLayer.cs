@@ -45,14 +45,7 @@ public class TournamentGridLayer : BaseLayer
 		for (int i = 0; i < opponents.Count; i++)
 		{
 			IDictionary opponent = (IDictionary)opponents[i];
-			GuardianFlagComponent flag = Instantiate(flagPrefab).GetComponent<GuardianFlagComponent>();
-			RectTransform flagTransform = flag.GetComponent<RectTransform>();
-			flagTransform.SetParent(opponentsContent, false);
-			// As the guardians: each card centred in an equal share of the width.
-			float position = (i * 2 + 1) / (opponents.Count * 2f);
-			flagTransform.anchorMin = new Vector2(position, 0.5f);
-			flagTransform.anchorMax = new Vector2(position, 0.5f);
-			IList rgb = (IList)opponent["flag_color"];
+			GuardianFlagComponent flag = GuardianGridLayer.CreateCard(flagPrefab, opponentsContent, i, opponents.Count);
 			flag.SetComponentParameters(
 				Catalogs.GetStringField(opponent, "nickname"),
 				Catalogs.GetIntField(opponent, "title_id"),
@@ -60,7 +53,7 @@ public class TournamentGridLayer : BaseLayer
 				Catalogs.GetIntField(opponent, "flag_form"),
 				Catalogs.GetIntField(opponent, "award"),
 				Catalogs.GetBoolField(opponent, "is_award_in_gold"),
-				new Color32((byte)(double)rgb[0], (byte)(double)rgb[1], (byte)(double)rgb[2], 255),
+				GuardianGridLayer.ReadColor((IList)opponent["flag_color"]),
 				true,
 				string.Empty,
 				Color.white);
