@@ -9,7 +9,8 @@ using System.Runtime.Loader;
 /// The game and the engine keep their state in statics, as for one run of the program. A test
 /// that starts the game runs in a fresh copy of them: it begins with
 /// <c>if (FreshGame.Run(this)) return;</c>, which runs the same test again in a new load of the
-/// assemblies and returns true; inside that copy it returns false and the test goes on.
+/// assemblies and returns true; inside that copy it returns false and the test goes on. A restart
+/// is one more copy: <c>FreshGame.Run(this, nameof(Method))</c> runs that method in it.
 /// </summary>
 public static class FreshGame
 {
@@ -24,7 +25,7 @@ public static class FreshGame
 		{
 			Assembly tests = context.LoadFromAssemblyPath(typeof(FreshGame).Assembly.Location);
 			Type type = tests.GetType(test.GetType().FullName);
-			type.GetMethod(method).Invoke(Activator.CreateInstance(type), null);
+			type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(Activator.CreateInstance(type), null);
 		}
 		catch (TargetInvocationException e)
 		{

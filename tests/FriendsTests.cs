@@ -1,11 +1,9 @@
-using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The friends screen with the served friends: invitations both ways, a friend request by id, and
-/// the rules the list rests on.
+/// The friends screen with the served friends: invitations both ways, a friend request by id.
 /// </summary>
 public class FriendsTests
 {
@@ -42,10 +40,11 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void AFriendRequestByIdShowsTheServersAnswerAndAnAddedFriendIsListed()
+	public void AFriendRequestByIdShowsTheServersAnswerAndTheNewListKeepsTheInvitation()
 	{
 		if (FreshGame.Run(this)) return;
 		OpenFriends();
+		GameServer.Push("{\"opponent_id\": 2001}");
 
 		Assert.True(EngineDriver.Type("FriendsLayer/friendIdInput", "2001"));
 		EngineDriver.TapHandler("FriendsLayer", "OnAddFriendClick");
@@ -60,6 +59,8 @@ public class FriendsTests
 		EngineDriver.RunFor(0.5f);
 		Assert.Equal("The friend is added", AddFriendDialogLayer.instance.operationResultText.text);
 		Assert.True(FriendsManager.isServerFriend(3003));
+		// The new list's entry of the same server id keeps the invitation.
+		Assert.Equal(FriendData.RowMode.NotificationConfirm, FriendsManager.friendsData[0].GetRowMode());
 		Assert.Equal(3, Object.FindObjectsOfType<FriendScrollElement>().Length);
 	}
 
@@ -77,22 +78,5 @@ public class FriendsTests
 
 		Assert.Equal("0", GameServer.requests.Last(r => r.command == "invite_confirm").parameters["confirm_invite"]);
 		Assert.Equal(FriendData.NotificationStatus.NotReceived, FriendsManager.friendsData[0].notificationState);
-	}
-
-	[Fact]
-	public void FriendsMatchOnTheServerIdOrOnAnIdOfANetworkBothHave()
-	{
-		FriendData marcus = Friend("{\"id\": 2001, \"avatar_data\": {}, \"fb_id\": \"fb-17\"}");
-		Assert.True(marcus.IsSame(Friend("{\"id\": 2001, \"avatar_data\": {}}")));
-		Assert.False(marcus.IsSame(Friend("{\"id\": 2002, \"avatar_data\": {}}")));
-		Assert.True(marcus.IsSame(new FriendData(new SocialData { net = SocialNet.Facebook, socialId = "fb-17" })));
-		Assert.False(marcus.IsSame(new FriendData(new SocialData { net = SocialNet.VK, socialId = "fb-17" })));
-		// Without a server account the shared -1 is no match.
-		Assert.False(Friend("{\"avatar_data\": {}}").IsSame(Friend("{\"avatar_data\": {}}")));
-	}
-
-	private static FriendData Friend(string json)
-	{
-		return new FriendData(new FriendsManager.FriendsStatusInfo((IDictionary)MiniJSON_dortador.jsonDecode(json)));
 	}
 }

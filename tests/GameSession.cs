@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Starts the game as the player does, on a fresh device (a new storage folder) with the main
+/// Starts the game as the player does, on a fresh device (a new storage folder; the same one again
+/// while <c>AppContext.SetData(GameSession.Device, folder)</c> holds, for a restart) with the main
 /// scene; run it in a fresh copy of the game (FreshGame). The game server's replies can be changed
 /// for one session.
 /// </summary>
@@ -15,12 +17,14 @@ public static class GameSession
 
 	public static string Replies;
 
+	public const string Device = "GameSession.Device";
+
 	public static void Start(string language = "English")
 	{
 		Environment.SetEnvironmentVariable("ENGINE_SYSTEM_LANGUAGE", language);
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
-		EngineDriver.Reset(Path.Combine(folder, "device"));
+		EngineDriver.Reset(AppContext.GetData(Device) as string ?? Path.Combine(folder, "device"));
 		Replies = Path.Combine(folder, "replies");
 		Directory.CreateDirectory(Replies);
 		foreach (string file in Directory.GetFiles(repliesSource))
@@ -45,11 +49,11 @@ public static class GameSession
 	/// <summary>
 	/// Plays the player's input lines of a file under the root (wait, push, tap PATH, tap
 	/// COMPONENT.METHOD [ARG]), a frame after each, as the player does; with until, up to the
-	/// first line that holds it.
+	/// first line that holds it; with from, from the first line that holds it on.
 	/// </summary>
-	public static void Play(string file, string until = null)
+	public static void Play(string file, string until = null, string from = null)
 	{
-		foreach (string line in File.ReadAllLines(Path.Combine(Root, file)))
+		foreach (string line in File.ReadAllLines(Path.Combine(Root, file)).SkipWhile(text => from != null && !text.Contains(from)))
 		{
 			if (until != null && line.Contains(until)) return;
 			string[] parts = line.Split(' ', 3);

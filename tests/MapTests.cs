@@ -16,7 +16,11 @@ public class MapTests
 		GameSession.Start();
 		GameSession.LogIn();
 
-		GameSession.Play("stubs/GameServer/battle.txt");
+		GameSession.Play("stubs/GameServer/battle.txt", "ActiveSkillsComponent");
+		// Two rounds in, each bar shows its own player's health.
+		Assert.Equal("690", BattleLayer.instance.playersUI[0].healthBar.barTextComponent.text);
+		Assert.Equal("480", BattleLayer.instance.playersUI[1].healthBar.barTextComponent.text);
+		GameSession.Play("stubs/GameServer/battle.txt", null, "ActiveSkillsComponent");
 
 		Assert.Equal("Knight_0_0", GameServer.requests.Single(r => r.command == "start_map_point").parameters["point_id"]);
 		Assert.Equal(3, GameServer.requests.Count(r => r.command == "make_turn"));

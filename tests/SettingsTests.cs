@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The settings panel: the debug tools of a debug build.
+/// The settings panel: its switches kept on the device, the drop-player dialog, the debug tools of a
+/// debug build.
 /// </summary>
 public class SettingsTests
 {
@@ -37,10 +39,56 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void ShippedBuildKeepsTheDebugLayerClosed()
+	public void MusicTurnedOffStaysOffAfterARestartAndOnlyYesDropsThePlayer()
 	{
-		if (FreshGame.Run(this)) return;
+		AppContext.SetData(GameSession.Device, Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+		try
+		{
+			FreshGame.Run(this, nameof(TurnMusicOff));
+			FreshGame.Run(this, nameof(RestartThenDropThePlayer));
+		}
+		finally
+		{
+			AppContext.SetData(GameSession.Device, null);
+		}
+	}
+
+	/// <summary>
+	/// The first run, in the shipped build: Settings has no debug tools; the music is turned off and
+	/// the game is ended at once, so only the switch has saved it.
+	/// </summary>
+	private void TurnMusicOff()
+	{
 		Assert.False(OpenDebugLayerFromSettings());
+		Assert.True(EngineDriver.TapHandler("SettingsLayer", "OnButtonMusic"));
+	}
+
+	/// <summary>
+	/// The next run on the same device: the music is still off; twelve taps on the sound switch ask
+	/// to delete the player, No sends nothing, Yes sends drop_me.
+	/// </summary>
+	private void RestartThenDropThePlayer()
+	{
+		GameSession.Start();
+		GameSession.LogIn();
+		EngineDriver.TapHandler("NavigationLayer", "OnButtonSettings");
+		EngineDriver.RunFor(1f);
+		Assert.Contains("music_slide_button [off]", EngineDriver.Screen());
+		Assert.Contains("sound_slide_button [on]", EngineDriver.Screen());
+
+		foreach (string answer in new[] { "left", "right" })
+		{
+			for (int i = 0; i < 12; i++)
+			{
+				EngineDriver.TapHandler("SettingsLayer", "OnButtonSound");
+			}
+			EngineDriver.RunFor(1f);
+			Assert.DoesNotContain(GameServer.requests, r => r.command == "drop_me");
+			Assert.True(EngineDriver.Tap("DeviceDialog/" + answer));
+			EngineDriver.RunFor(1f);
+		}
+		Assert.Equal(new[] { "drop_me", ConnectionManager.LOGOUT }, GameServer.requests.Skip(GameServer.requests.Count - 2).Select(r => r.command));
+		Assert.True(EngineDriver.QuitRequested);
 	}
 
 	/// <summary>
