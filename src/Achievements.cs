@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
@@ -47,10 +48,12 @@ public class Achievements
 
 	/// <summary>
 	/// The server's count of each achievement by its "aid": "progress" and, when given, "rac" (the
-	/// rewards taken). A level newly reached is announced by the popup when isAnnounced.
+	/// rewards taken). With isAnnounced, each achievement that reaches a new level is announced by a
+	/// popup, one after another.
 	/// </summary>
 	public static void ParseProgress(AchievementEntity[] list, IList progressList, bool isAnnounced)
 	{
+		List<System.Action<System.Action>> popups = new List<System.Action<System.Action>>();
 		foreach (IDictionary item in progressList)
 		{
 			for (int i = 0; i < list.Length; i++)
@@ -60,11 +63,13 @@ public class Achievements
 					list[i].received_awards = Catalogs.GetIntField(item, "rac", list[i].received_awards);
 					if (list[i].SetProgress(Catalogs.GetIntField(item, "progress", list[i].progress)) && isAnnounced)
 					{
-						NotificationPopupLayer.ShowWithAchievement(list[i], list[i].fulfillment);
+						AchievementEntity entity = list[i];
+						popups.Add(done => NotificationPopupLayer.ShowWithAchievement(entity, entity.fulfillment, done));
 					}
 				}
 			}
 		}
+		NotificationPopupLayer.ShowInTurn(popups);
 		NavigationLayer.UpdateUIContent();
 	}
 

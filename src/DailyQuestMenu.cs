@@ -142,9 +142,7 @@ public class DailyQuestMenu : BaseMenu
 			DailyQuestLayer.instance.isNeedUpdateTimer = true;
 			if (BaseLayer.IsDisplayed<DailyQuestLayer>())
 			{
-				DailyQuestLayer.instance.SetAwardIconsAndCount();
-				DailyQuestLayer.OnGetReward();
-				DailyQuestLayer.instance.UpdateTimeString();
+				BaseLayer.Show<DailyQuestLayer>();
 			}
 		}
 	}

@@ -38,6 +38,20 @@ public class AchievementTests
 	}
 
 	[Fact]
+	public void TwoLevelsReachedByOnePushShowTheirPopupsInTurn()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+
+		GameServer.Push("{ \"achievements\": [ { \"aid\": \"warrior\", \"progress\": 5 }, { \"aid\": \"rich\", \"progress\": 1000 } ] }");
+		EngineDriver.RunFor(1f);
+		Assert.Contains("text_caption \"Warrior\"", EngineDriver.Screen());
+		EngineDriver.RunFor(4.6f);
+		Assert.Contains("text_caption \"Rich man\"", EngineDriver.Screen());
+	}
+
+	[Fact]
 	public void EachThresholdReachedIsALevelAndALevelWithoutOneIsNever()
 	{
 		AchievementsCatalog.AchievementShape shape = new AchievementsCatalog.AchievementShape();

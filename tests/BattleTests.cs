@@ -64,4 +64,16 @@ public class BattleTests
 		Assert.Equal("790", BattleLayer.instance.playersUI[0].healthBar.barTextComponent.text);
 		Assert.Equal(1, Battle.currentBattle.player.activeSkills[0].skillsCount);
 	}
+
+	[Fact]
+	public void TheResultScreenShowsACrystalsAward()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		GameServer.Push("{\"command_parameters\":{\"command_type\":\"battle_result_menu\",\"data\":{\"is_win\":true,\"crystals\":{\"old_value\":10,\"new_value\":12}}}}");
+		UnityEngine.EngineDriver.RunFor(1f);
+
+		Assert.Contains("+2 crystals", UnityEngine.EngineDriver.Screen());
+	}
 }

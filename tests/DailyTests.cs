@@ -24,19 +24,24 @@ public class DailyTests
 	}
 
 	[Fact]
-	public void AQuestNotSeenShowsAfterLoginAndItsAwardIsTaken()
+	public void AQuestNotSeenShowsAfterLoginAndOnceDoneItsAwardIsTaken()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
-		ServePlayerWith("\"daily_quest\": " + Quest(3, false));
+		ServePlayerWith("\"daily_quest\": " + Quest(2, false));
 		GameSession.LogIn();
 		EngineDriver.RunFor(2f);
 
 		Assert.True(BaseMenu.current_menu is StartAwardsMenu);
 		string screen = EngineDriver.Screen();
 		Assert.Contains("questDescriptions_0 \"Win battles\"", screen);
-		Assert.Contains("\"3 / 3\"", screen);
+		Assert.Contains("\"2 / 3\"", screen);
 		Assert.Contains("awardCountText_0 \"100\"", screen);
+		Assert.False(DailyQuestLayer.instance.getAwardButton.activeSelf);
+
+		GameServer.Push(Quest(3, false));
+		EngineDriver.RunFor(2f);
+		Assert.Contains("\"3 / 3\"", EngineDriver.Screen());
 		Assert.True(DailyQuestLayer.instance.getAwardButton.activeSelf);
 
 		EngineDriver.TapHandler("DailyQuestLayer", "OnGetAwardButtonClick");
@@ -76,7 +81,7 @@ public class DailyTests
 	}
 
 	[Fact]
-	public void ARewardDueShowsAfterLoginAndIsTakenOnce()
+	public void ARewardDueShowsAfterLoginWithTheDaysBeforeClaimedAndIsTakenOnce()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
@@ -87,6 +92,10 @@ public class DailyTests
 		string screen = EngineDriver.Screen();
 		Assert.Contains("text_today \"TODAY\"", screen);
 		Assert.Contains("text_day \"3 DAY\"", screen);
+		DailyRewardCardComponent[] cards = Object.FindObjectOfType<DailyRewardDialogLayer>().cards;
+		Assert.Equal(new[] { true, false, false }, cards.Select(c => c.image_checked.gameObject.activeSelf));
+		Assert.Equal(new[] { false, true, false }, cards.Select(c => c.text_today.gameObject.activeSelf));
+		Assert.Equal("5", Object.FindObjectOfType<DailyRewardDialogLayer>().text_reward_amount.text);
 
 		EngineDriver.TapHandler("DailyRewardDialogLayer", "OnButtonTake");
 		EngineDriver.TapHandler("DailyRewardDialogLayer", "OnButtonTake");
@@ -96,19 +105,5 @@ public class DailyTests
 		Assert.Equal(15, PlayerData.preferences.crystallsCount);
 		Assert.False(BaseLayer.IsDisplayed<DailyRewardDialogLayer>());
 		Assert.True(BaseMenu.current_menu is BattleMapMenu);
-	}
-
-	[Fact]
-	public void DaysBeforeTodayAreClaimedAndTodaysRewardIsTheOneOffered()
-	{
-		if (FreshGame.Run(this)) return;
-		GameSession.Start();
-		ServePlayerWith("\"daily_reward_day\": 1");
-		GameSession.LogIn();
-
-		DailyRewardCardComponent[] cards = Object.FindObjectOfType<DailyRewardDialogLayer>().cards;
-		Assert.Equal(new[] { true, false, false }, cards.Select(c => c.image_checked.gameObject.activeSelf));
-		Assert.Equal(new[] { false, true, false }, cards.Select(c => c.text_today.gameObject.activeSelf));
-		Assert.Equal("5", Object.FindObjectOfType<DailyRewardDialogLayer>().text_reward_amount.text);
 	}
 }

@@ -36,6 +36,7 @@ public class MultiplayerTests
 		Assert.True(Sent("ready_to_find_opponent"));
 		Assert.True(Sent("ready_to_start_battle"));
 		Assert.Equal("Quintus", RandomBattleGridLayer.instance.flagComponent2.playerNameText.text);
+		Assert.Equal("Recruit", string.Concat(RandomBattleGridLayer.instance.flagComponent2.titleRibbonScript.textObject.GetComponentsInChildren<UnityEngine.UI.Text>().Select(letter => letter.text)));
 
 		GameServer.Push(Pushes("random_battle.txt").Last());
 		GameSession.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>() && BattleLayer.instance.IsPlayerTurn, 10f);

@@ -105,6 +105,7 @@ public class InventoryHelper
 		bool armorContainsInUpgradeInfo = false;
 		bool skillContainsInUpgradeInfo = false;
 		bool skinContainsInUpgradeInfo = false;
+		List<Action<Action>> popups = new List<Action<Action>>();
 		
 		foreach (IDictionary upgradeInfo in upgradeItemsInfo)
 		{
@@ -117,7 +118,7 @@ public class InventoryHelper
 				case 0:
 					weaponContainsInUpgradeInfo = true;
 					EquipmentData sword = EquipmentData.DataForSword(itemId);
-					NotificationPopupLayer.ShowWithEquipment(sword, sword.itemLevel);
+					popups.Add(done => NotificationPopupLayer.ShowWithEquipment(sword, sword.itemLevel, done));
 					// Only a sword with a higher catalog index than the equipped one is equipped.
 					// Equipping it removes any full skin, and the armour flag records that so the
 					// model is rebuilt. The colour is read from the still-equipped weapon before
@@ -139,7 +140,7 @@ public class InventoryHelper
 				case 1:
 					shieldContainsInUpgradeInfo = true;
 					EquipmentData shield = EquipmentData.DataForShield(itemId);
-					NotificationPopupLayer.ShowWithEquipment(shield, shield.itemLevel);
+					popups.Add(done => NotificationPopupLayer.ShowWithEquipment(shield, shield.itemLevel, done));
 					if (shield.catalogIndex > PlayerData.preferences.equippedShield)
 					{
 						armorEquiped = UnEquipSkin();
@@ -152,7 +153,7 @@ public class InventoryHelper
 				case 2:
 					armorContainsInUpgradeInfo = true;
 					EquipmentData armor = EquipmentData.DataForArmor(itemId, 0);
-					NotificationPopupLayer.ShowWithEquipment(armor, armor.itemLevel);
+					popups.Add(done => NotificationPopupLayer.ShowWithEquipment(armor, armor.itemLevel, done));
 					if (armor.catalogIndex > PlayerData.preferences.equippedArmor)
 					{
 						armor.skinColor = EquipmentMenu.GetItemColor(EquipmentMenu.ShopItemType.Armor, PlayerData.preferences.equippedArmor);
@@ -167,7 +168,7 @@ public class InventoryHelper
 				case 3:
 					skillContainsInUpgradeInfo = true;
 					EquipmentData skill = EquipmentData.DataForSkill(itemId);
-					NotificationPopupLayer.ShowWithEquipment(skill, skill.itemLevel);
+					popups.Add(done => NotificationPopupLayer.ShowWithEquipment(skill, skill.itemLevel, done));
 					break;
 				case 4:
 					skinContainsInUpgradeInfo = true;
@@ -182,6 +183,7 @@ public class InventoryHelper
 				ParsePushNotifications.Cancel(GetUpgradeLabel(itemType, itemId), GetRequestCode(itemType, itemId));
 			}
 		}
+		NotificationPopupLayer.ShowInTurn(popups);
 		
 		if (weaponEquiped || shieldEquiped || armorEquiped || skinEquiped)
 		{

@@ -33,6 +33,16 @@ public class NotificationPopupLayer : BaseLayer
 	/// </summary>
 	public static float tm_anim = -1;
 
+	/// <summary>
+	/// Shows the popups one after another: each is given, as its finish_act, the call that shows
+	/// the next.
+	/// </summary>
+	public static void ShowInTurn(System.Collections.Generic.List<System.Action<System.Action>> popups, int index = 0)
+	{
+		if (index < popups.Count)
+			popups[index](() => ShowInTurn(popups, index + 1));
+	}
+
 	public static void ShowWithAchievement(AchievementEntity entity, int fulfillment, System.Action finish_act = null)
 	{
 		_finish_act = finish_act;
