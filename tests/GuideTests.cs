@@ -32,5 +32,7 @@ public class GuideTests
 		Assert.Equal(6, PlayerData.Guides[Guides.crixusAlertGuideName]);
 		Assert.True(BaseMenu.current_menu is ShopSectionSkillsMenu);
 		Assert.True(BaseLayer.IsDisplayed<GuidePurchaseSkillLayer>());
+		Assert.Contains(GameServer.requests, r => r.command == "upgrade_skill" && r.parameters["skill_id"] == "13");
+		Assert.Equal(13, GuidePurchaseSkillLayer.instance.movedSkillPicture.skillId);
 	}
 }

@@ -42,6 +42,7 @@ public class ShopTests
 		GameSession.LogIn();
 		OpenSection("buttonSwords");
 
+		Assert.True(EngineDriver.FindDisplayed("ShopAmmunitionScrollElement(Clone)#2").GetComponent<ShopAmmunitionScrollElement>().upgradeButtonObject.activeSelf);
 		Tap("ShopAmmunitionScrollElement", "OnTradeButton", 2);
 		Tap("DialogLayer", "PressedOk");
 		Assert.Contains("goldText \"400\"", EngineDriver.Screen());
@@ -93,6 +94,7 @@ public class ShopTests
 		Assert.Contains("text_amount \"Battles for a week\"", EngineDriver.Screen());
 
 		EngineDriver.Tap("MoneyScrollElement(Clone)#7");
+		Assert.Contains("processLabel \"Buying...\"", EngineDriver.Screen());
 		EngineDriver.RunFor(1f);
 
 		Assert.False(BaseLayer.IsDisplayed<PurchaseProcessDialogLayer>());

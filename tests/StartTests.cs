@@ -43,6 +43,8 @@ public class StartTests
 
 		Assert.Equal("Кузнец Карл куёт мечи для чемпионов арены.", Localizations.GetString("LordDescKarl"));
 		Assert.Contains(GameServer.requests, r => r.command == "get_preload_localizations" && r.parameters["lang_id"] == "ru");
+		GameSession.LogIn();
+		Assert.Equal("Удалить вашего игрока с сервера?", Localizations.GetString("drop_user_question"));
 	}
 
 	[Fact]
