@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
-        public bool loop;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }

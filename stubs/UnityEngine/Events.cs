@@ -17,12 +17,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { if (call != null) listeners.Add(call); }
 
-        protected void Remove(Delegate call)
-        {
-            int index = listeners.LastIndexOf(call);
-            if (index >= 0) listeners.RemoveAt(index);
-        }
-
         protected void InvokeAll(Action<Delegate> call)
         {
             foreach (Delegate d in listeners.ToArray()) call(d);
@@ -33,7 +27,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { InvokeAll(d => ((UnityAction)d)()); }
     }
 
@@ -41,7 +34,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { InvokeAll(d => ((UnityAction<T0>)d)(arg0)); }
     }
 }

@@ -31,19 +31,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.Stop();
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in EngineDriver.coroutines)
-            {
-                if (c.owner == this) c.Stop();
-            }
-        }
-
         // ---- messages ----
 
         /// <summary>Calls the message if the class has it; an exception is logged, as the engine does.</summary>

@@ -113,14 +113,12 @@ namespace UnityEngine
             if (handler != null) handler(message == null ? "Null" : message.ToString(), string.Empty, type);
         }
 
+        /// <summary>A null persistentDataPath goes back to the setting or the default folder.</summary>
         internal static void Reset(string persistentDataPath)
         {
             quitRequested = false;
-            SetPersistentDataPath(persistentDataPath);
+            persistentPath = persistentDataPath;
         }
-
-        /// <summary>Null goes back to the setting or the default folder.</summary>
-        internal static void SetPersistentDataPath(string path) { persistentPath = path; }
 
         internal static string Setting(string name)
         {
@@ -147,35 +145,22 @@ namespace UnityEngine
 
     public static class Time
     {
-        private static float timeScaleValue = 1f;
-        private static double scaledSeconds;
-        private static double unscaledSeconds;
+        private static double seconds;
 
-        public static float time { get { return (float)scaledSeconds; } }
-        public static float deltaTime { get { return EngineDriver.FrameTime * timeScaleValue; } }
-        public static float unscaledDeltaTime { get { return EngineDriver.FrameTime; } }
-        public static float realtimeSinceStartup { get { return (float)unscaledSeconds; } }
+        public static float time { get { return (float)seconds; } }
+        public static float deltaTime { get { return EngineDriver.FrameTime; } }
         public static int frameCount { get; private set; }
-
-        public static float timeScale
-        {
-            get { return timeScaleValue; }
-            set { timeScaleValue = Math.Max(0f, value); }
-        }
 
         internal static void Advance(double step)
         {
             frameCount++;
-            unscaledSeconds += step;
-            scaledSeconds += step * timeScaleValue;
+            seconds += step;
         }
 
         internal static void Reset()
         {
-            scaledSeconds = 0;
-            unscaledSeconds = 0;
+            seconds = 0;
             frameCount = 0;
-            timeScaleValue = 1f;
         }
     }
 
@@ -185,8 +170,6 @@ namespace UnityEngine
         private static KeyCode down = KeyCode.None;
         private static KeyCode up = KeyCode.None;
 
-        public static bool GetKey(KeyCode key) { return key != KeyCode.None && key == down; }
-        public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == down; }
         public static bool GetKeyUp(KeyCode key) { return key != KeyCode.None && key == up; }
 
         // The pointer is the player's taps: it rests where the last tap was, and a tap's button is

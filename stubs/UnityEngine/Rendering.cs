@@ -81,17 +81,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        private bool m_Enabled = true;
         // A renderer of a prefab or scene object holds the material the editor gave it.
         [SerializeField] private Material m_Material;
         public int lightmapIndex = -1;
         public Vector4 lightmapScaleOffset = new Vector4(1f, 1f, 0f, 0f);
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         /// <summary>The renderer's own material: the shared one is copied on first use, as the engine does.</summary>
         public Material material

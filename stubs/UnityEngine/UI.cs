@@ -53,8 +53,6 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual Texture mainTexture { get { return null; } }
-
         public bool raycastTarget
         {
             get { return m_RaycastTarget; }
@@ -199,8 +197,6 @@ namespace UnityEngine.UI
             set { m_FillAmount = Mathf.Clamp01(value); }
         }
 
-        public override Texture mainTexture { get { return m_Sprite != null ? m_Sprite.texture : null; } }
-
         public virtual float preferredWidth { get { return m_Sprite != null ? m_Sprite.rect.width : 0f; } }
         public virtual float preferredHeight { get { return m_Sprite != null ? m_Sprite.rect.height : 0f; } }
 
@@ -221,7 +217,6 @@ namespace UnityEngine.UI
         public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
         public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
 
-        public override Texture mainTexture { get { return m_Texture; } }
     }
 
     [Serializable]
@@ -438,7 +433,6 @@ namespace UnityEngine.UI
         private Vector2 m_Velocity;
         private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
         public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
