@@ -17,9 +17,12 @@ public class AchievementScrollElement : ScrollElement
 		return ScrollElement.Create("AchievementScrollElement") as AchievementScrollElement;
 	}
 
-	public void SetAchievement(AchievementEntity achievement)
+	/// <summary>
+	/// Another player's achievement not reached yet stays empty.
+	/// </summary>
+	public void SetAchievement(AchievementEntity achievement, bool isOtherPlayer)
 	{
-		achievement_component.SetContent(achievement, false);
+		achievement_component.SetContent(achievement, isOtherPlayer);
 		UpdateContent();
 	}
 

@@ -23,13 +23,11 @@ public class ChatManager
 	/// </summary>
 	public class Message
 	{
-		public int senderId;
 		public string senderName;
 		public string text;
 
-		public Message(int _senderId, string _senderName, string _text)
+		public Message(string _senderName, string _text)
 		{
-			senderId = _senderId;
 			senderName = _senderName;
 			text = _text;
 		}
@@ -42,15 +40,11 @@ public class ChatManager
 	{
 		public int serverId;
 		public string name;
-		public int level;
-		public AvatarData avatarData;
 
 		public SenderData(PlayerAdvance advance)
 		{
 			serverId = advance.server_id;
 			name = advance.name;
-			level = advance.level;
-			avatarData = advance.avatarData;
 		}
 
 		/// <summary>
@@ -60,8 +54,6 @@ public class ChatManager
 		{
 			serverId = _serverId;
 			name = Catalogs.GetStringField(abonent, "name", string.Empty);
-			level = Catalogs.GetIntField(abonent, "level", 1);
-			avatarData = new AvatarData(abonent["avatar_data"] as IDictionary);
 		}
 	}
 
@@ -178,7 +170,7 @@ public class ChatManager
 				bool isSent = Catalogs.GetStringField(MiniJSON_dortador.jsonDecode(response) as IDictionary, "result", "Failed") == "Success";
 				if (isSent)
 				{
-					Messages(channel, partnerId).Add(new Message(ConnectionManager.ClientToken, PlayerData.preferences.playerName, text));
+					Messages(channel, partnerId).Add(new Message(PlayerData.preferences.playerName, text));
 				}
 				onAnswer(isSent);
 			});
@@ -197,7 +189,7 @@ public class ChatManager
 			return;
 		}
 		string senderName = Catalogs.GetStringField(data, "sender_name", string.Empty);
-		Messages(channel, senderId).Add(new Message(senderId, senderName, Catalogs.GetStringField(data, "message", string.Empty)));
+		Messages(channel, senderId).Add(new Message(senderName, Catalogs.GetStringField(data, "message", string.Empty)));
 		if (ChatLayer.IsChannelShown(channel, senderId))
 		{
 			ChatLayer.instance.UpdateMessages();

@@ -23,9 +23,8 @@ public class ProfileStatsAchievementsLayer : BaseLayer
 		scroll_component.Clear(true);
 		for (int i = 0; i < achievementList.Length; i++)
 		{
-			AchievementScrollElement element = ScrollElement.Create("AchievementScrollElement") as AchievementScrollElement;
-			element.achievement_component.SetContent(achievementList[i], isOtherPlayer);
-			element.UpdateContent();
+			AchievementScrollElement element = AchievementScrollElement.Create();
+			element.SetAchievement(achievementList[i], isOtherPlayer);
 			scroll_component.AddElement(element);
 		}
 		scroll_component.UpdatecontentSize();

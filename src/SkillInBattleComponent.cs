@@ -12,13 +12,6 @@ public class SkillInBattleComponent : MonoBehaviour
 	public Text countText;
 	public Button button;
 
-	/// <summary>
-	/// Slot of the skill in the player's activeSkills, from SetAccesStatus.
-	/// </summary>
-	public int slotIndex = -1;
-	public bool isAccessible;
-	public bool isIncreased;
-
 	private const float increasedScale = 1.2f;
 	private const float resizeTime = 0.2f;
 	private static readonly Color lockedColor = new Color(0.5f, 0.5f, 0.5f, 1f);
@@ -38,14 +31,11 @@ public class SkillInBattleComponent : MonoBehaviour
 	public void ResetSkillsSize()
 	{
 		Timer.Stop(ref resizeTimer);
-		isIncreased = false;
 		transform.localScale = Vector3.one;
 	}
 
 	public void SetAccesStatus(bool isAccessible, int slotIndex)
 	{
-		this.isAccessible = isAccessible;
-		this.slotIndex = slotIndex;
 		if (button != null)
 		{
 			button.interactable = isAccessible;
@@ -61,7 +51,6 @@ public class SkillInBattleComponent : MonoBehaviour
 	/// </summary>
 	public void IncreaseSkill()
 	{
-		isIncreased = true;
 		Resize(increasedScale);
 	}
 
@@ -70,7 +59,6 @@ public class SkillInBattleComponent : MonoBehaviour
 	/// </summary>
 	public void DecreaseSkill()
 	{
-		isIncreased = false;
 		Resize(1f);
 		UpdateImages();
 	}
