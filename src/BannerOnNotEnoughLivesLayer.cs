@@ -54,14 +54,14 @@ public class BannerOnNotEnoughLivesLayer : BaseLayer
 		ClearBanner();
 	}
 
-	private void SetBanner(BannerManager.BannerTypes type, System.Action onClick)
+	protected void SetBanner(BannerManager.BannerTypes type, System.Action onClick)
 	{
 		banner = LoadComponent<BannerComponent>();
 		banner.transform.SetParent(bannerParent, false);
 		banner.SetContentByType(type, onClick);
 	}
 
-	private void ClearBanner()
+	protected void ClearBanner()
 	{
 		if (banner != null)
 		{

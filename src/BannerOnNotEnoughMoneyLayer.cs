@@ -1,16 +1,11 @@
-using UnityEngine;
-
 /// <summary>
-/// The banner shown with a "not enough gold / crystals" dialog: double value on the first purchase
-/// while the player has bought nothing, else crystals for a video when crystals are lacking.
+/// The banner shown with a "not enough gold / crystals" dialog, in the place and the way of the
+/// "no battles left" one: double value on the first purchase while the player has bought nothing,
+/// else crystals for a video when crystals are lacking.
 /// </summary>
-public class BannerOnNotEnoughMoneyLayer : BaseLayer
+public class BannerOnNotEnoughMoneyLayer : BannerOnNotEnoughLivesLayer
 {
 	private static BannerOnNotEnoughMoneyLayer instance;
-
-	public RectTransform bannerParent;
-
-	private BannerComponent banner;
 
 	protected override void Init()
 	{
@@ -49,32 +44,11 @@ public class BannerOnNotEnoughMoneyLayer : BaseLayer
 		}
 	}
 
-	public static void HideIfExist()
+	new public static void HideIfExist()
 	{
 		if (IsDisplayed(instance))
 		{
 			instance.Hide();
-		}
-	}
-
-	protected override void OnFinishHiding()
-	{
-		ClearBanner();
-	}
-
-	private void SetBanner(BannerManager.BannerTypes type, System.Action onClick)
-	{
-		banner = LoadComponent<BannerComponent>();
-		banner.transform.SetParent(bannerParent, false);
-		banner.SetContentByType(type, onClick);
-	}
-
-	private void ClearBanner()
-	{
-		if (banner != null)
-		{
-			Destroy(banner.gameObject);
-			banner = null;
 		}
 	}
 }

@@ -1,49 +1,24 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// Presents the tournament mode: the guide girl tells about it, then the map turns to the first
+/// Presents the tournament mode as the guardian mode's guide does (the girl, her dialog, the tap
+/// text and the close button are its own), with its own text; then the map turns to the first
 /// tournament point, which pops up unlocked.
 /// </summary>
-public class GuideTournamentModePresentLayer : BaseLayer
+public class GuideTournamentModePresentLayer : GuideGuardianModePresentLayer
 {
 	bool isCanBeClosed = false;
-	public Text helpText;
-	public Text tapToContinueText;
-	public DialogComponent dialog;
-	public Image girl;
 	int state = 0;
-
-	protected override void Init()
-	{
-		depth_level = 30;
-		state = 0;
-	}
 
 	protected override void OnShow()
 	{
-		OnResize();
-		HandleBackAction();
 		helpText.text = Localizations.GetString(LocalizationEnum.TournamentModeGuideText);
-		dialog.ShowContent(null);
-		tapToContinueText.color = new Color(1f, 1f, 1f, 0f);
-		// Closing stays blocked until this fade-in completes.
-		Timer.Add(-3f, 0.6f, delegate (float anim)
+		base.OnShow();
+		// Closing stays blocked until the tap text's fade-in, started above, completes.
+		Timer.Add(-3f, 0.6f, null, delegate ()
 		{
-			tapToContinueText.color = new Color(1f, 1f, 1f, anim);
-		}, delegate ()
-		{
-			tapToContinueText.color = new Color(1f, 1f, 1f, 1f);
 			isCanBeClosed = true;
 		});
-	}
-
-	/// <summary>
-	/// Hiding hands control back to the guide sequence.
-	/// </summary>
-	protected override void OnFinishHiding()
-	{
-		GuideManager.GuidesSequenceLoop();
 	}
 
 	public override bool OnBackActionApply()
@@ -90,15 +65,5 @@ public class GuideTournamentModePresentLayer : BaseLayer
 			});
 		}
 		return true;
-	}
-
-	public void OnCloseButtonClick()
-	{
-		OnBackActionApply();
-	}
-
-	protected override void OnResize()
-	{
-		helpText.fontSize = DynamicFont.GetFontSizeByAspect(35, 40);
 	}
 }

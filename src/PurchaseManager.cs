@@ -14,6 +14,11 @@ public class PurchaseManager
 	private static Action<string> onProductPurchased;
 
 	/// <summary>
+	/// The Purchase of the store whose billing InicializePurchaseSystem started.
+	/// </summary>
+	private static Action<string, string, Action<string>> purchase;
+
+	/// <summary>
 	/// Connects to the store's billing. onProductPurchased gets the id of each product paid for,
 	/// onInitialized the result of connecting, onProductRefund the id of each product the store
 	/// takes back.
@@ -29,27 +34,34 @@ public class PurchaseManager
 				onInitialized(isConnected ? PluginConstants.PurchaseTransactionResult.PurchaseSuccess : PluginConstants.PurchaseTransactionResult.PurchaseFailed);
 			}
 		};
+		Action<string[], Action<bool>, Action<string>> startBilling;
 		switch (PluginParameters.pluginParameters.usedStoreName)
 		{
 			case PluginConstants.StoreNames.GooglePlay:
-				GPPurchaseComponent.StartBilling(productIds, onConnected, onProductRefund);
+				startBilling = GPPurchaseComponent.StartBilling;
+				purchase = GPPurchaseComponent.Purchase;
 				break;
 			case PluginConstants.StoreNames.AppleStore:
-				IosPurchaseComponent.StartBilling(productIds, onConnected, onProductRefund);
+				startBilling = IosPurchaseComponent.StartBilling;
+				purchase = IosPurchaseComponent.Purchase;
 				break;
 			case PluginConstants.StoreNames.YandexStore:
-				YandexStoreComponent.StartBilling(productIds, onConnected, onProductRefund);
+				startBilling = YandexStoreComponent.StartBilling;
+				purchase = YandexStoreComponent.Purchase;
 				break;
 			case PluginConstants.StoreNames.NokiaStore:
-				NokiaXStore.StartBilling(productIds, onConnected, onProductRefund);
+				startBilling = NokiaXStore.StartBilling;
+				purchase = NokiaXStore.Purchase;
 				break;
 			case PluginConstants.StoreNames.SamsungStore:
-				PlasmaComponent.StartBilling(productIds, onConnected, onProductRefund);
+				startBilling = PlasmaComponent.StartBilling;
+				purchase = PlasmaComponent.Purchase;
 				break;
 			default:
 				onConnected(false);
-				break;
+				return;
 		}
+		startBilling(productIds, onConnected, onProductRefund);
 	}
 
 	/// <summary>
@@ -76,27 +88,7 @@ public class PurchaseManager
 			}
 			onResult(PluginConstants.PurchaseTransactionResult.PurchaseSuccess);
 		};
-		switch (PluginParameters.pluginParameters.usedStoreName)
-		{
-			case PluginConstants.StoreNames.GooglePlay:
-				GPPurchaseComponent.Purchase(productId, developerPayload, onPurchased);
-				break;
-			case PluginConstants.StoreNames.AppleStore:
-				IosPurchaseComponent.Purchase(productId, developerPayload, onPurchased);
-				break;
-			case PluginConstants.StoreNames.YandexStore:
-				YandexStoreComponent.Purchase(productId, developerPayload, onPurchased);
-				break;
-			case PluginConstants.StoreNames.NokiaStore:
-				NokiaXStore.Purchase(productId, developerPayload, onPurchased);
-				break;
-			case PluginConstants.StoreNames.SamsungStore:
-				PlasmaComponent.Purchase(productId, developerPayload, onPurchased);
-				break;
-			default:
-				onResult(PluginConstants.PurchaseTransactionResult.PurchaseFailed);
-				break;
-		}
+		purchase(productId, developerPayload, onPurchased);
 	}
 
 	/// <summary>
