@@ -1,15 +1,10 @@
-using UnityEngine.UI;
-
 /// <summary>
 /// A row of the battle statistics for an opponent shown by his avatar (a map point's monster):
-/// name, battles and wins.
+/// name, battles and wins, as the image row shows them.
 /// </summary>
-public class StatsAvatarRowComponent : ScrollElement
+public class StatsAvatarRowComponent : StatsImageRowComponent
 {
 	public AvatarComponent avatarComponent;
-	public Text nameText;
-	public Text battlesText;
-	public Text winsText;
 
 	/// <summary>
 	/// The avatar is that of the point's level and sublevel, on a monster shield for monsters.
@@ -24,18 +19,5 @@ public class StatsAvatarRowComponent : ScrollElement
 		row.avatarComponent.UpdateImages();
 		row.nameText.text = name;
 		return row;
-	}
-
-	public void SetStats(int battlesCount, int winsCount)
-	{
-		battlesText.text = battlesCount.ToString();
-		winsText.text = winsCount.ToString();
-	}
-
-	public override void Resize()
-	{
-		nameText.fontSize = DynamicFont.GetFontSizeByAspect(38f, 42f);
-		battlesText.fontSize = DynamicFont.GetFontSizeByAspect(38f, 42f);
-		winsText.fontSize = DynamicFont.GetFontSizeByAspect(38f, 42f);
 	}
 }
