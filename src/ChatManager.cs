@@ -117,8 +117,8 @@ public class ChatManager
 	}
 
 	/// <summary>
-	/// Adds the player to the private chat partners, or refreshes the stored name, title and
-	/// avatar; the unread count is kept.
+	/// Adds the player to the private chat partners, or refreshes the stored name; the unread count
+	/// is kept.
 	/// </summary>
 	public static void AddAbonentAdvanceToJSON(PlayerAdvance advance)
 	{
@@ -126,14 +126,7 @@ public class ChatManager
 		string key = advance.server_id.ToString();
 		IDictionary abonent = all.Contains(key) ? (IDictionary)all[key] : new Dictionary<string, object>();
 
-		Dictionary<string, object> avatar = new Dictionary<string, object>();
-		avatar["type"] = (int)advance.avatarData.type;
-		avatar["id"] = advance.avatarData.id;
-		avatar["color"] = advance.avatarData.colorId;
-
 		abonent["name"] = advance.name;
-		abonent["level"] = advance.level;
-		abonent["avatar_data"] = avatar;
 		if (!abonent.Contains("unread"))
 		{
 			abonent["unread"] = 0;
