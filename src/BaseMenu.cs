@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// A menu is one screen: the set of layers that its OnShow shows. Menus are kept on a stack; the
-/// back action goes to the layer that handles it, else back one menu. Opening a menu hides the
-/// shown hidable layers that it does not show itself.
+/// back action goes to the layer that handles it, else to the old menus' interface on top, else
+/// back one menu. Opening a menu hides the shown hidable layers that it does not show itself.
 /// </summary>
 public class BaseMenu
 {
@@ -118,7 +118,7 @@ public class BaseMenu
 
 	public static bool IsBackactionAvailable()
 	{
-		return BaseLayer.BackHandleLayer() != null || stack.Count > 1;
+		return BaseLayer.BackHandleLayer() != null || MenuProcessor.GetBackAction() != null || stack.Count > 1;
 	}
 
 	public static void BackActionApply()
@@ -126,6 +126,12 @@ public class BaseMenu
 		BaseLayer layer = BaseLayer.BackHandleLayer();
 		if (layer != null && layer.OnBackActionApply())
 		{
+			return;
+		}
+		MenuProcessor.CallBackDelegate onBack = MenuProcessor.GetBackAction();
+		if (onBack != null)
+		{
+			onBack();
 			return;
 		}
 		if (stack.Count > 1)

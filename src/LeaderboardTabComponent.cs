@@ -34,7 +34,7 @@ public class LeaderboardTabComponent : BaseComponent
 	public void LeaderBoardTab(TabType type)
 	{
 		tabType = type;
-		scrollComponent.Init(-1);
+		scrollComponent.Init(1);
 		scrollComponent.row_height = 130f;
 		scrollComponent.SetModeAuto(false);
 		scrollComponent.select_action = OnRowSelected;

@@ -65,6 +65,19 @@ public class MenuProcessor
 		}
 	}
 
+	/// <summary>
+	/// The back action of the interface attached on top, or null.
+	/// </summary>
+	public static CallBackDelegate GetBackAction()
+	{
+		MenuInterface menuInterface;
+		if (attachedInterfaces.Count == 0 || !registeredInterfaces.TryGetValue(attachedInterfaces[attachedInterfaces.Count - 1], out menuInterface))
+		{
+			return null;
+		}
+		return menuInterface.onBack;
+	}
+
 	public static void UnregisterInterface(string interfaceName)
 	{
 		registeredInterfaces.Remove(interfaceName);

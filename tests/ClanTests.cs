@@ -21,6 +21,7 @@ public class ClanTests
 		Assert.DoesNotContain(GameServer.requests, r => r.command == "check_clan_name_is_free");
 
 		EngineDriver.Type("clanName", "Iron Lions");
+		Assert.DoesNotContain("Enter the name of the clan", EngineDriver.Screen());
 		EngineDriver.Type("clanCountry", "Spain");
 		EngineDriver.TapHandler("ClanSettingsLayer", "OnCreateClanClick");
 		EngineDriver.RunFor(1f);

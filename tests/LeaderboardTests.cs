@@ -36,9 +36,14 @@ public class LeaderboardTests
 		EngineDriver.RunFor(1f);
 
 		LeaderboardTabComponent allTimeTab = LeaderBoardLayer.instance.leaderboardTabs[2];
-		Assert.Equal(0, allTimeTab.pinnedRowParent.childCount);
+		Assert.False(allTimeTab.pinnedRowParent.GetChild(0).gameObject.activeSelf);
 		Assert.True(allTimeTab.tabRecords[1].isPlayer);
 		Assert.True(allTimeTab.tabRecords[1].playerHighlight.activeSelf);
+
+		// The friends' board holds his row below the view.
+		EngineDriver.TapHandler("LeaderBoardLayer", "OnTabClick", "1");
+		EngineDriver.RunFor(1f);
+		Assert.True(LeaderBoardLayer.instance.leaderboardTabs[1].pinnedRowParent.GetChild(0).gameObject.activeSelf);
 	}
 
 	private static void OpenLeaderboards()

@@ -87,6 +87,10 @@ public class StartTests
 		EngineDriver.RunFor(1f);
 		Assert.True(MainInterface.isTechnicalWorkOnServer);
 		Assert.Contains("WorkTitle \"Maintenance\"", EngineDriver.Screen());
+		EngineDriver.PressKey(KeyCode.Escape);
+		EngineDriver.RunFor(0.5f);
+		Assert.True(BaseLayer.IsDisplayed<ExitDialogLayer>());
+		EngineDriver.TapHandler("ExitDialogLayer", "OnCancelClick");
 
 		GameSession.SetReply("login", login);
 		GameSession.RunUntil(() => BaseMenu.current_menu is BattleMapMenu, 12f);

@@ -2,7 +2,8 @@
 // The system language comes from UnityEngine.Application.systemLanguage (set by the engine
 // stand-in), alerts are answered at once with their only button, a two-button dialog waits on the
 // screen (a DeviceDialog object with its title, message and left and right buttons) for the user's
-// tap, the network counts as available, there are no local notifications, and wake lock, badge,
+// tap, the network counts as available, the device has low memory when the setting
+// ENGINE_LOW_RAM_DEVICE is 1, there are no local notifications, and wake lock, badge,
 // backup flag and the calling delegate are accepted and do nothing. NSlog writes to stderr.
 using System;
 using UnityEngine;
@@ -113,7 +114,7 @@ public static class BaseFunctions
 
 	public static bool IsLowRAMDevice()
 	{
-		return false;
+		return Application.Setting("ENGINE_LOW_RAM_DEVICE") == "1";
 	}
 
 	public static void SetBadgeNumber(int number)
