@@ -1,24 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// Presents the tournament mode as the guardian mode's guide does (the girl, her dialog, the tap
-/// text and the close button are its own), with its own text; then the map turns to the first
-/// tournament point, which pops up unlocked.
+/// Presents the tournament mode as the guardian mode's guide does (its girl, dialog, tap text, close
+/// button and the wait before it can be closed), with its own text; then the map turns to the
+/// first tournament point, which pops up unlocked.
 /// </summary>
 public class GuideTournamentModePresentLayer : GuideGuardianModePresentLayer
 {
-	bool isCanBeClosed = false;
-	int state = 0;
-
 	protected override void OnShow()
 	{
 		helpText.text = Localizations.GetString(LocalizationEnum.TournamentModeGuideText);
 		base.OnShow();
-		// Closing stays blocked until the tap text's fade-in, started above, completes.
-		Timer.Add(-3f, 0.6f, null, delegate ()
-		{
-			isCanBeClosed = true;
-		});
 	}
 
 	public override bool OnBackActionApply()

@@ -3,12 +3,12 @@ using UnityEngine.UI;
 
 public class GuideGuardianModePresentLayer : BaseLayer
 {
-	bool isCanBeClosed = false;
+	protected bool isCanBeClosed = false;
 	public Text helpText;
 	public Text tapToContinueText;
 	public DialogComponent dialog;
 	public Image girl;
-	int state = 0;
+	protected int state = 0;
 
 	protected override void Init()
 	{
