@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The multiplayer modes the game server drives with its pushes: the random battle and the
-/// tournament.
+/// tournament, from its point on the map.
 /// </summary>
 public class MultiplayerTests
 {
@@ -46,11 +46,13 @@ public class MultiplayerTests
 	}
 
 	[Fact]
-	public void TheTournamentShowsItsOpponentsAndLeavingAsksFirst()
+	public void TheTournamentPointShowsItsOpponentsAndLeavingAsksFirst()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
 		GameSession.LogIn();
+		GameSession.Play("stubs/GameServer/tournament.txt", "start_tournament");
+		Assert.Equal("Tournament_0", GameServer.requests.Single(r => r.command == "start_map_point").parameters["point_id"]);
 		GameServer.Push(Pushes("tournament.txt")[0]);
 		EngineDriver.RunFor(0.5f);
 		Assert.True(BaseMenu.current_menu is TournamentMenuNew);
@@ -66,5 +68,22 @@ public class MultiplayerTests
 		EngineDriver.TapHandler("LeaveFromTournamentDialogLayer", "OnConfirmLeave");
 		EngineDriver.RunFor(0.5f);
 		Assert.True(Sent("player_want_exit_from_tournament"));
+	}
+
+	[Fact]
+	public void ThePushedTournamentPresentationTurnsTheMapToItsPoint()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		GameServer.Push("{\"command_parameters\": {\"command_type\": \"back_to_main_menu\", \"data\": {\"is_need_present_tournament_mode\": true}}}");
+		EngineDriver.RunFor(5f);
+		Assert.True(BaseLayer.IsDisplayed<GuideTournamentModePresentLayer>());
+
+		EngineDriver.TapHandler("GuideTournamentModePresentLayer", "OnCloseButtonClick");
+		EngineDriver.RunFor(3f);
+		Assert.False(BaseLayer.IsDisplayed<GuideTournamentModePresentLayer>());
+		Assert.Equal(2, PlayerData.Guides["TournamentModePresentation"]);
+		Assert.True(MapController.GetMarkerObject("Tournament_0").transform.localScale == Vector3.one);
 	}
 }

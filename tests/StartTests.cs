@@ -17,6 +17,10 @@ public class StartTests
 
 		GameSession.RunUntil(() => EngineDriver.Screen().Contains("%\""), 5f);
 		Assert.True(BaseLayer.IsDisplayed<AssetBundleLoaderLayer>());
+		GameSession.RunUntil(() => Object.FindObjectOfType<KarlTabComponent>().karlImage.workColor == Color.white, 10f);
+		Assert.Null(Object.FindObjectOfType<GirlTabComponent>());
+		Assert.Null(Object.FindObjectOfType<MonstrTabComponent>());
+		Assert.Null(Object.FindObjectOfType<SkillTabComponent>());
 
 		GameSession.RunUntil(() => BaseLayer.IsDisplayed<LoginLayer>(), 60f);
 		Assert.True(MainInterface.isBundlesLoaded);
