@@ -9,6 +9,8 @@ public class GuideGuardianModePresentLayer : BaseLayer
 	public DialogComponent dialog;
 	public Image girl;
 	protected int state = 0;
+	protected string presentationGuideName = "GuardianPresentation";
+	protected ServerOperations.ServerStatEvents presentationStatEvent = ServerOperations.ServerStatEvents.GuideGuardianBattle;
 
 	protected override void Init()
 	{
@@ -53,21 +55,10 @@ public class GuideGuardianModePresentLayer : BaseLayer
 			dialog.HideContent(delegate ()
 			{
 				state = 1;
-				// Uses the first existing point among Guardian_0 to Guardian_9. If none exists it
-				// falls back to Guardian_1.
-				int otherGuardianNumber = 1;
-				for (int i = 0; i < 10; i++)
-				{
-					if (MapCatalog.IsMapPointExist("Guardian_" + i))
-					{
-						otherGuardianNumber = i;
-						break;
-					}
-				}
-				string pointName = "Guardian_" + otherGuardianNumber;
+				string pointName = GetPresentedPointName();
 				MapController.RotateMap(MapController.angle, MapCatalog.GetPoint(pointName).position.y, new ResultAction(delegate ()
 				{
-					PlayerData.preferences.guides.SetGuideState("GuardianPresentation", 2);
+					PlayerData.preferences.guides.SetGuideState(presentationGuideName, 2);
 					// Visible objects are refreshed before GetMarkerObject so the marker for the
 					// point can be looked up.
 					MapController.instance.UpdateVisibleObjects();
@@ -86,11 +77,30 @@ public class GuideGuardianModePresentLayer : BaseLayer
 					});
 
 					Hide();
-					ServerOperations.SendStatisticsEvent(ServerOperations.ServerStatEvents.GuideGuardianBattle);
+					ServerOperations.SendStatisticsEvent(presentationStatEvent);
 				}));
 			});
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// The point the map turns to when the guide closes.
+	/// </summary>
+	protected virtual string GetPresentedPointName()
+	{
+		// Uses the first existing point among Guardian_0 to Guardian_9. If none exists it
+		// falls back to Guardian_1.
+		int otherGuardianNumber = 1;
+		for (int i = 0; i < 10; i++)
+		{
+			if (MapCatalog.IsMapPointExist("Guardian_" + i))
+			{
+				otherGuardianNumber = i;
+				break;
+			}
+		}
+		return "Guardian_" + otherGuardianNumber;
 	}
 
 	public void OnCloseButtonClick()
