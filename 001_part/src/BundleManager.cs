@@ -676,8 +676,8 @@ public class BundleManager : MonoBehaviour
 
     public static void ReleaseEvent(string bundleName, OnFinishLoad onLoadDelegate)
     {
-        bundleName = GetBundleNameByDeviceRam(bundleName);
         bundleName = bundleName.ToLower();
+        bundleName = GetBundleNameByDeviceRam(bundleName);
         if (loadedBundles.ContainsKey(bundleName))
         {
             loadedBundles[bundleName].finishLoadEvent -= onLoadDelegate;
@@ -686,8 +686,8 @@ public class BundleManager : MonoBehaviour
 
     public static bool IsBundleAlreadyLoaded(string bundleName)
     {
-        bundleName = GetBundleNameByDeviceRam(bundleName);
         bundleName = bundleName.ToLower();
+        bundleName = GetBundleNameByDeviceRam(bundleName);
         if (loadedBundles.ContainsKey(bundleName) && loadedBundles[bundleName].isLoaded)
         {
             return true;
@@ -773,7 +773,7 @@ public class BundleManager : MonoBehaviour
         int num = 0;
         
         // Expired keys are gathered and removed after the loop because the dictionary cannot
-        // change during foreach. idForDelete holds at most 20 keys per pass.
+        // change during foreach. idForDelete grows when more keys expire in one pass.
         foreach (KeyValuePair<string, BundleData> current in loadedBundles)
         {
             if (current.Value.isLoaded && current.Value.freezeCount == 0)
@@ -784,6 +784,10 @@ public class BundleManager : MonoBehaviour
                     if (current.Value.loadedBundle != null)
                     {
                         current.Value.loadedBundle.Unload(false);
+                    }
+                    if (num == idForDelete.Length)
+                    {
+                        Array.Resize(ref idForDelete, num * 2);
                     }
                     idForDelete[num] = current.Key;
                     num++;
@@ -850,6 +854,10 @@ public class BundleManager : MonoBehaviour
                 {
                     BundleSprite.loadedAtlases[bundle_name] = new List<Sprite>();
                     BundleSprite.spriteNamesInAtlases[bundle_name] = new Dictionary<string, int>();
+                }
+                if (currentSprite == null)
+                {
+                    continue;
                 }
                 string name = currentSprite.name;
                 if (!BundleSprite.spriteNamesInAtlases[bundle_name].ContainsKey(name))
