@@ -341,6 +341,7 @@ public class FlagComponent : MonoBehaviour {
         Color oldColor = mainColoredPart.color;
         // Keeps the current alpha so a recolour does not undo the fade-in that Awake starts.
         newColor.a = oldColor.a;
+        float nameAlpha = playerNameText.color.a;
         mainColoredPart.color = newColor;
 		leftColoredBottomPart.SetImageColor(color_rgb);
 		rightColoredBottomPart.SetImageColor(color_rgb);
@@ -421,6 +422,9 @@ public class FlagComponent : MonoBehaviour {
         {
             playerNameText.color = Color.black;
         }
+        Color nameColor = playerNameText.color;
+        nameColor.a = nameAlpha;
+        playerNameText.color = nameColor;
 	}
 
 	/// <summary>
