@@ -166,8 +166,8 @@ public class GuardianFlagComponent : MonoBehaviour {
 
     /// <summary>
     /// Over 0.5 s slides the win icon from the up to the down position and shrinks the award and
-    /// difficulty to zero. At the end both are hidden and the difficulty scale is reset so a later
-    /// SetToInitialConfiguration shows it at full size.
+    /// difficulty to zero. At the end both are hidden and both scales are reset so a later
+    /// SetToInitialConfiguration shows them at full size.
     /// </summary>
     public void AnimateGettingAwardProcess() {
         Timer.Add(0.5f, (animationTime) => {
@@ -181,6 +181,7 @@ public class GuardianFlagComponent : MonoBehaviour {
                 awardObject.SetActive(false);
                 difficulty.gameObject.SetActive(false);
                 difficulty.transform.localScale = Vector3.one;
+                awardObject.transform.localScale = Vector3.one;
             }
         });
     }
