@@ -27,6 +27,8 @@ public class AddFriendDialogLayer : BaseLayer
 
     private TimerUnit closeTimer;
 
+    private int operationId = 0;
+
     /// <summary>
     /// Static, so ShowWithParameters and SetButtonsText work before the layer exists; OnShow copies
     /// these into the UI.
@@ -91,6 +93,7 @@ public class AddFriendDialogLayer : BaseLayer
     public void CloseDialog() {
         // Stops a pending auto-close so it cannot fire after a manual close.
         CheckCloseTimer();
+        operationId++;
         contentScript.HideContent(delegate {
             actionAfterOperation?.Invoke();
             Hide();
@@ -104,7 +107,11 @@ public class AddFriendDialogLayer : BaseLayer
         addButton.SetActive(false);
         processBar.gameObject.SetActive(true);
         processBar.StartAnimation();
+        int currentOperationId = ++operationId;
         operationAction(delegate (string resultText) {
+            if (currentOperationId != operationId) {
+                return;
+            }
             isOperationInpogress = false;
             mainContentObject.SetActive(false);
             operationResultText.text = resultText;
