@@ -40,4 +40,22 @@ public class ChestTests
 		Assert.Single(GameServer.requests, r => r.command == "send_message_to_game_activity");
 		Assert.Contains("chestCountText \"One chest left to open\"", EngineDriver.Screen());
 	}
+
+	[Fact]
+	public void ChestsShownAgainStartWithNoneOpened()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		string chestMenu = File.ReadAllLines(Path.Combine(GameSession.Root, "stubs", "GameServer", "chests.txt")).First(line => line.Contains("chest_menu")).Substring(5);
+		GameServer.Push(chestMenu);
+		EngineDriver.RunFor(1f);
+		EngineDriver.TapHandler("ChestController", "OnChestTap", "1");
+		EngineDriver.RunFor(1f);
+
+		GameServer.Push(chestMenu);
+		EngineDriver.RunFor(1f);
+
+		Assert.Contains("chestCountText \"Two chests left to open\"", EngineDriver.Screen());
+	}
 }

@@ -170,11 +170,11 @@ public class ChestLayer : BaseLayer
 		}
 
 		//сохранить уже открытые сундуки
+		openedChests.Clear();
 		if (param.Contains("already_opened"))
 		{
 			// These chests are replayed as clicks in CreateChests without being reported again.
 			IList opened = (IList)param["already_opened"];
-			openedChests.Clear();
 			for (int i = 0; i < opened.Count; i ++)
 			{
 				openedChests.Add((int)(double)opened[i]);
