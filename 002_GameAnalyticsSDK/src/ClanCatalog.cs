@@ -79,8 +79,8 @@ public class ClanCatalog
 			maxDefenceBonus				= Catalogs.GetIntField(catalogDictionary, "max_defence_bonus", 0);
 			maxBattlesBonus				= Catalogs.GetIntField(catalogDictionary, "max_battles_bonus", 0);
 			defaultBattlesBonus			= Catalogs.GetIntField(catalogDictionary, "default_battles_bonus", 0);
-			lifeRequestDelay			= Catalogs.GetIntField(catalogDictionary, "life_request_delay", 0);
-			maxMembersCount				= Catalogs.GetIntField(catalogDictionary, "max_members_in_clan", 0);
+			lifeRequestDelay			= Catalogs.GetIntField(catalogDictionary, "life_request_delay", 180);
+			maxMembersCount				= Catalogs.GetIntField(catalogDictionary, "max_members_in_clan", 30);
 			
 			// Replaced only when the key is present; otherwise the previous table, initially
 			// empty, is kept. Rows may differ in length.
