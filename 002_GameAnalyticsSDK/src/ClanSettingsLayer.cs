@@ -111,6 +111,7 @@ public class ClanSettingsLayer : BaseLayer {
 		// All flag edits go to workFlagData. The displayed clan is only replaced by the server
 		// reply when saving succeeds.
 		workFlagData = new ClanFlagData(clanInfo.flag);
+		stripeNumber = 0;
 		createClanButton.gameObject.SetActive(false);
 		saveClanSettingsButton.gameObject.SetActive(true);
 		clanNameText.gameObject.SetActive(true);
