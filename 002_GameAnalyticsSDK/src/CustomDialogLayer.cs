@@ -419,6 +419,7 @@ public class CustomDialogLayer : BaseLayer
 						MapInfo.ProcessMapPoint(currentPoint.id, new ResultAction(
 							delegate
 							{
+								is_block_exit = false;
 								CloseDialog();
 							}
 						));
