@@ -38,6 +38,8 @@ public class DialogComponent : BaseComponent
 	
 	private TimerUnit hiding_timer = null;
 	private TimerUnit showing_timer = null;
+	private Button[] pendingButtons = null;
+	private Selectable.Transition[] pendingTransitions = null;
 
 	public bool is_bg_exit_enabled = false;
 	
@@ -54,6 +56,7 @@ public class DialogComponent : BaseComponent
 	{
 		// A repeated hide while one is running is ignored, and its onHideFinished is never called.
 		if (hiding_timer != null) { return; }
+		if (showing_timer != null) { Timer.Stop(ref showing_timer); }
 		
 		// Colour management and transitions are turned off so they do not override the faded
 		// alpha, and are restored when the hide ends. The Button search includes inactive objects;
@@ -72,6 +75,13 @@ public class DialogComponent : BaseComponent
 			simpleButtonsScript[i].transition = Selectable.Transition.None;
 		}
 		
+		if (pendingButtons != null)
+		{
+			simpleButtonsScript = pendingButtons;
+			oldTransitionState = pendingTransitions;
+		}
+		pendingButtons = simpleButtonsScript;
+		pendingTransitions = oldTransitionState;
 		if (button_close != null)
 		{
 			ColorBlock cb = button_close.colors;
@@ -117,6 +127,8 @@ public class DialogComponent : BaseComponent
 					}
 				}
 				
+				pendingButtons = null;
+				pendingTransitions = null;
 				hiding_timer = null;
 				is_showed = false;
 				if (onHideFinished != null) { onHideFinished(); }
@@ -162,6 +174,13 @@ public class DialogComponent : BaseComponent
 			simpleButtonsScript[i].transition = Selectable.Transition.None;
 		}
 		
+		if (pendingButtons != null)
+		{
+			simpleButtonsScript = pendingButtons;
+			oldTransitionState = pendingTransitions;
+		}
+		pendingButtons = simpleButtonsScript;
+		pendingTransitions = oldTransitionState;
 		showing_timer = Timer.Add(timer1, (animationTime) =>
 		{
 			contentPanelRect.sizeDelta = new Vector2(0f, Mathf.Lerp(0f, contentHeight, animationTime));
@@ -200,6 +219,8 @@ public class DialogComponent : BaseComponent
 						}
 					}
 					
+					pendingButtons = null;
+					pendingTransitions = null;
 					showing_timer = null;
 					is_showed = true;
 					if (onShowFinished != null) { onShowFinished(); }
@@ -279,8 +300,8 @@ public class DialogComponent : BaseComponent
 		{
 			Color cl = new Color(1f, 1f, 1f, alpha);
 			contentMainPart.color = cl;
-			bottomBorder.color = cl;
-			topBorder.color = cl;
+			if (bottomBorder != null) { bottomBorder.color = cl; }
+			if (topBorder != null) { topBorder.color = cl; }
 		}
 	}
 	
