@@ -55,8 +55,9 @@ public class DialogUpgradeOperationContent : BaseComponent
 			text_timer_description.text = Localizations.GetString(LocalizationEnum.T203);
 			text_button_ok.text = Localizations.GetString(LocalizationEnum.T1353).ToLower();
 			text_button_cancel.text = Localizations.GetString(LocalizationEnum.T1350).ToLower();
-			// Only this branch keeps the timer row, so only here is it aligned; the other branches
+			// Only this branch shows the timer row, so only here is it aligned; the other branches
 			// hide it.
+			timer_aligner.gameObject.SetActive(true);
 			timer_aligner.Align();
 
             // The getter reads remainSecondsToUpgrade on every call, so the timer follows the live
