@@ -341,7 +341,7 @@ public class EquipmentData
     /// <returns>Локализованное описание</returns>
     public string GetAdditionalPropertiesCombined()
     {
-        string[] parts = null;
+        string[] parts = new string[0];
 
         if (modelPart == ModelPart.Armor || modelPart == ModelPart.Helmet)
             parts = ArmorCatalog.catalog[catalogIndex].GetPropertiesDescription();
@@ -1049,7 +1049,7 @@ public class EquipmentData
                 {
                     result = ShieldCatalog.catalog[catalogIndex].upgradeCost;
                 }
-                else if (modelPart == ModelPart.Armor)
+                else if (modelPart == ModelPart.Armor || modelPart == ModelPart.Helmet)
                 {
                     result = ArmorCatalog.catalog[catalogIndex].upgradeCost;
                 }
@@ -1297,7 +1297,8 @@ public class EquipmentData
                 case ItemType.Skill:
                     // Skills read the level entry at itemLevel, which is 1 for skills not yet
                     // owned. The other types have one duration per catalog entry.
-                    result = CardsCatalog.cards[catalogIndex].levels[itemLevel].secondsToUpgrade;
+                    if (itemLevel < CardsCatalog.cards[catalogIndex].levels.Length)
+                        result = CardsCatalog.cards[catalogIndex].levels[itemLevel].secondsToUpgrade;
                     break;
                 case ItemType.Skin:
                     result = SkinCatalog.catalog[catalogIndex].secondsToUpgrade;
