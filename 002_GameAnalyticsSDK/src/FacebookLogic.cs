@@ -237,6 +237,7 @@ public class FacebookLogic
                 string logined_fb_id = string.Empty;
                 if (LoginManager.loginedSocialIds.ContainsKey("fb")) {
                     logined_fb_id = LoginManager.loginedSocialIds["fb"];
+                    CompareAndLink(linked_fb_id, logined_fb_id, callBack);
                 } else {
                     string fbToken = FacebookComponent.getToken();
                     // Silent re-login only with a stored, non-expired token; otherwise continues
