@@ -79,6 +79,7 @@ public class FriendScrollElement : ScrollElement
 			button_profile.gameObject.SetActive(false);
             object_online.SetActive(false);
             button_action.gameObject.SetActive(false);
+			text_button_action_status.gameObject.SetActive(false);
 			img_button_action_friend.gameObject.SetActive(false);
 			img_button_action_fight.gameObject.SetActive(false);
 
@@ -178,8 +179,8 @@ public class FriendScrollElement : ScrollElement
                 {
                     social.GetPhotoTexture(delegate(Texture2D texture)
                        {
-                           var act_social = friend.GetActualSocial();
-                           if (social.socialId == act_social.socialId)
+                           var act_social = friend != null ? friend.GetActualSocial() : null;
+                           if (act_social != null && social.socialId == act_social.socialId)
                                img_social_photo.texture = texture;
                        });
                 }
@@ -280,16 +281,16 @@ public class FriendScrollElement : ScrollElement
 			break;
 		}
 
-		// The action button and the status text are toggled together only when the button's
-		// visibility changes. This relies on the two starting in opposite states.
+		// The action button is toggled only when its visibility changes, and the status text is
+		// hidden when the button appears. The status text shows whenever the button is hidden.
 		if(button_action.gameObject.activeSelf != isShowActionButton)
 		{
 			button_action.gameObject.SetActive(isShowActionButton);
 			if(isShowActionButton)
 				text_button_action_status.gameObject.SetActive(false);
-			else
-				text_button_action_status.gameObject.SetActive(true);
 		}
+		if(!isShowActionButton)
+			text_button_action_status.gameObject.SetActive(true);
 
 		string stat = string.Empty;
 		string sub_content = string.Empty;
