@@ -79,6 +79,10 @@ public class GraphicAligner : MonoBehaviour
 		// With anchor 0.5 the row centres on the origin; with 0 it starts there; with 1 it ends
 		// there.
 		var sx = -total_width * anchor;
+		if (isNeedMadeBorderIndent)
+		{
+			sx += spacing;
+		}
 
 		for(int i = 0; i < cnt; ++i)
 		{
