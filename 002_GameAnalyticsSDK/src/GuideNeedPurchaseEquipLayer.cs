@@ -48,12 +48,14 @@ public class GuideNeedPurchaseEquipLayer : BaseLayer
         {
             girl.color = new Color(1f, 1, 1f, 1f - anim);
         });
+        System.Action action = endAction;
+        endAction = null;
         dialog.HideContent(delegate ()
         {
             Hide();
+            // endAction runs once, after the hide completes.
+            if (action != null) action();
         });
-        // endAction runs immediately, before the hide completes, and again on every back press.
-        if (endAction != null) endAction();
         return true;
     }
     
