@@ -108,10 +108,11 @@ public class GuidePurchaseSkillLayer : BaseLayer, IPointerDownHandler, IPointerU
 
     protected override void OnFinishHiding()
     {
-        // Undoes what OnPointerDown set up: all three slots accept drops again and the guide stat
-        // callback is removed.
+        // Undoes what OnPointerDown set up: all three slots accept drops again and both guide
+        // callbacks are removed.
         SkillsSlotsLayer.instance.slotConstraints = new bool[] { true, true, true };
         SkillsSlotsLayer.instance.additionalActionAfterSetSkill = null;
+        SkillsSlotsLayer.instance.additionalActionIfDropSkill = null;
     }
 
     /// <summary>
@@ -483,7 +484,7 @@ public class GuidePurchaseSkillLayer : BaseLayer, IPointerDownHandler, IPointerU
     {
         EquipmentData data = EquipmentData.DataForSkill(needSkills[targetSkillIndex]);
 
-        TradeOperation.ShowDialog_StartBuying(equipData);
+        TradeOperation.ShowDialog_StartBuying(data);
 
         purchaseButton.gameObject.SetActive(false);
         helpBuyHand.StartHidingAnimation();
