@@ -45,16 +45,16 @@ public class GuideGuardianModePresentLayer : BaseLayer
 
 	public override bool OnBackActionApply()
 	{
-		// state moves to 1 only inside the hide callback, after the dialog has hidden.
+		// state moves to 1 as soon as closing starts, which blocks later presses.
 		if (isCanBeClosed && state == 0)
 		{
+			state = 1;
 			Timer.Add(0.3f, delegate (float anim)
 			{
 				girl.color = new Color(1f, 1, 1f, 1f - anim);
 			});
 			dialog.HideContent(delegate ()
 			{
-				state = 1;
 				string pointName = GetPresentedPointName();
 				MapController.RotateMap(MapController.angle, MapCatalog.GetPoint(pointName).position.y, new ResultAction(delegate ()
 				{

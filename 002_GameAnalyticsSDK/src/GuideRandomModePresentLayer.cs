@@ -54,10 +54,12 @@ public class GuideRandomModePresentLayer : BaseLayer
 
     public override bool OnBackActionApply()
     {
-        // Runs only after the fade-in. State becomes 1 once the dialog has hidden, which blocks
+        // Runs only after the fade-in. State becomes 1 as soon as closing starts, which blocks
         // later runs.
         if (isCanBeClosed && state == 0)
         {
+            state = 1;
+
             Timer.Add(0.3f, delegate (float anim)
             {
                 girl.color = new Color(1.0f, 1.0f, 1.0f, 1.0f - anim);
@@ -65,8 +67,6 @@ public class GuideRandomModePresentLayer : BaseLayer
 
             dialog.HideContent(delegate()
             {
-                state = 1;
-
                 // Takes the lowest i in 0..9 that has a "Multiplayer_i" point and falls back to 1
                 // if none exists. Example: only Multiplayer_3 exists, so num is 3.
                 int num = 1;
