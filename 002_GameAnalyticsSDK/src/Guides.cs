@@ -51,9 +51,8 @@ public class Guides
 
 	public bool IsGuideStateEqual(string guideName, int guideState)
 	{
-		// Throws KeyNotFoundException for a name that was never set, whereas GetGuideState returns
-		// 0.
-		return guideData[guideName] == guideState;
+		// A name that was never set reads as 0, as in GetGuideState.
+		return GetGuideState(guideName) == guideState;
 	}
 
 	public void ParseData(IDictionary guideDictionary)
