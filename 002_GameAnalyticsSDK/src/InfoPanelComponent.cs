@@ -19,6 +19,8 @@ public class InfoPanelComponent : MonoBehaviour
 
 	private TimerUnit bottomPanelTimer;
 
+	private TimerUnit fadeOutTimer;
+
 	private bool isBottomPanelShowed;
 
 	private void Awake()
@@ -32,6 +34,11 @@ public class InfoPanelComponent : MonoBehaviour
 		if ((Object)orientTransform != (Object)null)
 		{
 			((Transform)mainTransform).position = new Vector3(((Transform)mainTransform).position.x, ((Transform)orientTransform).position.y, ((Transform)mainTransform).position.z);
+		}
+		if (fadeOutTimer != null)
+		{
+			Timer.Stop(ref fadeOutTimer);
+			isBottomPanelShowed = false;
 		}
 		// Fresh show: fade in over 0.25 s, and only after that schedule the hide.
 		if (bottomPanelTimer == null && !isBottomPanelShowed)
@@ -100,7 +107,7 @@ public class InfoPanelComponent : MonoBehaviour
 		}
 		hideInfoPanelTimer = null;
 		// The fade-out takes 0.3 s, and the panel counts as shown until it ends.
-		Timer.Add(0.3f, delegate(float animationTime)
+		fadeOutTimer = Timer.Add(0.3f, delegate(float animationTime)
 		{
 			if ((Object)bottomPanelLeftPart != (Object)null)
 			{
@@ -112,6 +119,7 @@ public class InfoPanelComponent : MonoBehaviour
 		}, delegate
 		{
 			isBottomPanelShowed = false;
+			fadeOutTimer = null;
 			if ((Object)bottomPanelLeftPart != (Object)null)
 			{
 				((Component)this).gameObject.SetActive(false);
