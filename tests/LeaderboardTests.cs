@@ -46,6 +46,28 @@ public class LeaderboardTests
 		Assert.True(LeaderBoardLayer.instance.leaderboardTabs[1].pinnedRowParent.GetChild(0).gameObject.activeSelf);
 	}
 
+	[Fact]
+	public void AnotherPlayersBoardsOpenOnTheFirstTabWithoutTheFriendsOne()
+	{
+		if (FreshGame.Run(this)) return;
+		OpenLeaderboards();
+		EngineDriver.TapHandler("LeaderBoardLayer", "OnTabClick", "1");
+		EngineDriver.RunFor(1f);
+
+		EngineDriver.TapHandler("NavigationLayer", "OnButtonBack");
+		EngineDriver.RunFor(1f);
+		EngineDriver.TapHandler("MultiplayerLayer", "OnButtonFriends");
+		EngineDriver.RunFor(0.5f);
+		EngineDriver.TapHandler("FriendScrollElement", "OnButtonProfile", null, 3);
+		EngineDriver.RunFor(1f);
+		EngineDriver.TapHandler("OtherPlayerProfileLayer", "OnLeaderboardsDetailClick");
+		EngineDriver.RunFor(1f);
+
+		GameServer.Received board = GameServer.requests.FindLast(r => r.command == "get_leader_board");
+		Assert.Equal("3003", board.parameters["user_id"]);
+		Assert.Equal("1", board.parameters["board_type"]);
+	}
+
 	private static void OpenLeaderboards()
 	{
 		GameSession.Start();

@@ -100,6 +100,10 @@ public class LeaderBoardLayer : BaseLayer
         if (IsDisplayed(instance) && (instance.current_user_id != user_id))
         {
             instance.current_user_id = user_id;
+            if (instance.activeTab == 1 && user_id != ConnectionManager.ClientToken)
+            {
+                instance.activeTab = 0;
+            }
             if (instance.is_resouces_loaded)
             {
                 instance.SetActiveTab(instance.activeTab);
