@@ -152,7 +152,7 @@ public class MainInterface : UIBase
             return;
         
         ServerOperations.CallUniversallCommand("update_lives_time_stamp", new[] { "live_time_stamp", "lives_count" },
-            new[] { PlayerData.preferences.timeStamp.ToString("MM/dd/yyyy HH:mm:ss"), PlayerData.preferences.availableLives.ToString() }, newDelegate);
+            new[] { PlayerData.preferences.timeStamp.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), PlayerData.preferences.availableLives.ToString() }, newDelegate);
     }
 
     //---------------------------------------------
