@@ -86,4 +86,20 @@ public class MultiplayerTests
 		Assert.Equal(2, PlayerData.Guides["TournamentModePresentation"]);
 		Assert.True(MapController.GetMarkerObject("Tournament_0").transform.localScale == Vector3.one);
 	}
+
+	[Fact]
+	public void TheGuardianPointsFightWaitsForTheServerWithItsButtonsHidden()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		EngineDriver.Tap("MapPoint_Guardian_0");
+		EngineDriver.RunFor(2f);
+		Assert.True(MapGuardianDialogLayer.instance.fightButtonObject.activeSelf);
+
+		EngineDriver.TapHandler("MapGuardianDialogLayer", "OnFightButtonClick");
+		EngineDriver.RunFor(1f);
+		Assert.Equal("Guardian_0", GameServer.requests.Single(r => r.command == "start_map_point").parameters["point_id"]);
+		Assert.False(MapGuardianDialogLayer.instance.fightButtonObject.activeSelf);
+	}
 }

@@ -163,7 +163,7 @@ public class MapGuardianDialogLayer : BaseLayer
 		{
 			CloseDialog();
 		}));
-		dialogState = BaseMapDialog.DialogState.ProcessingOnServer;
+		dialogState = BaseMapDialog.DialogState.ProcessingServerAnswer;
 		SetContentVisibleState();
 	}
 
