@@ -1029,8 +1029,8 @@ public class MapMarker : MonoBehaviour
     /// <value><c>true</c> if hided; otherwise, <c>false</c>.</value>
 	public bool IsHided
 	{
-		get => gameObject.activeSelf;
-		set => gameObject.SetActive(value);
+		get => !gameObject.activeSelf;
+		set => gameObject.SetActive(!value);
 	}
 #endregion
 
