@@ -26,14 +26,14 @@ public class InfoPanelComponent : MonoBehaviour
 	private void Awake()
 	{
 		isBottomPanelShowed = false;
-		((Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public void ShowBottomPanel(RectTransform orientTransform, string text, float showTime = 1.5f)
 	{
-		if ((Object)orientTransform != (Object)null)
+		if (orientTransform != null)
 		{
-			((Transform)mainTransform).position = new Vector3(((Transform)mainTransform).position.x, ((Transform)orientTransform).position.y, ((Transform)mainTransform).position.z);
+			mainTransform.position = new Vector3(mainTransform.position.x, orientTransform.position.y, mainTransform.position.z);
 		}
 		if (fadeOutTimer != null)
 		{
@@ -47,28 +47,28 @@ public class InfoPanelComponent : MonoBehaviour
 			{
 				Timer.Stop(ref hideInfoPanelTimer);
 			}
-			((Component)this).gameObject.SetActive(true);
+			gameObject.SetActive(true);
 			isBottomPanelShowed = true;
-			((Text)infoText).text = text;
-			Color color = ((Graphic)infoText).color;
+			infoText.text = text;
+			Color color = infoText.color;
 			color.a = 0f;
-			((Graphic)infoText).color = color;
-			((Graphic)bottomPanelLeftPart).color = new Color(1f, 1f, 1f, 0f);
-			((Graphic)bottomPanelRightPart).color = new Color(1f, 1f, 1f, 0f);
+			infoText.color = color;
+			bottomPanelLeftPart.color = new Color(1f, 1f, 1f, 0f);
+			bottomPanelRightPart.color = new Color(1f, 1f, 1f, 0f);
 			bottomPanelTimer = Timer.Add(0.25f, delegate(float animationTime)
 			{
 				// These checks skip work when a callback fires after the panel's images were
 				// destroyed.
-				if ((Object)bottomPanelLeftPart != (Object)null)
+				if (bottomPanelLeftPart != null)
 				{
-					float num = Mathf.Lerp(0f, 1f, animationTime);
-					((Graphic)bottomPanelLeftPart).color = new Color(1f, 1f, 1f, num);
-					((Graphic)bottomPanelRightPart).color = new Color(1f, 1f, 1f, num);
-					((Graphic)infoText).color = new Color(1f, 0f, 0f, animationTime);
+					float alpha = Mathf.Lerp(0f, 1f, animationTime);
+					bottomPanelLeftPart.color = new Color(1f, 1f, 1f, alpha);
+					bottomPanelRightPart.color = new Color(1f, 1f, 1f, alpha);
+					infoText.color = new Color(1f, 0f, 0f, animationTime);
 				}
 			}, delegate
 			{
-				if ((Object)bottomPanelLeftPart != (Object)null)
+				if (bottomPanelLeftPart != null)
 				{
 					bottomPanelTimer = null;
 					hideInfoPanelTimer = Timer.Add(showTime, HideBottomPanel);
@@ -87,13 +87,13 @@ public class InfoPanelComponent : MonoBehaviour
 			{
 				hideInfoPanelTimer = Timer.Add(showTime, HideBottomPanel);
 			}
-			((Text)infoText).text = text;
+			infoText.text = text;
 		}
 	}
 
 	public void HideBottomPanel()
 	{
-		if (!((Object)bottomPanelLeftPart != (Object)null))
+		if (bottomPanelLeftPart == null)
 		{
 			return;
 		}
@@ -109,20 +109,20 @@ public class InfoPanelComponent : MonoBehaviour
 		// The fade-out takes 0.3 s, and the panel counts as shown until it ends.
 		fadeOutTimer = Timer.Add(0.3f, delegate(float animationTime)
 		{
-			if ((Object)bottomPanelLeftPart != (Object)null)
+			if (bottomPanelLeftPart != null)
 			{
-				float num = Mathf.Lerp(1f, 0f, animationTime);
-				((Graphic)bottomPanelLeftPart).color = new Color(1f, 1f, 1f, num);
-				((Graphic)bottomPanelRightPart).color = new Color(1f, 1f, 1f, num);
-				((Graphic)infoText).color = new Color(1f, 0f, 0f, 1f - animationTime);
+				float alpha = Mathf.Lerp(1f, 0f, animationTime);
+				bottomPanelLeftPart.color = new Color(1f, 1f, 1f, alpha);
+				bottomPanelRightPart.color = new Color(1f, 1f, 1f, alpha);
+				infoText.color = new Color(1f, 0f, 0f, 1f - animationTime);
 			}
 		}, delegate
 		{
 			isBottomPanelShowed = false;
 			fadeOutTimer = null;
-			if ((Object)bottomPanelLeftPart != (Object)null)
+			if (bottomPanelLeftPart != null)
 			{
-				((Component)this).gameObject.SetActive(false);
+				gameObject.SetActive(false);
 				bottomPanelTimer = null;
 			}
 		});
