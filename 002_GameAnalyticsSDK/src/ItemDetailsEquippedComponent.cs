@@ -19,7 +19,7 @@ public class ItemDetailsEquippedComponent : BaseComponent
 	{
 		text_caption.fontSize = DynamicFont.GetFontSizeByAspect(30f, 40f);
 		text_description.fontSize = DynamicFont.GetFontSizeByAspect(25f, 35f);
-		((Component)text_caption).GetComponent<RectTransform>().sizeDelta = new Vector2(BaseLayer.GetValByAspect(226f, 386f), 100f);
-		((Component)text_description).GetComponent<RectTransform>().sizeDelta = new Vector2(BaseLayer.GetValByAspect(226f, 386f), 150f);
+		text_caption.GetComponent<RectTransform>().sizeDelta = new Vector2(BaseLayer.GetValByAspect(226f, 386f), 100f);
+		text_description.GetComponent<RectTransform>().sizeDelta = new Vector2(BaseLayer.GetValByAspect(226f, 386f), 150f);
 	}
 }
