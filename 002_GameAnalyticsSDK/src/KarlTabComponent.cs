@@ -17,16 +17,15 @@ public class KarlTabComponent : MonoBehaviour
 		karlImage.ShowImage(delegate
 		{
 		});
-		((Text)Description).text = Localizations.GetString((LocalizationEnum)880);
+		Description.text = Localizations.GetString(LocalizationEnum.LordDescKarl);
 		if (desc_index == 1)
 		{
-			((Text)Description).text = Localizations.GetString((LocalizationEnum)1033);
+			Description.text = Localizations.GetString(LocalizationEnum.PreloadSkillsKarl);
 		}
 		karlImage.SetImageColor(Color.black);
-		Text[] componentsInChildren = ((Component)this).GetComponentsInChildren<Text>();
-		foreach (Text val in componentsInChildren)
+		foreach (Text text in GetComponentsInChildren<Text>())
 		{
-			((Graphic)val).color = Color.black;
+			text.color = Color.black;
 		}
 	}
 }
