@@ -170,7 +170,7 @@ public class ItemDetailsLayer : BaseLayer {
 
 	private void UpdateTimerText() {
 		if (edata.isUpgradingNow) {
-			text_condition1.text = Localizations.GetString((LocalizationEnum)203, 0) + " " + EquipmentMenu.ConvertSecondsToText(edata.remainSecondsToUpgrade);
+			text_condition1.text = Localizations.GetString(LocalizationEnum.BuildTime, 0) + " " + EquipmentMenu.ConvertSecondsToText(edata.remainSecondsToUpgrade);
 			// While an upgrade runs, the cost is shown with the crystals icon.
 			SetCost(edata.currentCost, false);
 		} else {
@@ -234,7 +234,7 @@ public class ItemDetailsLayer : BaseLayer {
 			}
 			if (instance.levelLabel != null) {
 				if (details_data.itemType == ItemType.Weapon || details_data.itemType == ItemType.Shield || details_data.itemType == ItemType.Skill || details_data.itemType == ItemType.Armor) {
-					instance.levelLabel.text = Localizations.GetString((LocalizationEnum)834,0).ToLower() + " "+ details_data.itemLevel.ToString();
+					instance.levelLabel.text = Localizations.GetString(LocalizationEnum.LevelLabel,0).ToLower() + " "+ details_data.itemLevel.ToString();
 				} else {
 					instance.levelLabel.text = string.Empty;
 				}
@@ -253,12 +253,12 @@ public class ItemDetailsLayer : BaseLayer {
 			instance.img_border.gameObject.SetActive (false);
 
 			if (details_data.modelPart == ModelPart.Weapon) {
-				instance.upgradeValueLabel.text = Localizations.GetString((LocalizationEnum)1464,0);
+				instance.upgradeValueLabel.text = Localizations.GetString(LocalizationEnum.UpgradeAttackBonusLabel_ProjectX,0);
 			} else if (details_data.modelPart == ModelPart.Armor) {
-				instance.upgradeValueLabel.text = Localizations.GetString((LocalizationEnum)1466,0);
+				instance.upgradeValueLabel.text = Localizations.GetString(LocalizationEnum.UpgradeDefenceBonusLabel_ProjectX,0);
 			} else {
 				// Integer division: a healthPerShieldLevel of 10 gives 2.
-				instance.upgradeValueLabel.text = Localizations.GetString((LocalizationEnum)1466,0) + "\n" + Localizations.GetString((LocalizationEnum)1467,0).Replace("#count",(BattleCatalog.healthPerShieldLevel / 4).ToString());
+				instance.upgradeValueLabel.text = Localizations.GetString(LocalizationEnum.UpgradeDefenceBonusLabel_ProjectX,0) + "\n" + Localizations.GetString(LocalizationEnum.UpgradeHealthBonusLabel,0).Replace("#count",(BattleCatalog.healthPerShieldLevel / 4).ToString());
 			}
 
 			if (details_data.isCanBeUquipped) {
@@ -306,7 +306,7 @@ public class ItemDetailsLayer : BaseLayer {
 			// The red "unavailable" line is skipped while upgrading, because the timer uses
 			// text_condition1.
 			if(!details_data.isUpgradingNow && !details_data.isItemAvailable ){
-				instance.text_condition1.text = Localizations.GetString((LocalizationEnum)756,0);
+				instance.text_condition1.text = Localizations.GetString(LocalizationEnum.ItemYetNotAvailable,0);
 				instance.text_condition1.color = new Color32(255,30,30,255);
 			}
 		}
@@ -385,11 +385,11 @@ public class ItemDetailsLayer : BaseLayer {
 					instance.timeswap_trade.Play(true,0);
 				}
 				if(edata.isUpgradingNow){
-					instance.text_trade.text = Localizations.GetString((LocalizationEnum)1353,0);
+					instance.text_trade.text = Localizations.GetString(LocalizationEnum.SpeedUp,0);
 				} else {
 
 					
-					instance.text_trade.text = Localizations.GetString((LocalizationEnum)204,0);
+					instance.text_trade.text = Localizations.GetString(LocalizationEnum.Buy,0);
 				}
 			} else {
 				// not available
