@@ -66,9 +66,9 @@ public class GuideHandComponent : MonoBehaviour
 
 	private void Awake()
 	{
-		handTransform = ((Component)this).transform;
-		loader = ((Component)this).GetComponent<ImageLoader>();
-		if (!((Object)loader != (Object)null) || !isNeedAutoLoad)
+		handTransform = transform;
+		loader = GetComponent<ImageLoader>();
+		if (loader == null || !isNeedAutoLoad)
 		{
 			return;
 		}
@@ -91,7 +91,7 @@ public class GuideHandComponent : MonoBehaviour
 		isOnceClick = isOnce;
 		isInitialized = true;
 		animationState = 0;
-		((Component)this).gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		timer = 0f;
 		animationTypeDelegate = ClickAnimation;
 		endAnimationDelegate = onEndAnimationDelegate;
@@ -106,7 +106,7 @@ public class GuideHandComponent : MonoBehaviour
 		isOnceClick = false;
 		isInitialized = true;
 		animationState = 0;
-		((Component)this).gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		timer = 0f;
 		startMovePosition = startPosition;
 		endMovePosition = endPosition;
@@ -122,7 +122,7 @@ public class GuideHandComponent : MonoBehaviour
 		isOnceClick = isOnce;
 		isInitialized = true;
 		animationState = 0;
-		((Component)this).gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		timer = 0f;
 		animationTypeDelegate = ClickWithHideAnimation;
 		endAnimationDelegate = onEndAnimationDelegate;
@@ -139,7 +139,7 @@ public class GuideHandComponent : MonoBehaviour
 	{
 		isInitialized = true;
 		animationState = 0;
-		((Component)this).gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		timer = 0f;
 		delayBetweenAnimation = delay;
 		animationTime = time;
@@ -297,7 +297,7 @@ public class GuideHandComponent : MonoBehaviour
 		// Step 0 puts the hand on the start point before fading in.
 		if (animationState == 0)
 		{
-			if ((Object)(object)handTransform != (Object)null)
+			if (handTransform != null)
 			{
 				((RectTransform)handTransform).anchoredPosition = startMovePosition;
 			}
@@ -342,15 +342,15 @@ public class GuideHandComponent : MonoBehaviour
 			}
 			else
 			{
-				global::UnityEngine.Object.Destroy((Object)(object)((Component)this).gameObject);
+				Object.Destroy(gameObject);
 			}
 		}
 	}
 
 	public void StartHidingAnimation(ResultAction onEndAnimationDelegate = null)
 	{
-		((Component)this).gameObject.SetActive(true);
-		if ((Object)image != (Object)null)
+		gameObject.SetActive(true);
+		if (image != null)
 		{
 			// Captures the current alpha so the fade starts from it instead of jumping to full.
 			startAlpha = image.color.a;
@@ -377,7 +377,7 @@ public class GuideHandComponent : MonoBehaviour
 		{
 			endAnimationDelegate();
 		}
-		((Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	private void Update()
