@@ -49,20 +49,20 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 		}, delegate(string response)
 		{
 			IDictionary dictionary = (IDictionary)MiniJSON_dortador.jsonDecode(response);
-			string b = ((!dictionary.Contains((object)"result")) ? string.Empty : ((string)dictionary[(object)"result"]));
+			string result = ((!dictionary.Contains("result")) ? string.Empty : ((string)dictionary["result"]));
 			// The component may be destroyed while the request runs; Unity's null check catches
 			// that.
-			if ((Object)this == (Object)null)
+			if (this == null)
 			{
 				return;
 			}
-			if (b == "UpdatedData")
+			if (result == "UpdatedData")
 			{
 				isPlayerNotInBoard = true;
 				ClearBoard();
 				// Width starts at zero, and each scrolled row adds 534.
 				contentTansform.sizeDelta = new Vector2(0f, 130f);
-				IList list = (IList)dictionary[(object)"data"];
+				IList list = (IList)dictionary["data"];
 				for (int i = 0; i < list.Count; i++)
 				{
 					// Copied so each callback keeps its own index, since the for variable is
@@ -71,22 +71,22 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 					IDictionary playerEntry = (IDictionary)list[i];
 					// The player's entry is built twice: a hidden pinned copy outside the scroll,
 					// and the real, tracked row in the list.
-					if ((int)(double)playerEntry[(object)"id"] == ConnectionManager.ClientToken)
+					if ((int)(double)playerEntry["id"] == ConnectionManager.ClientToken)
 					{
 						isPlayerNotInBoard = false;
 						CreateRowAsync(playerEntry, index, true, delegate(LeaderboardShortRowComponent rowScript)
 						{
 							playerRow = rowScript;
-							playerRowTransform = (RectTransform)((Component)rowScript).transform;
-							((Component)rowScript).transform.SetParent(mainTabObject.transform, false);
-							((Component)playerRowTransform).gameObject.SetActive(false);
+							playerRowTransform = (RectTransform)rowScript.transform;
+							rowScript.transform.SetParent(mainTabObject.transform, false);
+							playerRowTransform.gameObject.SetActive(false);
 						}, false);
 						CreateRowAsync(playerEntry, index, true, delegate(LeaderboardShortRowComponent rowScript)
 						{
 							// The slot was reserved with null when the load began, so rows
 							// finishing out of order still land at their index.
 							leaderBoardRows[index] = rowScript;
-							trackedRowTransform = (RectTransform)((Component)rowScript).transform;
+							trackedRowTransform = (RectTransform)rowScript.transform;
 							trackedRow = leaderBoardRows[index];
 						}, true);
 					}
@@ -100,15 +100,15 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 				}
 				// player_row is sent when the player is outside the list. It is pinned with index
 				// -1 and tracks itself.
-				if (dictionary.Contains((object)"player_row") && list.Count > 0)
+				if (dictionary.Contains("player_row") && list.Count > 0)
 				{
 					isPlayerNotInBoard = true;
-					CreateRowAsync((IDictionary)dictionary[(object)"player_row"], -1, true, delegate(LeaderboardShortRowComponent rowScript)
+					CreateRowAsync((IDictionary)dictionary["player_row"], -1, true, delegate(LeaderboardShortRowComponent rowScript)
 					{
 						playerRow = rowScript;
-						playerRowTransform = (RectTransform)((Component)rowScript).transform;
-						((Component)rowScript).transform.SetParent(mainTabObject.transform, false);
-						trackedRowTransform = (RectTransform)((Component)rowScript).transform;
+						playerRowTransform = (RectTransform)rowScript.transform;
+						rowScript.transform.SetParent(mainTabObject.transform, false);
+						trackedRowTransform = (RectTransform)rowScript.transform;
 					}, false);
 				}
 				if (isPlayerNotInBoard)
@@ -122,7 +122,7 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 					operationDelegate(MainInterface.AsyncOperationResult.OperationComplete);
 				}
 			}
-			else if (b == "NotNeedUpdate")
+			else if (result == "NotNeedUpdate")
 			{
 				// Existing rows are kept unchanged.
 				if (operationDelegate != null)
@@ -140,17 +140,16 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 
 	public void ClearBoard()
 	{
-		if ((Object)playerRow != (Object)null)
+		if (playerRow != null)
 		{
-			Object.DestroyImmediate((Object)(object)((Component)playerRow).gameObject);
+			Object.DestroyImmediate(playerRow.gameObject);
 			playerRow = null;
 		}
 		if (leaderBoardRows.Count > 0)
 		{
 			for (int i = 0; i < leaderBoardRows.Count; i++)
 			{
-				LeaderboardShortRowComponent leaderboardShortRowComponent = leaderBoardRows[i];
-				Object.DestroyImmediate((Object)(object)((Component)leaderboardShortRowComponent).gameObject);
+				Object.DestroyImmediate(leaderBoardRows[i].gameObject);
 			}
 			leaderBoardRows.Clear();
 		}
@@ -181,8 +180,8 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 				{
 					if (i >= maxElementsInScreen)
 					{
-						((Component)leaderBoardRows[i]).transform.SetParent(mainTabObject.transform);
-						((Component)leaderBoardRows[i]).gameObject.SetActive(false);
+						leaderBoardRows[i].transform.SetParent(mainTabObject.transform);
+						leaderBoardRows[i].gameObject.SetActive(false);
 					}
 				}
 			}
@@ -195,8 +194,8 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 	/// </summary>
 	protected void AddRowToContent(LeaderboardShortRowComponent rowScript, int index)
 	{
-		((Component)rowScript).transform.SetParent((Transform)(object)contentTansform, false);
-		((RectTransform)((Component)rowScript).transform).anchoredPosition = new Vector2((float)(534 * index), 0f);
+		rowScript.transform.SetParent(contentTansform, false);
+		((RectTransform)rowScript.transform).anchoredPosition = new Vector2(534 * index, 0f);
 		contentTansform.sizeDelta += new Vector2(534f, 0f);
 	}
 
@@ -210,42 +209,42 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 		// Requires baseElement + maxElementsInScreen to be a valid index.
 		if (baseElement > 1 && baseElement < leaderBoardRows.Count - maxElementsInScreen)
 		{
-			((Component)leaderBoardRows[baseElement - 2]).transform.SetParent(mainTabObject.transform);
-			((Component)leaderBoardRows[baseElement - 2]).gameObject.SetActive(false);
-			((Component)leaderBoardRows[baseElement - 1]).transform.SetParent((Transform)(object)contentTansform);
-			((RectTransform)((Component)leaderBoardRows[baseElement - 1]).transform).anchoredPosition = new Vector2((float)(534 * (baseElement - 1)), 0f);
-			((Component)leaderBoardRows[baseElement - 1]).gameObject.SetActive(true);
-			((Component)leaderBoardRows[baseElement + maxElementsInScreen - 1]).gameObject.SetActive(true);
-			((Component)leaderBoardRows[baseElement + maxElementsInScreen - 1]).transform.SetParent((Transform)(object)contentTansform);
-			((RectTransform)((Component)leaderBoardRows[baseElement + maxElementsInScreen - 1]).transform).anchoredPosition = new Vector2((float)(534 * (baseElement + maxElementsInScreen - 1)), 0f);
-			((Component)leaderBoardRows[baseElement + maxElementsInScreen]).transform.SetParent(mainTabObject.transform);
-			((Component)leaderBoardRows[baseElement + maxElementsInScreen]).gameObject.SetActive(false);
+			leaderBoardRows[baseElement - 2].transform.SetParent(mainTabObject.transform);
+			leaderBoardRows[baseElement - 2].gameObject.SetActive(false);
+			leaderBoardRows[baseElement - 1].transform.SetParent(contentTansform);
+			((RectTransform)leaderBoardRows[baseElement - 1].transform).anchoredPosition = new Vector2(534 * (baseElement - 1), 0f);
+			leaderBoardRows[baseElement - 1].gameObject.SetActive(true);
+			leaderBoardRows[baseElement + maxElementsInScreen - 1].gameObject.SetActive(true);
+			leaderBoardRows[baseElement + maxElementsInScreen - 1].transform.SetParent(contentTansform);
+			((RectTransform)leaderBoardRows[baseElement + maxElementsInScreen - 1].transform).anchoredPosition = new Vector2(534 * (baseElement + maxElementsInScreen - 1), 0f);
+			leaderBoardRows[baseElement + maxElementsInScreen].transform.SetParent(mainTabObject.transform);
+			leaderBoardRows[baseElement + maxElementsInScreen].gameObject.SetActive(false);
 		}
 		else if (baseElement >= leaderBoardRows.Count - maxElementsInScreen)
 		{
 			// Near the end, only the last needed column is shown, clamped to the final row.
-			int num = Mathf.Min(baseElement + maxElementsInScreen - 1, leaderBoardRows.Count - 1);
-			((Component)leaderBoardRows[num]).gameObject.SetActive(true);
-			((Component)leaderBoardRows[num]).transform.SetParent((Transform)(object)contentTansform);
-			((RectTransform)((Component)leaderBoardRows[num]).transform).anchoredPosition = new Vector2((float)(534 * num), 0f);
+			int lastColumn = Mathf.Min(baseElement + maxElementsInScreen - 1, leaderBoardRows.Count - 1);
+			leaderBoardRows[lastColumn].gameObject.SetActive(true);
+			leaderBoardRows[lastColumn].transform.SetParent(contentTansform);
+			((RectTransform)leaderBoardRows[lastColumn].transform).anchoredPosition = new Vector2(534 * lastColumn, 0f);
 		}
 		else if (baseElement == 1)
 		{
-			((Component)leaderBoardRows[0]).gameObject.SetActive(true);
-			((Component)leaderBoardRows[0]).transform.SetParent((Transform)(object)contentTansform);
-			((RectTransform)((Component)leaderBoardRows[0]).transform).anchoredPosition = new Vector2(0f, 0f);
-			((Component)leaderBoardRows[maxElementsInScreen]).gameObject.SetActive(true);
-			((Component)leaderBoardRows[maxElementsInScreen]).transform.SetParent((Transform)(object)contentTansform);
-			((RectTransform)((Component)leaderBoardRows[maxElementsInScreen]).transform).anchoredPosition = new Vector2((float)(534 * maxElementsInScreen), 0f);
+			leaderBoardRows[0].gameObject.SetActive(true);
+			leaderBoardRows[0].transform.SetParent(contentTansform);
+			((RectTransform)leaderBoardRows[0].transform).anchoredPosition = new Vector2(0f, 0f);
+			leaderBoardRows[maxElementsInScreen].gameObject.SetActive(true);
+			leaderBoardRows[maxElementsInScreen].transform.SetParent(contentTansform);
+			((RectTransform)leaderBoardRows[maxElementsInScreen].transform).anchoredPosition = new Vector2(534 * maxElementsInScreen, 0f);
 		}
 	}
 
 	public void UpdatePlayerRow()
 	{
 		// x where the pinned row sits at the right edge: canvas width minus 520.
-		float num = ((RectTransform)((Component)BaseLayer.mainCanvas).transform).sizeDelta.x - 520f;
+		float rightEdgeX = ((RectTransform)BaseLayer.mainCanvas.transform).sizeDelta.x - 520f;
 		// One spare column beyond those that fit: a 1920-wide canvas gives ceil(3.6) + 1 = 5.
-		maxElementsInScreen = Mathf.CeilToInt(((RectTransform)((Component)BaseLayer.mainCanvas).transform).sizeDelta.x / 534f) + 1;
+		maxElementsInScreen = Mathf.CeilToInt(((RectTransform)BaseLayer.mainCanvas.transform).sizeDelta.x / 534f) + 1;
 		if (leaderBoardRows != null && leaderBoardRows.Count > 0 && rowsLoadingCount == 0)
 		{
 			// First visible column, never below 0: content x of -1100 gives floor(2.06) = 2.
@@ -261,40 +260,40 @@ public class LeaderBoardHorizontalComponent : MonoBehaviour
 			}
 			lastBaseElement = currentLimitRow;
 		}
-		if ((Object)playerRowTransform != (Object)null && (Object)trackedRowTransform != (Object)null)
+		if (playerRowTransform != null && trackedRowTransform != null)
 		{
 			// Player outside the list: their row is always shown at the right edge.
 			if (isPlayerNotInBoard)
 			{
-				if (!((Component)playerRowTransform).gameObject.activeSelf)
+				if (!playerRowTransform.gameObject.activeSelf)
 				{
-					((Component)playerRowTransform).gameObject.SetActive(true);
+					playerRowTransform.gameObject.SetActive(true);
 				}
-				playerRowTransform.anchoredPosition = new Vector3(num, playerRowTransform.anchoredPosition.y);
+				playerRowTransform.anchoredPosition = new Vector3(rightEdgeX, playerRowTransform.anchoredPosition.y);
 				return;
 			}
 			// The tracked row's x on screen.
-			float num2 = trackedRowTransform.anchoredPosition.x + contentTansform.anchoredPosition.x;
+			float trackedRowX = trackedRowTransform.anchoredPosition.x + contentTansform.anchoredPosition.x;
 			// Past either edge, the pinned copy is shown, clamped to that edge. Otherwise the real
 			// row is visible and the copy is hidden.
-			if (num2 <= maxPoint || num2 >= num)
+			if (trackedRowX <= maxPoint || trackedRowX >= rightEdgeX)
 			{
-				if (!((Component)playerRowTransform).gameObject.activeSelf)
+				if (!playerRowTransform.gameObject.activeSelf)
 				{
-					((Component)playerRowTransform).gameObject.SetActive(true);
+					playerRowTransform.gameObject.SetActive(true);
 				}
-				if (num2 <= maxPoint)
+				if (trackedRowX <= maxPoint)
 				{
 					playerRowTransform.anchoredPosition = new Vector3(maxPoint, playerRowTransform.anchoredPosition.y);
 				}
 				else
 				{
-					playerRowTransform.anchoredPosition = new Vector3(num, playerRowTransform.anchoredPosition.y);
+					playerRowTransform.anchoredPosition = new Vector3(rightEdgeX, playerRowTransform.anchoredPosition.y);
 				}
 			}
-			else if (((Component)playerRowTransform).gameObject.activeSelf)
+			else if (playerRowTransform.gameObject.activeSelf)
 			{
-				((Component)playerRowTransform).gameObject.SetActive(false);
+				playerRowTransform.gameObject.SetActive(false);
 			}
 		}
 	}
