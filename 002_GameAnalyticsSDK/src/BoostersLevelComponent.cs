@@ -120,7 +120,8 @@ public class BoostersLevelComponent : MonoBehaviour
         }
         else
         {
-            // The zero-based boostersLevel is passed as the text argument.
+            // The zero-based boostersLevel is passed as the group shift, so level 0 reads this key
+            // itself.
             titleLabel.text = Localizations.GetString(LocalizationEnum.reach_x_level_to_get_rewards_for_boosters_on_this_level, boostersLevel);
         }
 

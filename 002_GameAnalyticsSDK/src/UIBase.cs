@@ -43,8 +43,9 @@ public class UIBase : MonoBehaviour
     }
 
     /// <summary>
-    /// normalizedX is measured from the screen centre. With width 1000, 0.1 gives 600 in GUI
-    /// coordinates and 100 otherwise.
+    /// In GUI coordinates normalizedX is measured from the screen centre; otherwise from the left
+    /// edge, the centre being 0, as in getRealYCoordinate. With width 1000, 0.1 gives 600 in GUI
+    /// coordinates and -400 otherwise.
     /// </summary>
     public static float getRealXCoordinate(float normalizedX, bool isNeedGUICoordinates = true)
     {
