@@ -93,10 +93,10 @@ public class MapCatalog
 		{
 			if (conditions != null)
 			{
-				foreach (KeyValuePair<string, Condition> item in conditions)
+				foreach (KeyValuePair<string, Condition> entry in conditions)
 				{
-					Condition value = item.Value;
-					if (!value.IsSatisfied(item.Key))
+					Condition condition = entry.Value;
+					if (!condition.IsSatisfied(entry.Key))
 					{
 						return false;
 					}
@@ -192,7 +192,7 @@ public class MapCatalog
 		/// </summary>
 		private int GetActiveSkillCardCount(int needLevel = 1)
 		{
-			int num = 0;
+			int activeCount = 0;
 			foreach (int activeSkill in PlayerData.preferences.activeSkills)
 			{
 				if (activeSkill > 0 && PlayerData.preferences.skillsInfo.ContainsKey(activeSkill))
@@ -200,11 +200,11 @@ public class MapCatalog
 					InventoryHelper.ItemInfo itemInfo = PlayerData.preferences.skillsInfo[activeSkill];
 					if (itemInfo.level >= needLevel)
 					{
-						num++;
+						activeCount++;
 					}
 				}
 			}
-			return num;
+			return activeCount;
 		}
 
 		/// <summary>
@@ -397,8 +397,7 @@ public class MapCatalog
 	{
 		if (points != null)
 		{
-			MapPoint[] array = points;
-			foreach (MapPoint mapPoint in array)
+			foreach (MapPoint mapPoint in points)
 			{
 				if (mapPoint.id == id)
 				{
@@ -428,12 +427,12 @@ public class MapCatalog
 	{
 		// Key is the type string followed by the index, the same form under which
 		// ParseFbPostIfExist stores lord-battle posts.
-		string text = MapInfo.MapPointsTypeString(type) + stageIndex;
-		if (fbPosts != null && fbPosts.ContainsKey(text))
+		string postKey = MapInfo.MapPointsTypeString(type) + stageIndex;
+		if (fbPosts != null && fbPosts.ContainsKey(postKey))
 		{
-			return fbPosts[text];
+			return fbPosts[postKey];
 		}
-		Debug.Log("Failed to find FbPost:" + text);
+		Debug.Log("Failed to find FbPost:" + postKey);
 		// The returned default post has null strings and no description.
 		return default(FbPost);
 	}
@@ -453,9 +452,9 @@ public class MapCatalog
 	{
 		try
 		{
-			List<MapPoint> list = new List<MapPoint>();
-			IDictionary dictionary = (IDictionary)catalogData;
-			int num = 0;
+			List<MapPoint> loadedPoints = new List<MapPoint>();
+			IDictionary catalog = (IDictionary)catalogData;
+			int lordsCount = 0;
 			if (fbPosts != null)
 			{
 				fbPosts.Clear();
@@ -464,162 +463,136 @@ public class MapCatalog
 			{
 				fbPosts = new Dictionary<string, FbPost>();
 			}
-			IEnumerator enumerator = dictionary.Keys.GetEnumerator();
-			try
+			foreach (string pointId in catalog.Keys)
 			{
-				while (enumerator.MoveNext())
+				IDictionary pointData = (IDictionary)catalog[pointId];
+				int pointVersion = Catalogs.GetIntField(pointData, "ver", 0);
+				// Points built for a newer client are skipped entirely. They are not counted
+				// as lords and register no posts.
+				if (pointVersion > MainInterface.clientVersion)
 				{
-					string text = (string)enumerator.Current;
-					IDictionary dictionary2 = (IDictionary)dictionary[text];
-					int intField = Catalogs.GetIntField(dictionary2, "ver", 0);
-					// Points built for a newer client are skipped entirely. They are not counted
-					// as lords and register no posts.
-					if (intField > MainInterface.clientVersion)
-					{
-						continue;
-					}
-					MapPoint mapPoint = new MapPoint();
-					mapPoint.id = text;
-					if (mapPoint.id.Contains("Master_"))
-					{
-						num++;
-					}
-					mapPoint.type = (MapInfo.MapPointsType)Catalogs.GetIntField(dictionary2, "type", 10);
-					if (mapPoint.type == MapInfo.MapPointsType.LordBattle)
-					{
-						// Lord battles register a post under the point id. Conditions register
-						// theirs under the condition id below.
-						ParseFbPostIfExist(mapPoint.id, dictionary2);
-					}
-					float floatField = Catalogs.GetFloatField(dictionary2, "x", 0f);
-					float mapY = GetMapY(Catalogs.GetFloatField(dictionary2, "y", 0f));
-					float floatField2 = Catalogs.GetFloatField(dictionary2, "z", 0f);
-					mapPoint.position = new Vector3(floatField, mapY, floatField2);
-					// Passing the field's own value makes an absent "level" default to 0.
-					mapPoint.level = Catalogs.GetIntField(dictionary2, "level", mapPoint.level);
-					mapPoint.titleNeeded = Catalogs.GetIntField(dictionary2, "title", 0);
-					mapPoint.maxTitle = Catalogs.GetIntField(dictionary2, "max_title", -1);
-					mapPoint.count = Catalogs.GetIntField(dictionary2, "count", 0);
-					mapPoint.awardCount = Catalogs.GetIntField(dictionary2, "award_count", 0);
-					mapPoint.loseCount = Catalogs.GetIntField(dictionary2, "lose_count", 0);
-					mapPoint.icon = (IconType)Catalogs.GetIntField(dictionary2, "icon", 0);
-					mapPoint.sublevel = Catalogs.GetIntField(dictionary2, "sub", 0);
-					mapPoint.requiredStep = Catalogs.GetIntField(dictionary2, "need_step", 0);
-					mapPoint.actualMapStep = Catalogs.GetIntField(dictionary2, "step", 0);
-					// Only a non-empty need_guide marks the point as shown by a guide.
-					if (Catalogs.GetStringField(dictionary2, "need_guide", string.Empty) != string.Empty)
-					{
-						mapPoint.showGuide = Catalogs.GetStringField(dictionary2, "need_guide", string.Empty);
-						mapPoint.isNeedShowByGuide = true;
-					}
-					if (dictionary2.Contains("color"))
-					{
-						IDictionary dictionary3 = (IDictionary)dictionary2["color"];
-						// Data gives 0-255 components, scaled here to 0-1. If any channel is
-						// missing, the color stays white.
-						if (dictionary3.Contains("r") && dictionary3.Contains("g") && dictionary3.Contains("b"))
-						{
-							mapPoint.iconColor = new Color((float)(double)dictionary3["r"] / 255f, (float)(double)dictionary3["g"] / 255f, (float)(double)dictionary3["b"] / 255f);
-						}
-					}
-					if (dictionary2.Contains("avatar"))
-					{
-						mapPoint.avatar = new AvatarData((IDictionary)dictionary2["avatar"]);
-					}
-					mapPoint.nameKey = Catalogs.GetStringField(dictionary2, "loc_name", string.Empty);
-					mapPoint.delay = Catalogs.GetFloatField(dictionary2, "delay", 0f);
-					// Stays null when "conditions" is absent, so haveConditions returns false.
-					mapPoint.conditions = null;
-					if (dictionary2.Contains("conditions"))
-					{
-						IDictionary dictionary4 = (IDictionary)dictionary2["conditions"];
-						mapPoint.conditions = new Dictionary<string, Condition>();
-						IEnumerator enumerator2 = dictionary4.Keys.GetEnumerator();
-						try
-						{
-							while (enumerator2.MoveNext())
-							{
-								string text2 = (string)enumerator2.Current;
-								IDictionary dictionary5 = (IDictionary)dictionary4[text2];
-								Condition value = default(Condition);
-								value.id = text2;
-								value.needWinCount = Catalogs.GetIntField(dictionary5, "win_count", 0);
-								value.needLoseCount = Catalogs.GetIntField(dictionary5, "lose_count", 0);
-								value.localeId = Catalogs.GetStringField(dictionary5, "loc_id", string.Empty);
-								value.ru = Catalogs.GetStringField(dictionary5, "ru", string.Empty);
-								value.en = Catalogs.GetStringField(dictionary5, "en", string.Empty);
-								// parentId feeds the fallback locale key in
-								// ConditionLocalizedDescription.
-								value.parentId = mapPoint.id;
-								ParseFbPostIfExist(text2, dictionary5);
-								mapPoint.conditions.Add(text2, value);
-							}
-						}
-						finally
-						{
-							IDisposable disposable = enumerator2 as IDisposable;
-							if (disposable != null)
-							{
-								disposable.Dispose();
-							}
-						}
-					}
-					// -1 when "w" is absent.
-					mapPoint.difficulty = Catalogs.GetIntField(dictionary2, "w", -1);
-					list.Add(mapPoint);
+					continue;
 				}
-			}
-			finally
-			{
-				IDisposable disposable2 = enumerator as IDisposable;
-				if (disposable2 != null)
+				MapPoint mapPoint = new MapPoint();
+				mapPoint.id = pointId;
+				if (mapPoint.id.Contains("Master_"))
 				{
-					disposable2.Dispose();
+					lordsCount++;
 				}
+				mapPoint.type = (MapInfo.MapPointsType)Catalogs.GetIntField(pointData, "type", 10);
+				if (mapPoint.type == MapInfo.MapPointsType.LordBattle)
+				{
+					// Lord battles register a post under the point id. Conditions register
+					// theirs under the condition id below.
+					ParseFbPostIfExist(mapPoint.id, pointData);
+				}
+				float x = Catalogs.GetFloatField(pointData, "x", 0f);
+				float mapY = GetMapY(Catalogs.GetFloatField(pointData, "y", 0f));
+				float z = Catalogs.GetFloatField(pointData, "z", 0f);
+				mapPoint.position = new Vector3(x, mapY, z);
+				// Passing the field's own value makes an absent "level" default to 0.
+				mapPoint.level = Catalogs.GetIntField(pointData, "level", mapPoint.level);
+				mapPoint.titleNeeded = Catalogs.GetIntField(pointData, "title", 0);
+				mapPoint.maxTitle = Catalogs.GetIntField(pointData, "max_title", -1);
+				mapPoint.count = Catalogs.GetIntField(pointData, "count", 0);
+				mapPoint.awardCount = Catalogs.GetIntField(pointData, "award_count", 0);
+				mapPoint.loseCount = Catalogs.GetIntField(pointData, "lose_count", 0);
+				mapPoint.icon = (IconType)Catalogs.GetIntField(pointData, "icon", 0);
+				mapPoint.sublevel = Catalogs.GetIntField(pointData, "sub", 0);
+				mapPoint.requiredStep = Catalogs.GetIntField(pointData, "need_step", 0);
+				mapPoint.actualMapStep = Catalogs.GetIntField(pointData, "step", 0);
+				// Only a non-empty need_guide marks the point as shown by a guide.
+				if (Catalogs.GetStringField(pointData, "need_guide", string.Empty) != string.Empty)
+				{
+					mapPoint.showGuide = Catalogs.GetStringField(pointData, "need_guide", string.Empty);
+					mapPoint.isNeedShowByGuide = true;
+				}
+				if (pointData.Contains("color"))
+				{
+					IDictionary colorData = (IDictionary)pointData["color"];
+					// Data gives 0-255 components, scaled here to 0-1. If any channel is
+					// missing, the color stays white.
+					if (colorData.Contains("r") && colorData.Contains("g") && colorData.Contains("b"))
+					{
+						mapPoint.iconColor = new Color((float)(double)colorData["r"] / 255f, (float)(double)colorData["g"] / 255f, (float)(double)colorData["b"] / 255f);
+					}
+				}
+				if (pointData.Contains("avatar"))
+				{
+					mapPoint.avatar = new AvatarData((IDictionary)pointData["avatar"]);
+				}
+				mapPoint.nameKey = Catalogs.GetStringField(pointData, "loc_name", string.Empty);
+				mapPoint.delay = Catalogs.GetFloatField(pointData, "delay", 0f);
+				// Stays null when "conditions" is absent, so haveConditions returns false.
+				mapPoint.conditions = null;
+				if (pointData.Contains("conditions"))
+				{
+					IDictionary conditionsData = (IDictionary)pointData["conditions"];
+					mapPoint.conditions = new Dictionary<string, Condition>();
+					foreach (string conditionId in conditionsData.Keys)
+					{
+						IDictionary conditionData = (IDictionary)conditionsData[conditionId];
+						Condition condition = default(Condition);
+						condition.id = conditionId;
+						condition.needWinCount = Catalogs.GetIntField(conditionData, "win_count", 0);
+						condition.needLoseCount = Catalogs.GetIntField(conditionData, "lose_count", 0);
+						condition.localeId = Catalogs.GetStringField(conditionData, "loc_id", string.Empty);
+						condition.ru = Catalogs.GetStringField(conditionData, "ru", string.Empty);
+						condition.en = Catalogs.GetStringField(conditionData, "en", string.Empty);
+						// parentId feeds the fallback locale key in
+						// ConditionLocalizedDescription.
+						condition.parentId = mapPoint.id;
+						ParseFbPostIfExist(conditionId, conditionData);
+						mapPoint.conditions.Add(conditionId, condition);
+					}
+				}
+				// -1 when "w" is absent.
+				mapPoint.difficulty = Catalogs.GetIntField(pointData, "w", -1);
+				loadedPoints.Add(mapPoint);
 			}
-			currentLordsCount = num;
+			currentLordsCount = lordsCount;
 			// Gnome sort by (level, sublevel). It swaps only on a strictly smaller key, so equal
 			// keys keep their data order.
-			int num2 = 1;
+			int j = 1;
 			do
 			{
-				if (list[num2].level >= list[num2 - 1].level && (list[num2].level != list[num2 - 1].level || list[num2].sublevel >= list[num2 - 1].sublevel))
+				if (loadedPoints[j].level >= loadedPoints[j - 1].level && (loadedPoints[j].level != loadedPoints[j - 1].level || loadedPoints[j].sublevel >= loadedPoints[j - 1].sublevel))
 				{
-					num2++;
+					j++;
 					continue;
 				}
-				MapPoint value2 = list[num2];
-				list[num2] = list[num2 - 1];
-				list[num2 - 1] = value2;
-				// Index never drops below 1, so list[num2 - 1] stays in range.
-				if (num2 > 1)
+				MapPoint swapped = loadedPoints[j];
+				loadedPoints[j] = loadedPoints[j - 1];
+				loadedPoints[j - 1] = swapped;
+				// Index never drops below 1, so loadedPoints[j - 1] stays in range.
+				if (j > 1)
 				{
-					num2--;
+					j--;
 				}
 			}
-			while (num2 < list.Count);
+			while (j < loadedPoints.Count);
 			// Each point's wins_to_complete becomes the largest needWinCount among conditions
 			// anywhere that name it. Needs of 2 and 5 on "Monster_1_0" give 5.
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < loadedPoints.Count; i++)
 			{
-				if (list[i].conditions == null)
+				if (loadedPoints[i].conditions == null)
 				{
 					continue;
 				}
-				foreach (KeyValuePair<string, Condition> condition in list[i].conditions)
+				foreach (KeyValuePair<string, Condition> conditionEntry in loadedPoints[i].conditions)
 				{
-					Condition value3 = condition.Value;
-					for (num2 = 0; num2 < list.Count; num2++)
+					Condition condition = conditionEntry.Value;
+					for (j = 0; j < loadedPoints.Count; j++)
 					{
-						if (value3.id.Equals(list[num2].id) && list[num2].wins_to_complete < value3.needWinCount)
+						if (condition.id.Equals(loadedPoints[j].id) && loadedPoints[j].wins_to_complete < condition.needWinCount)
 						{
-							list[num2].wins_to_complete = value3.needWinCount;
+							loadedPoints[j].wins_to_complete = condition.needWinCount;
 						}
 					}
 				}
 			}
 			// Assigned only after every point parsed, so readers never see a half-built array.
-			points = list.ToArray();
+			points = loadedPoints.ToArray();
 		}
 		catch
 		{
@@ -638,19 +611,19 @@ public class MapCatalog
 		{
 			return;
 		}
-		IDictionary dictionary = data["fb_post"] as IDictionary;
-		FbPost value = default(FbPost);
-		value.localeId = Catalogs.GetStringField(dictionary, "loc_id", string.Empty);
-		value.ru = Catalogs.GetStringField(dictionary, "ru", string.Empty);
-		value.en = Catalogs.GetStringField(dictionary, "en", string.Empty);
-		value.ogId = Catalogs.GetStringField(dictionary, "ogId", string.Empty);
-		if (dictionary.Contains("desc"))
+		IDictionary postData = data["fb_post"] as IDictionary;
+		FbPost post = default(FbPost);
+		post.localeId = Catalogs.GetStringField(postData, "loc_id", string.Empty);
+		post.ru = Catalogs.GetStringField(postData, "ru", string.Empty);
+		post.en = Catalogs.GetStringField(postData, "en", string.Empty);
+		post.ogId = Catalogs.GetStringField(postData, "ogId", string.Empty);
+		if (postData.Contains("desc"))
 		{
-			value.description = (IDictionary)dictionary["desc"];
+			post.description = (IDictionary)postData["desc"];
 		}
 		if (!fbPosts.ContainsKey(key))
 		{
-			fbPosts.Add(key, value);
+			fbPosts.Add(key, post);
 		}
 	}
 }
