@@ -192,14 +192,14 @@ public class SkinCatalog
 
 	public static List<int> GetAvailableSkinIds()
 	{
-		List<int> list = new List<int>();
+		List<int> availableSkinIds = new List<int>();
 		for (int i = 0; i < catalog.Length; i++)
 		{
 			if (!PlayerData.preferences.skinsInfo.ContainsKey(i) && IsItemAvailable(i))
 			{
-				list.Add(i);
+				availableSkinIds.Add(i);
 			}
 		}
-		return list;
+		return availableSkinIds;
 	}
 }
