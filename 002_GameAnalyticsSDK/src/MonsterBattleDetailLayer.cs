@@ -51,12 +51,12 @@ public class MonsterBattleDetailLayer : BaseLayer
 		// Height resets to a 364 base, then grows by 100 per monster row. For example, 3 monster
 		// rows give 664.
 		scrolledContentTransform.sizeDelta = new Vector2(0f, 364f);
-		int num = MapCatalog.points.Length;
-		float num2 = 100f;
-		int num3 = 0;
-		int num4 = 0;
-		int num5 = 0;
-		for (int i = 0; i < num; i++)
+		int pointsCount = MapCatalog.points.Length;
+		float rowHeight = 100f;
+		int monsterRowIndex = 0;
+		int totalBattles = 0;
+		int totalWins = 0;
+		for (int i = 0; i < pointsCount; i++)
 		{
 			MapCatalog.MapPoint mapPoint = MapCatalog.points[i];
 			if (mapPoint.icon != MapCatalog.IconType.Monster)
@@ -66,37 +66,37 @@ public class MonsterBattleDetailLayer : BaseLayer
 			StatsAvatarRowComponent statsAvatarRowComponent = StatsAvatarRowComponent.Create(mapPoint.icon, mapPoint.level, mapPoint.sublevel, Localizations.GetString(mapPoint.id));
 			statsAvatarRowComponent.rtransform.SetParent(gridContentTransform, false);
 			// Rows stack downward from -167 in steps of 100: row 0 sits at -167 and row 1 at -267.
-			// num3 counts only monster rows, so skipped points leave no gap.
-			statsAvatarRowComponent.rtransform.anchoredPosition = new Vector2(0f, -167f - (float)num3 * num2);
-			scrolledContentTransform.sizeDelta += new Vector2(0f, num2);
-			int num6 = 0;
-			int num7 = 0;
+			// monsterRowIndex counts only monster rows, so skipped points leave no gap.
+			statsAvatarRowComponent.rtransform.anchoredPosition = new Vector2(0f, -167f - monsterRowIndex * rowHeight);
+			scrolledContentTransform.sizeDelta += new Vector2(0f, rowHeight);
+			int battlesCount = 0;
+			int winsCount = 0;
 			// Without an advance, the player's own stored progress is shown. A point with no entry
 			// shows 0 battles and 0 wins.
 			if (advance == null)
 			{
 				if (PlayerData.preferences.mapProgress.ContainsKey(mapPoint.id))
 				{
-					num7 = PlayerData.preferences.mapProgress[mapPoint.id].winCount;
-					num6 = num7 + PlayerData.preferences.mapProgress[mapPoint.id].loseCount;
+					winsCount = PlayerData.preferences.mapProgress[mapPoint.id].winCount;
+					battlesCount = winsCount + PlayerData.preferences.mapProgress[mapPoint.id].loseCount;
 				}
 			}
 			else if (advance.map_progress.Contains(mapPoint.id))
 			{
-				IDictionary dictionary = advance.map_progress[mapPoint.id] as IDictionary;
+				IDictionary pointProgress = advance.map_progress[mapPoint.id] as IDictionary;
 				// Values in map_progress arrive boxed as double, so they are unboxed as double
 				// first and then cast to int.
-				num7 = (int)(double)dictionary["win"];
-				num6 = num7 + (int)(double)dictionary["lose"];
+				winsCount = (int)(double)pointProgress["win"];
+				battlesCount = winsCount + (int)(double)pointProgress["lose"];
 			}
-			num4 += num6;
-			num5 += num7;
-			statsAvatarRowComponent.SetStats(num6, num7);
+			totalBattles += battlesCount;
+			totalWins += winsCount;
+			statsAvatarRowComponent.SetStats(battlesCount, winsCount);
 			monsterRows.Add(statsAvatarRowComponent);
-			num3++;
+			monsterRowIndex++;
 		}
-		allBattlesCount.text = num4.ToString();
-		allWinsCount.text = num5.ToString();
+		allBattlesCount.text = totalBattles.ToString();
+		allWinsCount.text = totalWins.ToString();
 	}
 
 	protected override void OnResize()
