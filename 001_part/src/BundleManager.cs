@@ -461,13 +461,13 @@ public class BundleManager : MonoBehaviour
 
     public static string GetServerLink()
     {
-        string text = "https://cdn.example/GameOfSwordBundles/";
+        string serverLink = "https://cdn.example/GameOfSwordBundles/";
         if (PluginParameters.pluginParameters.isDebugBuild)
         {
-            text = "https://debug.example/GameOfSwordBundles/";
+            serverLink = "https://debug.example/GameOfSwordBundles/";
         }
-        text = text + GetPlatformName() + "/";
-        return text + clientAssetBundlesVersion.ToString() + "/";
+        serverLink = serverLink + GetPlatformName() + "/";
+        return serverLink + clientAssetBundlesVersion.ToString() + "/";
     }
 
     /// <summary>
@@ -738,15 +738,15 @@ public class BundleManager : MonoBehaviour
         {
             // Keys are copied first because ForceUnloadAssetBundle removes entries, which would
             // break iteration over the dictionary.
-            string[] array = new string[loadedBundles.Keys.Count];
-            loadedBundles.Keys.CopyTo(array, 0);
-            for (int i = 0; i < array.Length; i++)
+            string[] keys = new string[loadedBundles.Keys.Count];
+            loadedBundles.Keys.CopyTo(keys, 0);
+            for (int i = 0; i < keys.Length; i++)
             {
-                if (loadedBundles[array[i]].isLoaded && loadedBundles[array[i]].freezeCount == 0 && loadedBundles[array[i]].loadedBundle != null)
+                if (loadedBundles[keys[i]].isLoaded && loadedBundles[keys[i]].freezeCount == 0 && loadedBundles[keys[i]].loadedBundle != null)
                 {
                     // The lookup uses the AssetBundle's own name, so an entry is removed only when
                     // its key matches that name.
-                    ForceUnloadAssetBundle(loadedBundles[array[i]].loadedBundle.name);
+                    ForceUnloadAssetBundle(loadedBundles[keys[i]].loadedBundle.name);
                 }
             }
             Resources.UnloadUnusedAssets();
@@ -770,7 +770,7 @@ public class BundleManager : MonoBehaviour
             return;
         }
         updateInterval = 1f;
-        int num = 0;
+        int expiredCount = 0;
         
         // Expired keys are gathered and removed after the loop because the dictionary cannot
         // change during foreach. idForDelete grows when more keys expire in one pass.
@@ -785,16 +785,16 @@ public class BundleManager : MonoBehaviour
                     {
                         current.Value.loadedBundle.Unload(false);
                     }
-                    if (num == idForDelete.Length)
+                    if (expiredCount == idForDelete.Length)
                     {
-                        Array.Resize(ref idForDelete, num * 2);
+                        Array.Resize(ref idForDelete, expiredCount * 2);
                     }
-                    idForDelete[num] = current.Key;
-                    num++;
+                    idForDelete[expiredCount] = current.Key;
+                    expiredCount++;
                 }
             }
         }
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < expiredCount; i++)
         {
             loadedBundles.Remove(idForDelete[i]);
             unloadedCount++;
@@ -823,10 +823,10 @@ public class BundleManager : MonoBehaviour
             string[] allAssetNames = loadedBundles[changedBundleName].loadedBundle.GetAllAssetNames();
             for (int j = 0; j < allAssetNames.Length; j++)
             {
-                int num = allAssetNames[j].LastIndexOf("/");
+                int slashIndex = allAssetNames[j].LastIndexOf("/");
                 // Keeps the file name without a 4-character extension: "assets/ui/icon.png" gives
                 // "icon".
-                allAssetNames[j] = allAssetNames[j].Substring(num + 1, allAssetNames[j].Length - 4 - num - 1);
+                allAssetNames[j] = allAssetNames[j].Substring(slashIndex + 1, allAssetNames[j].Length - 4 - slashIndex - 1);
             }
             if (assetsNames == null || (assetsNames != null && assetsNames.Length == 0))
             {
@@ -920,27 +920,27 @@ public class BundleManager : MonoBehaviour
         // The marker stops a second fill pass from starting while one is running.
         bundlesLoadingToFull.Add(changedBundleName);
         string[] allAssetNames = loadedBundles[changedBundleName].loadedBundle.GetAllAssetNames();
-        Dictionary<string, int> dictionary = BundleSprite.spriteNamesInAtlases[bundle_name];
-        if (dictionary.Count < allAssetNames.Length)
+        Dictionary<string, int> cachedSpriteNames = BundleSprite.spriteNamesInAtlases[bundle_name];
+        if (cachedSpriteNames.Count < allAssetNames.Length)
         {
             for (int i = 0; i < allAssetNames.Length; i++)
             {
-                int num = allAssetNames[i].LastIndexOf("/");
-                allAssetNames[i] = allAssetNames[i].Substring(num + 1, allAssetNames[i].Length - 4 - num - 1);
+                int slashIndex = allAssetNames[i].LastIndexOf("/");
+                allAssetNames[i] = allAssetNames[i].Substring(slashIndex + 1, allAssetNames[i].Length - 4 - slashIndex - 1);
             }
-            // Sized for all assets; slots after num2 stay null and are skipped by
+            // Sized for all assets; slots after missingCount stay null and are skipped by
             // SpritesFromAssetAsync.
-            string[] array = new string[allAssetNames.Length];
-            int num2 = 0;
+            string[] missingNames = new string[allAssetNames.Length];
+            int missingCount = 0;
             for (int j = 0; j < allAssetNames.Length; j++)
             {
-                if (!dictionary.ContainsKey(allAssetNames[j]))
+                if (!cachedSpriteNames.ContainsKey(allAssetNames[j]))
                 {
-                    array[num2] = allAssetNames[j];
-                    num2++;
+                    missingNames[missingCount] = allAssetNames[j];
+                    missingCount++;
                 }
             }
-            StartCoroutine(SpritesFromAssetAsync(bundle_name, array, delegate
+            StartCoroutine(SpritesFromAssetAsync(bundle_name, missingNames, delegate
             {
                 bundlesLoadingToFull.Remove(changedBundleName);
                 BundleSprite.atlasLoadedToFull.Add(bundle_name);
@@ -1017,8 +1017,8 @@ public class BundleManager : MonoBehaviour
     {
         // Keeps the low 16 bits of the HRESULT and checks them against the two codes handled as
         // full storage.
-        int num = Marshal.GetHRForException(ex) & 65535;
-        if (num == 39 || num == 112)
+        int errorCode = Marshal.GetHRForException(ex) & 65535;
+        if (errorCode == 39 || errorCode == 112)
         {
             OnDiskIsFull();
         }
@@ -1075,12 +1075,12 @@ public class BundleManager : MonoBehaviour
     /// </summary>
     private static void UpdateMoovieLoadProgress()
     {
-        float num = 0.1f;
+        float progress = 0.1f;
         if (download.progress > 0.1f)
         {
-            num = download.progress;
+            progress = download.progress;
         }
-        BundleManager.UpdateProgressBar(num);
+        BundleManager.UpdateProgressBar(progress);
     }
 
     public class WaitStruct
@@ -1093,9 +1093,9 @@ public class BundleManager : MonoBehaviour
 
         public WaitStruct(string bundle_name, string[] asset_name, Action<Sprite[]> _action)
         {
-            this.bundleName = bundle_name;
-            this.assetName = asset_name;
-            this.action = _action;
+            bundleName = bundle_name;
+            assetName = asset_name;
+            action = _action;
         }
     }
 
