@@ -25,25 +25,25 @@ public class BundleRow
     /// </summary>
     public BundleRow(string sourceData)
     {
-        string[] array = sourceData.Split(new char[]
+        string[] fields = sourceData.Split(new char[]
         {
 			' '
 		});
-        if (array.Length > 0)
+        if (fields.Length > 0)
         {
-            this.bundleName = array[0];
+            this.bundleName = fields[0];
         }
-        if (array.Length > 1)
+        if (fields.Length > 1)
         {
-            this.bundleSyzeInBytes = long.Parse(array[1]);
+            this.bundleSyzeInBytes = long.Parse(fields[1]);
         }
-        if (array.Length > 2)
+        if (fields.Length > 2)
         {
-            this.bundleVersion = int.Parse(array[2]);
+            this.bundleVersion = int.Parse(fields[2]);
         }
-        if (array.Length > 3)
+        if (fields.Length > 3)
         {
-            this.bundleHash = array[3];
+            this.bundleHash = fields[3];
         }
     }
 
