@@ -39,7 +39,7 @@ public class RageBarComponent : MonoBehaviour
 			rectTransform.SetParent(base.transform, false);
 			// Cells step 23 units apart per size unit, which leaves a 3-unit gap after each
 			// 20-wide cell.
-			rectTransform.anchoredPosition = new Vector2(0f + 23f * this.sizeMultiplier * (float)i, 0f);
+			rectTransform.anchoredPosition = new Vector2(0f + 23f * this.sizeMultiplier * i, 0f);
 			RectTransform[] componentsInChildren = this.cellObjects[i].GetComponentsInChildren<RectTransform>();
 			// Index 0 is the cell's own RectTransform, so index 1 is the first child, the
 			// "Background", which carries the fill scale.
@@ -49,33 +49,33 @@ public class RageBarComponent : MonoBehaviour
 
 	private GameObject CreateCell()
 	{
-		GameObject gameObject = new GameObject("RageCell");
-		RectTransform rectTransform = gameObject.AddComponent<RectTransform>();
-		rectTransform.sizeDelta = new Vector2(20f * this.sizeMultiplier, 35f * this.sizeMultiplier);
-		GameObject gameObject2 = new GameObject("Background");
-		RectTransform rectTransform2 = gameObject2.AddComponent<RectTransform>();
-		rectTransform2.SetParent(gameObject.transform, false);
+		GameObject cellObject = new GameObject("RageCell");
+		RectTransform cellRect = cellObject.AddComponent<RectTransform>();
+		cellRect.sizeDelta = new Vector2(20f * this.sizeMultiplier, 35f * this.sizeMultiplier);
+		GameObject backgroundObject = new GameObject("Background");
+		RectTransform backgroundRect = backgroundObject.AddComponent<RectTransform>();
+		backgroundRect.SetParent(cellObject.transform, false);
 		// A left pivot makes the horizontal scale in UpdateRage shrink the fill toward the left
 		// edge.
-		rectTransform2.pivot = new Vector2(0f, 0.5f);
-		rectTransform2.anchorMin = new Vector2(0f, 0f);
-		rectTransform2.anchorMax = new Vector2(1f, 1f);
-		rectTransform2.sizeDelta = new Vector2(-8f, -8f);
-		rectTransform2.anchoredPosition = new Vector2(4f, 0f);
-		Image image = gameObject2.AddComponent<Image>();
-		image.color = new Color(0.64705884f, 0f, 0.74509805f);
-		GameObject gameObject3 = new GameObject("Border");
-		RectTransform rectTransform3 = gameObject3.AddComponent<RectTransform>();
-		rectTransform3.SetParent(gameObject.transform, false);
-		rectTransform3.anchorMin = new Vector2(0f, 0f);
-		rectTransform3.anchorMax = new Vector2(1f, 1f);
-		rectTransform3.sizeDelta = new Vector2(0f, 0f);
-		rectTransform3.anchoredPosition = new Vector2(0f, 0f);
-		Image image2 = gameObject3.AddComponent<Image>();
-		image2.sprite = Resources.Load<Sprite>("Images/bg/button_border_thin");
-		image2.fillCenter = false;
-		image2.type = Image.Type.Sliced;
-		return gameObject;
+		backgroundRect.pivot = new Vector2(0f, 0.5f);
+		backgroundRect.anchorMin = new Vector2(0f, 0f);
+		backgroundRect.anchorMax = new Vector2(1f, 1f);
+		backgroundRect.sizeDelta = new Vector2(-8f, -8f);
+		backgroundRect.anchoredPosition = new Vector2(4f, 0f);
+		Image backgroundImage = backgroundObject.AddComponent<Image>();
+		backgroundImage.color = new Color(0.64705884f, 0f, 0.74509805f);
+		GameObject borderObject = new GameObject("Border");
+		RectTransform borderRect = borderObject.AddComponent<RectTransform>();
+		borderRect.SetParent(cellObject.transform, false);
+		borderRect.anchorMin = new Vector2(0f, 0f);
+		borderRect.anchorMax = new Vector2(1f, 1f);
+		borderRect.sizeDelta = new Vector2(0f, 0f);
+		borderRect.anchoredPosition = new Vector2(0f, 0f);
+		Image borderImage = borderObject.AddComponent<Image>();
+		borderImage.sprite = Resources.Load<Sprite>("Images/bg/button_border_thin");
+		borderImage.fillCenter = false;
+		borderImage.type = Image.Type.Sliced;
+		return cellObject;
 	}
 
 	public void DeleteCells()
@@ -93,13 +93,13 @@ public class RageBarComponent : MonoBehaviour
 	{
 		if (this.cellTransforms != null && this.cellTransforms.Length > 0)
 		{
-			float num = this.maxRageCount / (float)this.cellCount;
+			float ragePerCell = this.maxRageCount / this.cellCount;
 			for (int i = 0; i < this.cellCount; i++)
 			{
 				// Fill of cell i is clamped to 0..1; with 120 max and 12 cells, 25 rage gives
 				// cells 0 and 1 full, cell 2 at 0.5, and the rest empty.
-				float num2 = Mathf.Max(Mathf.Min((this.currentRageCount - num * (float)i) / num, 1f), 0f);
-				this.cellTransforms[i].localScale = new Vector3(num2, 1f, 1f);
+				float cellFill = Mathf.Max(Mathf.Min((this.currentRageCount - ragePerCell * i) / ragePerCell, 1f), 0f);
+				this.cellTransforms[i].localScale = new Vector3(cellFill, 1f, 1f);
 			}
 		}
 	}
