@@ -172,14 +172,14 @@ public class GuideHandComponent : MonoBehaviour
 	/// </summary>
 	public void DecreaseHand(float animationTime)
 	{
-		float num = Mathf.Lerp(1f, 0.9f, animationTime);
-		handTransform.localScale = Vector3.one * num;
+		float scale = Mathf.Lerp(1f, 0.9f, animationTime);
+		handTransform.localScale = Vector3.one * scale;
 	}
 
 	public void IncreaseHand(float animationTime)
 	{
-		float num = Mathf.Lerp(0.9f, 1f, animationTime);
-		handTransform.localScale = Vector3.one * num;
+		float scale = Mathf.Lerp(0.9f, 1f, animationTime);
+		handTransform.localScale = Vector3.one * scale;
 	}
 
 	/// <summary>
