@@ -139,10 +139,10 @@ public class NavigationLayer : BaseLayer
 		back_handlers_changing_delegate = UpdateBackButton;
 		for (int i = 0; i < text_buttonNames.Length; i++)
 		{
-			HotLocalize component = text_buttonNames[i].gameObject.GetComponent<HotLocalize>();
-			if (component != null)
+			HotLocalize hotLocalize = text_buttonNames[i].gameObject.GetComponent<HotLocalize>();
+			if (hotLocalize != null)
 			{
-				component.SetText();
+				hotLocalize.SetText();
 			}
 		}
 	}
@@ -352,10 +352,10 @@ public class NavigationLayer : BaseLayer
 
 	protected override void OnResize()
 	{
-		Vector3 vector = Vector3.one * MetaMenu.aspect_ratio_k;
+		Vector3 scale = Vector3.one * MetaMenu.aspect_ratio_k;
 		for (int i = 0; i < controlledButtons.Length; i++)
 		{
-			controlledButtons[i].transform.localScale = vector;
+			controlledButtons[i].transform.localScale = scale;
 		}
 	}
 
@@ -397,10 +397,10 @@ public class NavigationLayer : BaseLayer
 	{
 		instance.is_button_names_visible = _visible;
 		// Back's name (text index 8) is never shown.
-		int num = textByBtnId(0);
+		int backTextIndex = textByBtnId(0);
 		for (int i = 0; i < instance.text_buttonNames.Length; i++)
 		{
-			instance.text_buttonNames[i].gameObject.SetActive(_visible && i != num);
+			instance.text_buttonNames[i].gameObject.SetActive(_visible && i != backTextIndex);
 		}
 	}
 
@@ -466,9 +466,9 @@ public class NavigationLayer : BaseLayer
 				{
 					for (int m = 0; m < instance.text_buttonNames.Length; m++)
 					{
-						Color color2 = instance.text_buttonNames[m].color;
-						color2.a = text_highlights[m] * animate_k2;
-						instance.text_buttonNames[m].color = color2;
+						Color nameColor = instance.text_buttonNames[m].color;
+						nameColor.a = text_highlights[m] * animate_k2;
+						instance.text_buttonNames[m].color = nameColor;
 					}
 				}, delegate
 				{
@@ -480,28 +480,28 @@ public class NavigationLayer : BaseLayer
 				});
 			});
 		};
-		Action action = delegate
+		Action tryStartPart2 = delegate
 		{
-			bool flag = true;
+			bool allIconsLoaded = true;
 			for (int k = 0; k < instance.img_icons.Length; k++)
 			{
 				if (!instance.img_icons[k].isLoaded)
 				{
-					flag = false;
+					allIconsLoaded = false;
 					break;
 				}
 			}
-			// action runs now and again on each icon's onFinishAppearing. The flag makes part two
+			// tryStartPart2 runs now and again on each icon's onFinishAppearing. The flag makes part two
 			// start only once, after every icon has loaded.
-			if (!instance.is_part2_animation_started && flag)
+			if (!instance.is_part2_animation_started && allIconsLoaded)
 			{
 				animation_p();
 			}
 		};
-		action();
+		tryStartPart2();
 		for (int j = 0; j < instance.img_icons.Length; j++)
 		{
-			instance.img_icons[j].onFinishAppearing += action;
+			instance.img_icons[j].onFinishAppearing += tryStartPart2;
 		}
 	}
 
@@ -538,13 +538,13 @@ public class NavigationLayer : BaseLayer
 			if (instance.circle_timer == null)
 			{
 				instance.circle_timer = instance.LoadComponent<CircleTimerComponent>();
-				RectTransform component = instance.circle_timer.GetComponent<RectTransform>();
-				component.SetParent(instance.central_panel.parent);
-				component.localScale = Vector3.one * 0.28f;
-				component.anchorMin = new Vector2(0.5f, 1f);
-				component.anchorMax = new Vector2(0.5f, 1f);
-				component.pivot = new Vector2(0.5f, 0.5f);
-				component.anchoredPosition = new Vector2(90f, -75f);
+				RectTransform timerRect = instance.circle_timer.GetComponent<RectTransform>();
+				timerRect.SetParent(instance.central_panel.parent);
+				timerRect.localScale = Vector3.one * 0.28f;
+				timerRect.anchorMin = new Vector2(0.5f, 1f);
+				timerRect.anchorMax = new Vector2(0.5f, 1f);
+				timerRect.pivot = new Vector2(0.5f, 0.5f);
+				timerRect.anchoredPosition = new Vector2(90f, -75f);
 				instance.circle_timer.timer_button.onClick.AddListener(instance.OnButtonSuperDealClick);
 			}
 			instance.circle_timer.max_time = SuperDealData.offer_duration;
@@ -623,7 +623,7 @@ public class NavigationLayer : BaseLayer
 			// Time left is elapsedSeconds minus the seconds since tempTimeStamp. For example, 7500
 			// − 300 = 7200 s shows "02" and "00".
 			TimeSpan timeSpan = DateTime.Now - DailyQuestMenu.tempTimeStamp;
-			int num = (int)timeSpan.TotalSeconds;
+			int secondsPassed = (int)timeSpan.TotalSeconds;
 			dailyQuestTimeHours.color = Color.green;
 			dailyQuestTimeComma.color = Color.green;
 			dailyQuestTimeMinutes.color = Color.green;
@@ -633,14 +633,14 @@ public class NavigationLayer : BaseLayer
 				dailyQuestTimeComma.color = Color.red;
 				dailyQuestTimeMinutes.color = Color.red;
 			}
-			if (num < DailyQuestMenu.elapsedSeconds)
+			if (secondsPassed < DailyQuestMenu.elapsedSeconds)
 			{
-				int num2 = (DailyQuestMenu.elapsedSeconds - num) / 3600;
-				int num3 = (DailyQuestMenu.elapsedSeconds - num - 3600 * num2) / 60;
-				int num4 = DailyQuestMenu.elapsedSeconds - num - 3600 * num2 - num3 * 60;
+				int hours = (DailyQuestMenu.elapsedSeconds - secondsPassed) / 3600;
+				int minutes = (DailyQuestMenu.elapsedSeconds - secondsPassed - 3600 * hours) / 60;
+				int seconds = DailyQuestMenu.elapsedSeconds - secondsPassed - 3600 * hours - minutes * 60;
 				// Adding 100 and dropping the first character pads a 0–99 value to two digits: 5 →
 				// "105" → "05".
-				dailyQuestTimeHours.text = (num2 + 100).ToString().Substring(1);
+				dailyQuestTimeHours.text = (hours + 100).ToString().Substring(1);
 				// Called once per second, so the colon blinks.
 				if (isNeedShowComma)
 				{
@@ -652,7 +652,7 @@ public class NavigationLayer : BaseLayer
 					isNeedShowComma = true;
 					dailyQuestTimeComma.text = string.Empty;
 				}
-				dailyQuestTimeMinutes.text = (num3 + 100).ToString().Substring(1);
+				dailyQuestTimeMinutes.text = (minutes + 100).ToString().Substring(1);
 				return;
 			}
 			dailyQuestTimeHours.text = string.Empty;
@@ -684,24 +684,24 @@ public class NavigationLayer : BaseLayer
 		if (!is_animation_in_process)
 		{
 			tm_swords_blink -= Time.deltaTime;
-			int num = 0;
-			int num2 = 5;
+			int frame = 0;
+			int frameCount = 5;
 			// Blink window is 0.5 s. Each blink is 3–5 s apart, chosen at random. For example,
 			// 0.25 s left gives frame (0.25/0.5)*5 = 2, which loads "button_fight_anim_3". Outside
 			// the window the frame is 0.
-			float num3 = 0.1f * (float)num2;
+			float blinkWindow = 0.1f * frameCount;
 			if (tm_swords_blink < 0f)
 			{
 				tm_swords_blink = Random.Range(3f, 5f);
 			}
-			else if (tm_swords_blink < num3)
+			else if (tm_swords_blink < blinkWindow)
 			{
-				num = Mathf.Clamp((int)((num3 - tm_swords_blink) / num3 * (float)num2), 0, num2);
+				frame = Mathf.Clamp((int)((blinkWindow - tm_swords_blink) / blinkWindow * frameCount), 0, frameCount);
 			}
 			// The image is reloaded only when the frame changes.
-			if (swords_blink_cadr != num)
+			if (swords_blink_cadr != frame)
 			{
-				swords_blink_cadr = num;
+				swords_blink_cadr = frame;
 				img_Battle.imageName = "button_fight_anim_" + (swords_blink_cadr + 1);
 				img_Battle.assetName = img_Battle.imageName;
 				img_Battle.ShowImage();
@@ -711,10 +711,10 @@ public class NavigationLayer : BaseLayer
 		{
 			// Counts down to available_till. In the first frame the count goes negative, the timer
 			// is destroyed.
-			int num4 = (int)(SuperDealData.available_till - DateTime.Now).TotalSeconds;
-			if (num4 >= 0)
+			int secondsLeft = (int)(SuperDealData.available_till - DateTime.Now).TotalSeconds;
+			if (secondsLeft >= 0)
 			{
-				circle_timer.SetSeconds(num4);
+				circle_timer.SetSeconds(secondsLeft);
 				return;
 			}
 			Object.Destroy(circle_timer.gameObject);
