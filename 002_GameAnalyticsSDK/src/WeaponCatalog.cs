@@ -28,51 +28,51 @@ public class WeaponCatalog : BaseItemCatalog
 		string[] result;
 		if (!string.IsNullOrEmpty(properties))
 		{
-			IList list = (IList)MiniJSON_dortador.jsonDecode(properties);
-			result = new string[list.Count];
-			for (int i = 0; i < list.Count; i++)
+			IList propertyList = (IList)MiniJSON_dortador.jsonDecode(properties);
+			result = new string[propertyList.Count];
+			for (int i = 0; i < propertyList.Count; i++)
 			{
-				IDictionary dictionary = (IDictionary)list[i];
-				if (dictionary.Contains("Name"))
+				IDictionary property = (IDictionary)propertyList[i];
+				if (property.Contains("Name"))
 				{
-					string text = (string)dictionary["Name"];
-					if (text == "ZoneDamage")
+					string propertyName = (string)property["Name"];
+					if (propertyName == "ZoneDamage")
 					{
-						result[i] = "+" + Mathf.Round((float)(double)dictionary["IncreaseValue"] * 100f) + "% ";
-						int num = (int)(double)dictionary["ModifiedZone"];
-						if (num == 0)
+						result[i] = "+" + Mathf.Round((float)(double)property["IncreaseValue"] * 100f) + "% ";
+						int zone = (int)(double)property["ModifiedZone"];
+						if (zone == 0)
 						{
 							result[i] += Localizations.GetString(LocalizationEnum.WEAPON_PROPERTY_ZONE_0, 0);
 						}
-						else if (num == 1)
+						else if (zone == 1)
 						{
 							result[i] += Localizations.GetString(LocalizationEnum.WEAPON_PROPERTY_ZONE_1, 0);
 						}
-						else if (num == 2)
+						else if (zone == 2)
 						{
 							result[i] += Localizations.GetString(LocalizationEnum.WEAPON_PROPERTY_ZONE_2, 0);
 						}
-						else if (num == 3)
+						else if (zone == 3)
 						{
 							result[i] += Localizations.GetString(LocalizationEnum.WEAPON_PROPERTY_ZONE_3, 0);
 						}
 					}
-					if (text == "Durability")
+					if (propertyName == "Durability")
 					{
 						result[i] = Localizations.GetString(LocalizationEnum.WEAPON_PROPERTY_DURABILITY, 0);
 					}
-					if (text == "DamageOverShield")
+					if (propertyName == "DamageOverShield")
 					{
 						// Unlike ZoneDamage, IncreaseValue here is a flat amount truncated to int,
 						// not a percentage.
-						result[i] = "+" + (int)(double)dictionary["IncreaseValue"] + " ";
+						result[i] = "+" + (int)(double)property["IncreaseValue"] + " ";
 						result[i] += Localizations.GetString(LocalizationEnum.WEAPON_PROPERTY_DAMAGE_OVER_SHIELD, 0);
 					}
-					if (text == "DamageToShieldDurability")
+					if (propertyName == "DamageToShieldDurability")
 					{
 						result[i] = Localizations.GetString(LocalizationEnum.WEAPON_PROPERTY_DAMAGE_TO_SHIELD_DURABILITY, 0);
 					}
-					if (text == "RepairAbility")
+					if (propertyName == "RepairAbility")
 					{
 						result[i] = Localizations.GetString(LocalizationEnum.WEAPON_PROPERTY_REPAIR_ABILITY, 0);
 					}
@@ -118,13 +118,13 @@ public class WeaponCatalog : BaseItemCatalog
 	{
 		try
 		{
-			List<WeaponCatalog> list = new List<WeaponCatalog>();
-			IList list2 = (IList)catalogData;
-			for (int i = 0; i < list2.Count; i++)
+			List<WeaponCatalog> loaded = new List<WeaponCatalog>();
+			IList entries = (IList)catalogData;
+			for (int i = 0; i < entries.Count; i++)
 			{
-				list.Add(GetWeapon((IDictionary)list2[i]));
+				loaded.Add(GetWeapon((IDictionary)entries[i]));
 			}
-			catalog = list.ToArray();
+			catalog = loaded.ToArray();
 		}
 		catch
 		{
@@ -145,11 +145,11 @@ public class WeaponCatalog : BaseItemCatalog
 		// Required fields are cast directly, so a missing or non-numeric one throws and fails the
 		// load.
 		weaponCatalog.itemLevel = (int)(double)weaponData["item_level"];
-		IList list = (IList)weaponData["damage"];
-		weaponCatalog.damage = new int[list.Count];
-		for (int i = 0; i < list.Count; i++)
+		IList damageValues = (IList)weaponData["damage"];
+		weaponCatalog.damage = new int[damageValues.Count];
+		for (int i = 0; i < damageValues.Count; i++)
 		{
-			weaponCatalog.damage[i] = (int)(double)list[i];
+			weaponCatalog.damage[i] = (int)(double)damageValues[i];
 		}
 		weaponCatalog.durabilityPerState = (int)(double)weaponData["durability_per_state"];
 		weaponCatalog.upgradeCost = (int)(double)weaponData["upgrade_cost"];
@@ -170,7 +170,7 @@ public class WeaponCatalog : BaseItemCatalog
 	/// </summary>
 	public static bool IsItemAvailable(int index)
 	{
-		int num = 0;
+		int reachedTier = 0;
 		foreach (KeyValuePair<int, InventoryHelper.ItemInfo> item in PlayerData.preferences.weaponsInfo)
 		{
 			InventoryHelper.ItemInfo value = item.Value;
@@ -178,27 +178,27 @@ public class WeaponCatalog : BaseItemCatalog
 			{
 				continue;
 			}
-			int num2 = 0;
-			while (num2 < catalog.Length)
+			int position = 0;
+			while (position < catalog.Length)
 			{
-				if (value.id != catalog[num2].itemLevel)
+				if (value.id != catalog[position].itemLevel)
 				{
-					num2++;
+					position++;
 					continue;
 				}
 				break;
 			}
-			if (num2 + (value.level - 1) / MainCatalog.upgradesPerItem > num)
+			if (position + (value.level - 1) / MainCatalog.upgradesPerItem > reachedTier)
 			{
-				num = num2 + (value.level - 1) / MainCatalog.upgradesPerItem;
+				reachedTier = position + (value.level - 1) / MainCatalog.upgradesPerItem;
 			}
 		}
-		bool flag = false;
+		bool isHeldBack = false;
 		if (MapCatalog.IsMapPointExist("Master_" + (PlayerData.preferences.level - 1)))
 		{
-			flag = MapCatalog.GetPoint("Master_" + (PlayerData.preferences.level - 1)).actualMapStep <= catalog[index].requiredStep;
+			isHeldBack = MapCatalog.GetPoint("Master_" + (PlayerData.preferences.level - 1)).actualMapStep <= catalog[index].requiredStep;
 		}
-		return index - 1 <= num && !flag;
+		return index - 1 <= reachedTier && !isHeldBack;
 	}
 
 	/// <summary>
@@ -206,14 +206,14 @@ public class WeaponCatalog : BaseItemCatalog
 	/// </summary>
 	public static List<int> GetAvailableWeaponIds()
 	{
-		List<int> list = new List<int>();
+		List<int> availableIds = new List<int>();
 		for (int i = 0; i < catalog.Length; i++)
 		{
 			if (!PlayerData.preferences.weaponsInfo.ContainsKey(catalog[i].itemLevel) && IsItemAvailable(i))
 			{
-				list.Add(catalog[i].itemLevel);
+				availableIds.Add(catalog[i].itemLevel);
 			}
 		}
-		return list;
+		return availableIds;
 	}
 }
