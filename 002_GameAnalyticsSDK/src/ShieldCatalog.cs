@@ -28,51 +28,51 @@ public class ShieldCatalog : BaseItemCatalog
 		string[] result;
 		if (!string.IsNullOrEmpty(properties))
 		{
-			IList list = (IList)MiniJSON_dortador.jsonDecode(properties);
-			result = new string[list.Count];
-			for (int i = 0; i < list.Count; i++)
+			IList propertyList = (IList)MiniJSON_dortador.jsonDecode(properties);
+			result = new string[propertyList.Count];
+			for (int i = 0; i < propertyList.Count; i++)
 			{
-				IDictionary dictionary = (IDictionary)list[i];
-				if (dictionary.Contains("Name"))
+				IDictionary property = (IDictionary)propertyList[i];
+				if (property.Contains("Name"))
 				{
-					string text = (string)dictionary["Name"];
-					if (text == "ZoneDefence")
+					string propertyName = (string)property["Name"];
+					if (propertyName == "ZoneDefence")
 					{
-						result[i] = "+" + Mathf.Round((float)(double)dictionary["IncreaseValue"] * 100f) + "% ";
-						int num = (int)(double)dictionary["ModifiedZone"];
-						if (num == 0)
+						result[i] = "+" + Mathf.Round((float)(double)property["IncreaseValue"] * 100f) + "% ";
+						int zone = (int)(double)property["ModifiedZone"];
+						if (zone == 0)
 						{
 							result[i] += Localizations.GetString(LocalizationEnum.SHIELD_PROPERTY_ZONE_0, 0);
 						}
-						else if (num == 1)
+						else if (zone == 1)
 						{
 							result[i] += Localizations.GetString(LocalizationEnum.SHIELD_PROPERTY_ZONE_1, 0);
 						}
-						else if (num == 2)
+						else if (zone == 2)
 						{
 							result[i] += Localizations.GetString(LocalizationEnum.SHIELD_PROPERTY_ZONE_2, 0);
 						}
-						else if (num == 3)
+						else if (zone == 3)
 						{
 							result[i] += Localizations.GetString(LocalizationEnum.SHIELD_PROPERTY_ZONE_3, 0);
 						}
 					}
-					if (text == "Durability")
+					if (propertyName == "Durability")
 					{
 						result[i] = Localizations.GetString(LocalizationEnum.SHIELD_PROPERTY_DURABILITY, 0);
 					}
-					if (text == "DamageToSwordDurability")
+					if (propertyName == "DamageToSwordDurability")
 					{
 						result[i] = Localizations.GetString(LocalizationEnum.SHIELD_PROPERTY_DAMAGE_TO_SWORD_DURABILITY, 0);
 					}
-					if (text == "RepairAbility")
+					if (propertyName == "RepairAbility")
 					{
 						result[i] = Localizations.GetString(LocalizationEnum.SHIELD_PROPERTY_REPAIR_ABILITY, 0);
 					}
-					if (text == "Heal")
+					if (propertyName == "Heal")
 					{
 						// ChangeValue is truncated toward zero, so 12.9 shows "+12 ".
-						result[i] = "+" + (int)(double)dictionary["ChangeValue"] + " ";
+						result[i] = "+" + (int)(double)property["ChangeValue"] + " ";
 						result[i] += Localizations.GetString(LocalizationEnum.SHIELD_PROPERTY_HEAL, 0);
 					}
 				}
@@ -100,13 +100,13 @@ public class ShieldCatalog : BaseItemCatalog
 	{
 		try
 		{
-			List<ShieldCatalog> list = new List<ShieldCatalog>();
-			IList list2 = (IList)catalogData;
-			for (int i = 0; i < list2.Count; i++)
+			List<ShieldCatalog> loaded = new List<ShieldCatalog>();
+			IList entries = (IList)catalogData;
+			for (int i = 0; i < entries.Count; i++)
 			{
-				list.Add(GetShield((IDictionary)list2[i]));
+				loaded.Add(GetShield((IDictionary)entries[i]));
 			}
-			catalog = list.ToArray();
+			catalog = loaded.ToArray();
 		}
 		catch
 		{
@@ -144,12 +144,12 @@ public class ShieldCatalog : BaseItemCatalog
 		// Required fields are cast directly, so a missing or non-numeric one throws and fails the
 		// load. Optional fields use Catalogs defaults.
 		shieldCatalog.itemLevel = (int)(double)shieldData["item_level"];
-		IList list = (IList)shieldData["defence"];
+		IList defenceValues = (IList)shieldData["defence"];
 		// Length follows the data, replacing the default of 3.
-		shieldCatalog.defence = new int[list.Count];
-		for (int i = 0; i < list.Count; i++)
+		shieldCatalog.defence = new int[defenceValues.Count];
+		for (int i = 0; i < defenceValues.Count; i++)
 		{
-			shieldCatalog.defence[i] = (int)(double)list[i];
+			shieldCatalog.defence[i] = (int)(double)defenceValues[i];
 		}
 		shieldCatalog.durabilityPerState = (int)(double)shieldData["durability_per_state"];
 		shieldCatalog.upgradeCost = (int)(double)shieldData["upgrade_cost"];
@@ -171,7 +171,7 @@ public class ShieldCatalog : BaseItemCatalog
 	/// </summary>
 	public static bool IsItemAvailable(int index)
 	{
-		int num = 0;
+		int reachedTier = 0;
 		foreach (KeyValuePair<int, InventoryHelper.ItemInfo> item in PlayerData.preferences.shieldsInfo)
 		{
 			InventoryHelper.ItemInfo value = item.Value;
@@ -179,28 +179,28 @@ public class ShieldCatalog : BaseItemCatalog
 			{
 				continue;
 			}
-			int num2 = 0;
-			while (num2 < catalog.Length)
+			int position = 0;
+			while (position < catalog.Length)
 			{
-				// An owned id missing from the catalog leaves num2 at catalog.Length.
-				if (value.id != catalog[num2].itemLevel)
+				// An owned id missing from the catalog leaves position at catalog.Length.
+				if (value.id != catalog[position].itemLevel)
 				{
-					num2++;
+					position++;
 					continue;
 				}
 				break;
 			}
-			if (num2 + (value.level - 1) / MainCatalog.upgradesPerItem > num)
+			if (position + (value.level - 1) / MainCatalog.upgradesPerItem > reachedTier)
 			{
-				num = num2 + (value.level - 1) / MainCatalog.upgradesPerItem;
+				reachedTier = position + (value.level - 1) / MainCatalog.upgradesPerItem;
 			}
 		}
-		bool flag = false;
+		bool isHeldBack = false;
 		if (MapCatalog.IsMapPointExist("Master_" + (PlayerData.preferences.level - 1)))
 		{
-			flag = MapCatalog.GetPoint("Master_" + (PlayerData.preferences.level - 1)).actualMapStep <= catalog[index].requiredStep;
+			isHeldBack = MapCatalog.GetPoint("Master_" + (PlayerData.preferences.level - 1)).actualMapStep <= catalog[index].requiredStep;
 		}
-		return index - 1 <= num && !flag;
+		return index - 1 <= reachedTier && !isHeldBack;
 	}
 
 	/// <summary>
@@ -208,14 +208,14 @@ public class ShieldCatalog : BaseItemCatalog
 	/// </summary>
 	public static List<int> GetAvailableShieldsIds()
 	{
-		List<int> list = new List<int>();
+		List<int> availableIds = new List<int>();
 		for (int i = 0; i < catalog.Length; i++)
 		{
 			if (!PlayerData.preferences.shieldsInfo.ContainsKey(catalog[i].itemLevel) && IsItemAvailable(i))
 			{
-				list.Add(catalog[i].itemLevel);
+				availableIds.Add(catalog[i].itemLevel);
 			}
 		}
-		return list;
+		return availableIds;
 	}
 }
