@@ -68,18 +68,18 @@ public class GuideRandomModePresentLayer : BaseLayer
             dialog.HideContent(delegate()
             {
                 // Takes the lowest i in 0..9 that has a "Multiplayer_i" point and falls back to 1
-                // if none exists. Example: only Multiplayer_3 exists, so num is 3.
-                int num = 1;
+                // if none exists. Example: only Multiplayer_3 exists, so pointIndex is 3.
+                int pointIndex = 1;
                 for (int i = 0; i < 10; ++i)
                 {
                     if (MapCatalog.IsMapPointExist("Multiplayer_" + i))
                     {
-                        num = i;
+                        pointIndex = i;
                         break;
                     }
                 }
 
-                string pointName = "Multiplayer_" + num;
+                string pointName = "Multiplayer_" + pointIndex;
 
                 MapController.RotateMap(MapController.angle, MapCatalog.GetPoint(pointName).position.y, delegate()
                 { 
