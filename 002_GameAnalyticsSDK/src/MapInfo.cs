@@ -206,6 +206,11 @@ public class MapInfo
                     PlayerData.preferences.mapTimers[pointId] = DateTime.Now.AddSeconds(seconds);
                     OpenInterace(processedPoint, BaseMapDialog.DialogState.AwardInCooldown);
                 }
+                // The cooldown dialog replaces the waiting one, so only the other answers close it.
+                else if (action != null)
+                {
+                    action();
+                }
             }
             else
             {
