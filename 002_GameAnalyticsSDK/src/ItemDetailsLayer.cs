@@ -254,7 +254,7 @@ public class ItemDetailsLayer : BaseLayer {
 
 			if (details_data.modelPart == ModelPart.Weapon) {
 				instance.upgradeValueLabel.text = Localizations.GetString(LocalizationEnum.UpgradeAttackBonusLabel_ProjectX,0);
-			} else if (details_data.modelPart == ModelPart.Armor) {
+			} else if (details_data.modelPart == ModelPart.Armor || details_data.modelPart == ModelPart.Helmet) {
 				instance.upgradeValueLabel.text = Localizations.GetString(LocalizationEnum.UpgradeDefenceBonusLabel_ProjectX,0);
 			} else {
 				// Integer division: a healthPerShieldLevel of 10 gives 2.
