@@ -122,6 +122,7 @@ public class BattleLayer : BaseLayer {
 
     private TimerUnit bottomPanelTimer;
     private TimerUnit hideInfoPanelTimer;
+    private TimerUnit bottomPanelFadeOutTimer;
     public TimerUnit showSliderTimer;
 
     /// <summary>
@@ -468,7 +469,7 @@ public class BattleLayer : BaseLayer {
                 // The friend offer appears only when the battle asks for it and the opponent is
                 // not yet a friend; otherwise the result menu opens directly.
                 if (Battle.currentBattle.isNeedShowFriendDialog && !FriendsManager.isServerFriend(Battle.currentBattle.enemy.serverId)) {
-                    AddFriendDialogLayer.SetButtonsText(Localizations.GetString(LocalizationEnum.addEnemiesToFriends), Localizations.GetString(LocalizationEnum.gridMenuNo), Localizations.GetString(LocalizationEnum.general_add));
+                    AddFriendDialogLayer.SetButtonsText(Localizations.GetString(LocalizationEnum.addEnemiesToFriends), Localizations.GetString(LocalizationEnum.general_add), Localizations.GetString(LocalizationEnum.gridMenuNo));
 
                     AddFriendDialogLayer.ShowWithParameters(Battle.currentBattle.enemy.experienceLevel, 
                         Battle.currentBattle.enemy.avatarData, 
@@ -765,6 +766,10 @@ public class BattleLayer : BaseLayer {
         // everything hides after showTime. If the panel is already shown, only the text changes
         // and the hide timer restarts; during the fade-in, the fade's end schedules the hide
         // instead.
+        if (instance != null && instance.bottomPanelFadeOutTimer != null) {
+            Timer.Stop(ref instance.bottomPanelFadeOutTimer);
+            instance.isBottomPanelShowed = false;
+        }
         if (instance != null && instance.bottomPanelTimer == null && !instance.isBottomPanelShowed) {
             if (instance.hideInfoPanelTimer != null)
             {
@@ -826,7 +831,7 @@ public class BattleLayer : BaseLayer {
             }
 
             instance.hideInfoPanelTimer = null;
-            Timer.Add(0.3f, delegate(float animationTime) {
+            instance.bottomPanelFadeOutTimer = Timer.Add(0.3f, delegate(float animationTime) {
                 if (instance != null && instance.bottomPanelLeftPart != null) {
                     float alpha = Mathf.Lerp(0.66f, 0f, animationTime);
                     instance.bottomPanelLeftPart.color = new Color(1,1,1, alpha);
@@ -840,6 +845,7 @@ public class BattleLayer : BaseLayer {
                 }
             }, delegate {
                 instance.isBottomPanelShowed = false;
+                instance.bottomPanelFadeOutTimer = null;
                 if (instance != null)
                 {
                     instance.bottomPanelObject.SetActive(false);
@@ -1120,7 +1126,7 @@ public class BattleLayer : BaseLayer {
             , delegate {
                 isLeaveDialogShowed = false;
             }
-        , Localizations.GetString(LocalizationEnum.general_no_txt), Localizations.GetString(LocalizationEnum.general_yes_txt), true);
+        , Localizations.GetString(LocalizationEnum.general_yes_txt), Localizations.GetString(LocalizationEnum.general_no_txt), true);
     }
 
     public void OnConfirmLeave() {
