@@ -58,13 +58,12 @@ public class AchievementsCatalog {
 			return Localizations.GetStringOrDefault("Achv_"+aid+"_Cond"+(_lvl+1), "Achv_"+aid+"_Cond1").Replace("%D",thresholds[_lvl].ToString ());
 		}
         /// <summary>
-        /// The key has no underscore before "CondRel". TitleRelativeQuest uses the same key, so
-        /// this check guards it.
+        /// TitleRelativeQuest reads the same key, so this check guards it.
         /// </summary>
-        public bool IsTitleRelativeExist() { return Localizations.IsKeyExist("Achv_" + aid + "CondRel"); }
+        public bool IsTitleRelativeExist() { return Localizations.IsKeyExist("Achv_" + aid + "_CondRel"); }
         public string TitleRelativeQuest(int threshold)
         {
-            return Localizations.GetString("Achv_" + aid + "CondRel").Replace("%D", threshold.ToString());
+            return Localizations.GetString("Achv_" + aid + "_CondRel").Replace("%D", threshold.ToString());
         }
         public string TitleComplete(int _lvl)
         {
