@@ -120,9 +120,7 @@ public class BoostersLevelComponent : MonoBehaviour
         }
         else
         {
-            // The zero-based boostersLevel is passed as the group shift, so level 0 reads this key
-            // itself.
-            titleLabel.text = Localizations.GetString(LocalizationEnum.reach_x_level_to_get_rewards_for_boosters_on_this_level, boostersLevel);
+            titleLabel.text = Localizations.GetString(LocalizationEnum.reach_x_level_to_get_rewards_for_boosters_on_this_level, 0);
         }
 
         // Width is set to zero and height kept; the unchanged height is returned.
