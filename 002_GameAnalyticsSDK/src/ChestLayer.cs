@@ -13,6 +13,7 @@ public class ChestLayer : BaseLayer
 
 	public Text chestCountText;
 	public Text doublePrizeLabel;
+	private string doublePrizeText;
 	public Text guardianLabel;
 
 	public RectTransform awardIconRectTransform;
@@ -94,9 +95,9 @@ public class ChestLayer : BaseLayer
 		if (isLastAdvertiseViewed && doublePrizeLabel != null && doublePrizeLabel.gameObject != null)
 		{
 			doublePrizeLabel.gameObject.SetActive(true);
-			// Appends the percent to whatever text the label already holds, so each viewed video
-			// adds another suffix.
-			doublePrizeLabel.text = doublePrizeLabel.text + " " + advertiseBonusPercent + "%";
+			// The label's own text is kept from the first video, so the percent is added once.
+			doublePrizeText = doublePrizeText ?? doublePrizeLabel.text;
+			doublePrizeLabel.text = doublePrizeText + " " + advertiseBonusPercent + "%";
 		}
 
 		// After a video the layer closes on its own after a 3 second countdown; tap-close stays
