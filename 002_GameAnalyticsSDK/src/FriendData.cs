@@ -628,7 +628,7 @@ public class  FriendData
 	{
 		// Accepting needs a life or a subscription. The no-lives statistics event here uses code
 		// 5.
-		if (PlayerData.preferences.availableLives > 0 || PlayerData.preferences.healthSubscription > 0) {
+		if (PlayerData.preferences.LivesCount > 0 || PlayerData.preferences.healthSubscription > 0) {
 			ConfirmNotification ();
 		}
 		else
