@@ -80,8 +80,7 @@ public class GuideNeedEquipToKillCrixusLayer : BaseLayer
         {
             Hide();
         });
-        // This event is sent on every back or close press.
-        ServerOperations.SendStatisticsEvent(ServerOperations.ServerStatEvents.G65GoToArsenalClick, 0);
+        ServerOperations.SendGuideStatEvent(ServerOperations.ServerStatEvents.G65GoToArsenalClick);
         return true;
     }
 
