@@ -185,17 +185,21 @@ public class SkillActiveContusion : BaseSkill
     }
 
     /// <summary>
-    /// Called when the enemy heals. It gives back the current debuff and clears all debuff state,
-    /// so the turn-end addition is skipped for this round.
+    /// Called when the enemy heals. It gives back the debuff still applied and clears all debuff
+    /// state, so the turn-end addition is skipped for this round.
     /// </summary>
     public void OnEnemyHealed(BattlePlayer enemy)
     {
-        if (this.isEnemyInjured)
+        if (this.isSkillApplied)
         {
             enemy.zoneDamageMultiplier[0] += this.enemyDebuffValue;
             enemy.zoneDamageMultiplier[1] += this.enemyDebuffValue;
             enemy.zoneDamageMultiplier[2] += this.enemyDebuffValue;
             enemy.zoneDamageMultiplier[3] += this.enemyDebuffValue;
+        }
+
+        if (this.isEnemyInjured)
+        {
             Debug.Log("try delete status for " + enemy.playerIndex);
             BattleLayer.instance.playersUI[enemy.playerIndex].statusesComponent.DeleteStatus((int)SkillsNames.SkillActiveContusion);
         }
