@@ -264,6 +264,7 @@ public class SettingsLayer : BaseLayer {
 			text_login_facebook.text = logined ? string_logout : string_unlogin;
 			text_facebook_name.text = logined ? FacebookData.userFacebookBaseInfo.userName : string.Empty;
 			obj_facebook.GetComponent<RectTransform>().anchoredPosition = new Vector2(200, -95 - row_dy);
+			row_dy += 100;
 		}
 
 		bool enabled_lansato = PluginParameters.pluginParameters.enabledPlugins[(int)PluginParameters.PluginType.Lansato];
