@@ -241,7 +241,7 @@ public class RandomBattleGridLayer : BaseLayer {
 			else if(state == (int) LayerStates.WHEEL_SCREEN_REPEAT_BATTLE ||
 			        state == (int) LayerStates.WHEEL_SCREEN_APPLY_AWARD) { // reconnect from battle
 				
-				isNeedAnimateAvatars = true;
+				isNeedAnimateAvatars = false;
 				startNextBattleButton.SetActive(false);
 				
 				int newGlory = (int) (double) gridParameters["new_glory"];
