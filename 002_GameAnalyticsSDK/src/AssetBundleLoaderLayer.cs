@@ -498,12 +498,13 @@ public class AssetBundleLoaderLayer : BaseLayer
                 {
                     DarkenTab(1.7f, monstrTab.gameObject, () =>
                         {
-                            // Unlike the lords branch, the monster panel stays active through its
-                            // darken and reveal.
+                            // Unlike the lords branch, the monster panel stays active from one
+                            // monster to the next; it goes only for the Karl panel.
                             tabIndex++;
                             if (tabIndex > monstrCount)
                             {
                                 tabIndex = 0;
+                                monstrTab.gameObject.SetActive(false);
                                 karlTab.gameObject.SetActive(true);
                                 karlTab.SetTab(1);
                                 RenderTab(karlTab.gameObject);
