@@ -352,9 +352,9 @@ public class MapMarker : MonoBehaviour
         {
             if (PlayerData.preferences.mapTimers.ContainsKey(point.id))
             {
-                // Passes the remaining seconds over the point's delay: 150 s left of 600 gives
-                // 0.25.
-                linkToUVScript.SetUVSlice((float)PlayerData.preferences.mapTimers[point.id].Subtract(System.DateTime.Now).TotalSeconds / point.delay);
+                // Passes the elapsed share of the point's delay, as UpdateMarkersFullness does: 150 s
+                // left of 600 gives 0.75.
+                linkToUVScript.SetUVSlice(1.0f - (float)PlayerData.preferences.mapTimers[point.id].Subtract(System.DateTime.Now).TotalSeconds / point.delay);
             }
             else
             {
