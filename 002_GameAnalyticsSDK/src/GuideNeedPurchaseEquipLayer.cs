@@ -29,6 +29,7 @@ public class GuideNeedPurchaseEquipLayer : BaseLayer
     protected override void OnShow()
     {
         dialog.ShowContent(null);
+        girl.color = new Color(1f, 1, 1f, 1f);
         needToContinueLabel.color = new Color(1f, 1, 1f, 0f);
         // This fade is cosmetic only; closing is never gated on it.
         Timer.Add(-3f, 0.6f, delegate (float anim)
