@@ -132,9 +132,18 @@ public class InGameNotifications
 			GuideNeedPurchaseEquipLayer.Show(ShowNext);
 			break;
 		case Type.DoublePurchase:
-			DialogLayer.ShowForDoublePurchase((PurchaseHelper.GamePurchases)notification.firstParameter, notification.secondParameter.ToString(), ShowNext);
+			DialogLayer.ShowForDoublePurchase((PurchaseHelper.GamePurchases)notification.firstParameter, notification.secondParameter.ToString(), ShowNextAfterDialog);
 			break;
 		}
+	}
+
+	/// <summary>
+	/// DialogLayer clears every callback right after it runs action_on_hided, so the next notice
+	/// opens a frame later, once the dialog is cleared.
+	/// </summary>
+	private static void ShowNextAfterDialog()
+	{
+		Timer.Add(0f, ShowNext);
 	}
 
 	/// <summary>
@@ -148,7 +157,7 @@ public class InGameNotifications
 			ShowNext();
 			return;
 		}
-		DialogLayer.action_on_hided = ShowNext;
+		DialogLayer.action_on_hided = ShowNextAfterDialog;
 		DialogLayer.ShowWithText2Buttons(Localizations.GetString(LocalizationEnum.RateDoYouLike), () =>
 		{
 			PlayerData.Guides[Guides.isGameRated] = 1;
