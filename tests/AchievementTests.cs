@@ -24,6 +24,7 @@ public class AchievementTests
 		EngineDriver.TapHandler("ProfileButtonsLayer", "OnAchievementsClick");
 		EngineDriver.RunFor(1f);
 		Assert.Contains("text_name \"Warrior\"", EngineDriver.Screen());
+		Assert.Contains("(500 gold to go)", EngineDriver.Screen());
 		Assert.Contains("button_get [button]", EngineDriver.Screen());
 
 		EngineDriver.TapHandler("AchievementScrollElement", "OnGetClick", null, 1);

@@ -8,13 +8,18 @@ using Xunit;
 /// </summary>
 public class BattleTests
 {
+	private static string NewBattle()
+	{
+		return File.ReadAllLines(Path.Combine(GameSession.Root, "stubs", "GameServer", "battle.txt")).First(line => line.Contains("new_battle")).Substring(5);
+	}
+
 	[Fact]
 	public void RoundDealsTheServersDamagePlusThePlayedCardsAndEndsAtTheServersHealth()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
 		GameSession.LogIn();
-		GameServer.Push(File.ReadAllLines(Path.Combine(GameSession.Root, "stubs", "GameServer", "battle.txt")).First(line => line.Contains("new_battle")).Substring(5));
+		GameServer.Push(NewBattle());
 		GameSession.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>() && BattleLayer.instance.IsPlayerTurn, 10f);
 		UnityEngine.EngineDriver.RunFor(1f);
 
@@ -33,6 +38,24 @@ public class BattleTests
 		Assert.Equal("550", BattleLayer.instance.playersUI[1].healthBar.barTextComponent.text);
 		Assert.Equal("790", BattleLayer.instance.playersUI[0].healthBar.barTextComponent.text);
 		Assert.Equal(1, Battle.currentBattle.player.activeSkills[0].skillsCount);
+	}
+
+	[Fact]
+	public void YesInTheLeaveDialogLeavesTheBattle()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		GameServer.Push(NewBattle());
+		GameSession.RunUntil(() => BaseLayer.IsDisplayed<BattleLayer>() && BattleLayer.instance.IsPlayerTurn, 10f);
+
+		UnityEngine.EngineDriver.PressKey(UnityEngine.KeyCode.Escape);
+		UnityEngine.EngineDriver.RunFor(1f);
+		Assert.DoesNotContain(GameServer.requests, r => r.command == "leave_from_battle");
+		DialogLayer.instance.GetComponentsInChildren<UnityEngine.UI.Button>()
+			.Single(button => button.name.StartsWith("buttons_") && button.GetComponentInChildren<UnityEngine.UI.Text>().text == "Yes").onClick.Invoke();
+		UnityEngine.EngineDriver.RunFor(1f);
+		Assert.Contains(GameServer.requests, r => r.command == "leave_from_battle");
 	}
 
 	[Fact]

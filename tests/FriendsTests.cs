@@ -40,6 +40,22 @@ public class FriendsTests
 	}
 
 	[Fact]
+	public void AFriendsBattleIsAcceptedWithBoughtLivesAlone()
+	{
+		if (FreshGame.Run(this)) return;
+		OpenFriends();
+		GameServer.Push("{\"command_parameters\":{\"command_type\":\"update_lives\",\"live_data\":{\"current_lives\":0,\"additional_lives\":2,\"live_time_stamp\":\""
+			+ System.DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "\"}}}");
+		GameServer.Push("{\"opponent_id\": 2001}");
+		EngineDriver.RunFor(0.5f);
+
+		EngineDriver.TapHandler("FriendScrollElement", "OnButtonAction", null, 1);
+		EngineDriver.RunFor(0.5f);
+		Assert.Contains(GameServer.requests, r => r.command == "invite_friend_for_battle_confirm" && r.parameters["opponent_id"] == "2001");
+		Assert.False(BaseLayer.IsDisplayed<NotEnoughBattlesDialogLayer>());
+	}
+
+	[Fact]
 	public void AFriendRequestByIdShowsTheServersAnswerAndTheNewListKeepsTheInvitation()
 	{
 		if (FreshGame.Run(this)) return;

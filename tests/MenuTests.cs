@@ -98,6 +98,29 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void QueuedDialogNoticesShowInTurnAndThenWhatWaitsForThemRuns()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		bool finished = false;
+		InGameNotifications.AddToQueue(InGameNotifications.Type.RateItPrompt);
+		InGameNotifications.AddToQueue(InGameNotifications.Type.DoublePurchase, (int)PurchaseHelper.GamePurchases.WeekLives, 1);
+		InGameNotifications.CallNotificationLoop();
+		InGameNotifications.CallWhenNotificationsFinished(() => finished = true);
+		EngineDriver.RunFor(1f);
+
+		EngineDriver.TapHandler("DialogLayer", "PressedOk");
+		EngineDriver.RunFor(2f);
+		Assert.Contains("content_DoublePurchase", EngineDriver.Screen());
+		Assert.False(finished);
+		EngineDriver.TapHandler("DialogLayer", "PressedOk");
+		EngineDriver.RunFor(2f);
+		Assert.False(BaseLayer.IsDisplayed<DialogLayer>());
+		Assert.True(finished);
+	}
+
+	[Fact]
 	public void BackKeyOnTheMainMenuOffersToLeaveTheGame()
 	{
 		if (FreshGame.Run(this)) return;

@@ -88,7 +88,7 @@ public class MultiplayerTests
 	}
 
 	[Fact]
-	public void TheGuardianPointsFightWaitsForTheServerWithItsButtonsHidden()
+	public void TheGuardianPointsFightWaitsForTheServerWithItsButtonsHiddenAndClosesOnItsAnswer()
 	{
 		if (FreshGame.Run(this)) return;
 		GameSession.Start();
@@ -101,5 +101,28 @@ public class MultiplayerTests
 		EngineDriver.RunFor(1f);
 		Assert.Equal("Guardian_0", GameServer.requests.Single(r => r.command == "start_map_point").parameters["point_id"]);
 		Assert.False(MapGuardianDialogLayer.instance.fightButtonObject.activeSelf);
+		EngineDriver.RunFor(1f);
+		Assert.False(BaseLayer.IsDisplayed<MapGuardianDialogLayer>());
+	}
+
+	[Fact]
+	public void TheNextBattleFromTheWheelScreenSearchesForAnOpponentAgain()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		GameSession.Play("stubs/GameServer/random_battle.txt", "new_battle");
+
+		// The wheel screen of a lost battle, then the next battle's search.
+		GameServer.Push("{\"command_parameters\":{\"command_type\":\"start_multiplayer_layer\",\"data\":{\"state\":3,\"new_glory\":1}}}");
+		EngineDriver.RunFor(1f);
+		EngineDriver.TapHandler("RandomBattleGridLayer", "OnStartNextBattleClick");
+		GameServer.Push(Pushes("random_battle.txt")[0]);
+		EngineDriver.RunFor(2f);
+		GameServer.Push(Pushes("random_battle.txt")[1]);
+		EngineDriver.RunFor(8f);
+
+		Assert.True(Sent("on_player_want_next_battle"));
+		Assert.Equal(2, GameServer.requests.Count(r => r.command == "send_message_to_game_activity" && r.parameters["command_type"] == "ready_to_start_battle"));
 	}
 }

@@ -193,7 +193,8 @@ public class ShopTests
 		GameSession.Start();
 		GameSession.LogIn();
 		PushBackToMainMenu("{\"guide_data\": {\"main_guide\": 8, \"StartSkillsGuide\": 6, \"need_show_boosters\": 1}}");
-		Assert.Contains("titleLabel \"Reach this title to take its boosters\"", EngineDriver.Screen());
+		// Both served titles are above the player's, and each shows the same text.
+		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(EngineDriver.Screen(), "titleLabel \"Reach this title to take its boosters\"").Count);
 
 		Tap("BoosterComponent", "OnBoosterClick", 1);
 		Assert.True(Dialog().nextButton.activeSelf);
