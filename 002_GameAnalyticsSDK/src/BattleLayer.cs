@@ -765,7 +765,7 @@ public class BattleLayer : BaseLayer {
         // On a fresh show, the panels fade to 0.66 alpha and the text to 1 over 0.25 s, then
         // everything hides after showTime. If the panel is already shown, only the text changes
         // and the hide timer restarts; during the fade-in, the fade's end schedules the hide
-        // instead.
+        // instead. A show during the fade-out stops it and starts afresh.
         if (instance != null && instance.bottomPanelFadeOutTimer != null) {
             Timer.Stop(ref instance.bottomPanelFadeOutTimer);
             instance.isBottomPanelShowed = false;

@@ -352,8 +352,8 @@ public class MapMarker : MonoBehaviour
         {
             if (PlayerData.preferences.mapTimers.ContainsKey(point.id))
             {
-                // Passes the elapsed share of the point's delay, as UpdateMarkersFullness does: 150 s
-                // left of 600 gives 0.75.
+                // Passes the elapsed share of the point's delay, as UpdateMarkersFullness does:
+                // 150 s left of 600 gives 0.75.
                 linkToUVScript.SetUVSlice(1.0f - (float)PlayerData.preferences.mapTimers[point.id].Subtract(System.DateTime.Now).TotalSeconds / point.delay);
             }
             else
