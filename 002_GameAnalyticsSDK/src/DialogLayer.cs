@@ -611,10 +611,11 @@ public class DialogLayer : BaseLayer {
     }
 
     /// <summary>
-    /// Buttons are disabled first, so nothing can be pressed during the hide animation. Hide runs
-    /// when the animation ends.
+    /// Buttons and back are disabled first, so nothing can be pressed during the hide animation.
+    /// Hide runs when the animation ends.
     /// </summary>
     public static void Disappear() {
+        instance.is_animation_hide = true;
         FreezeContent(true);
         instance.content_control.HideContent(delegate {
             instance.Hide();
@@ -625,6 +626,7 @@ public class DialogLayer : BaseLayer {
     /// Drops content left from the previous dialog. Content set before Show would be lost here.
     /// </summary>
     protected override void OnShow() {
+        is_animation_hide = false;
         ClearContent();
     }
 
