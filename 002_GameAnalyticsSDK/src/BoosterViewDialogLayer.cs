@@ -45,6 +45,8 @@ public class BoosterViewDialogLayer : BaseLayer
   protected override void OnShow()
   {
     this.boosterComponent.boosterId = BoosterViewDialogLayer.boosterId;
+    this.boosterComponent.boosterLevel = BoosterViewDialogLayer.boosterLevel;
+    this.boosterComponent.boosterIndex = BoosterViewDialogLayer.boosterIndex;
     this.boosterComponent.UpdateImage();
     this.SetText();
     this.SetButtons();
