@@ -106,6 +106,7 @@ public class SkillActiveRageBurst : BaseSkill {
         roundCount = 0;
         isSkillActivated = true;
         player.ChangeRage(-CardsCatalog.cards[GetSkillId()].levels[cardLevel].rageCost);
+        coolDown = maxCoolDown;
     }
 
     public override void DeactivateSkill(BattlePlayer player) {
@@ -114,6 +115,7 @@ public class SkillActiveRageBurst : BaseSkill {
         if (isSkillActivated) {
             isSkillActivated = false;
             player.ChangeRage(CardsCatalog.cards[GetSkillId()].levels[cardLevel].rageCost);
+            coolDown = 0;
         }
     }
 
