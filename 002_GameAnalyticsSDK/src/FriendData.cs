@@ -252,7 +252,7 @@ public class  FriendData
 	{
 		get {
 			string temp = string.Empty;
-			if (social_datas.Count > 0)
+			if (social_datas.Count > 0 && GetActualSocial() != null)
 			{
 				// Collapses runs of spaces in two passes. Example: 4 spaces become 2 after the
 				// first Replace, then 1 after the second.
@@ -658,7 +658,7 @@ public class  FriendData
 					Debug.Log("FB invited in game: "+openingResult);
 					if (openingResult == FacebookComponent.TransactionResult.Succeeded)
 					{
-						RewardForInvite (social_datas [SocialNet.Facebook].userName, SocialNet.Facebook);
+						RewardForInvite (socialIds["fb"], SocialNet.Facebook);
 						OnInviteSendedSuccess(InviteType.InviteOverFacebook);
 					}
 					
@@ -714,7 +714,7 @@ public class  FriendData
 					{
 						if (result == VKComponent.TransactionResult.Accepted)
 						{
-							RewardForInvite (social_datas [SocialNet.VK].userName, SocialNet.VK);
+							RewardForInvite (socialIds["vk"], SocialNet.VK);
 							OnInviteSendedSuccess(InviteType.InviteOverVk);
 						}
 						
@@ -730,7 +730,7 @@ public class  FriendData
 						GoogleAccountComponent.SendRequest(socialIds["gp"], delegate( GoogleAccountComponent.TransactionResult result) {
 						Debug.Log ("REQUEST TO " + socialIds ["gp"] + " SENDED:" + result);
 						if (result == GoogleAccountComponent.TransactionResult.Accepted) {
-					RewardForInvite (social_datas [SocialNet.GooglePlus].userName, SocialNet.GooglePlus);
+					RewardForInvite (socialIds["gp"], SocialNet.GooglePlus);
 							OnInviteSendedSuccess (InviteType.InviteOverGP);
 				}
 				hideInterfaceDelegate ();
@@ -746,7 +746,7 @@ public class  FriendData
                         Debug.Log("Invite to GameCenter "+socialIds["gc"]+ " SENDED:" + is_sended);
                         if(is_sended)
                         {
-                            RewardForInvite (social_datas[SocialNet.GameCenter].userName,SocialNet.GameCenter);
+                            RewardForInvite (socialIds["gc"],SocialNet.GameCenter);
                             OnInviteSendedSuccess(InviteType.InviteOverGameCenter);
                         }
 
@@ -762,7 +762,7 @@ public class  FriendData
                     Debug.Log("REQUEST TO " + socialIds["ms"] + " SENDED:" + isSended);
                     if (isSended)
                     {
-                        RewardForInvite(social_datas[SocialNet.XboxLive].userName, SocialNet.XboxLive);
+                        RewardForInvite(socialIds["ms"], SocialNet.XboxLive);
                         OnInviteSendedSuccess(InviteType.InviteOverXbox);
                     }
                     hideInterfaceDelegate();
@@ -784,7 +784,7 @@ public class  FriendData
 	public void RewardForInvite(string requested_username, SocialNet _net)
 	{
 		// The award is requested only once per FriendData instance. The PlayerPrefs marker keyed
-		// by the username is written on every call.
+		// by the friend's network id is written on every call.
 		if (isFirstSend) 
 		{
 			isFirstSend=false;
