@@ -418,7 +418,7 @@ public class NavigationLayer : BaseLayer
 			image_highlights[i] = instance.img_icons[i].spriteAlpha;
 			instance.img_icons[i].SetSpriteAlpha(0f);
 		}
-		float[] text_highlights = new float[instance.img_icons.Length];
+		float[] text_highlights = new float[instance.text_buttonNames.Length];
 		for (int j = 0; j < instance.text_buttonNames.Length; j++)
 		{
 			Color color = instance.text_buttonNames[j].color;
