@@ -121,6 +121,24 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void BackPressedAgainWhileADialogClosesAnswersItOnce()
+	{
+		if (FreshGame.Run(this)) return;
+		GameSession.Start();
+		GameSession.LogIn();
+		GameServer.Push("{\"command_parameters\": {\"command_type\": \"back_to_main_menu\", \"data\": {\"is_need_rate\": true}}}");
+		EngineDriver.RunFor(2f);
+		Assert.True(BaseLayer.IsDisplayed<DialogLayer>());
+
+		EngineDriver.PressKey(KeyCode.Escape);
+		EngineDriver.Frame();
+		EngineDriver.PressKey(KeyCode.Escape);
+		EngineDriver.RunFor(2f);
+		Assert.False(BaseLayer.IsDisplayed<DialogLayer>());
+		Assert.Single(GameServer.requests, r => r.command == "log_stat" && r.parameters["e"] == "163");
+	}
+
+	[Fact]
 	public void BackKeyOnTheMainMenuOffersToLeaveTheGame()
 	{
 		if (FreshGame.Run(this)) return;

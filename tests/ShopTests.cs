@@ -199,6 +199,8 @@ public class ShopTests
 		Tap("BoosterComponent", "OnBoosterClick", 1);
 		Assert.True(Dialog().nextButton.activeSelf);
 		Assert.False(Dialog().addButton.activeSelf);
+		// The dialog's picture is dimmed as the locked booster in the list is.
+		Assert.Contains("boosterImage [sprite booster_0 #999999]", EngineDriver.Screen().Split("BoosterViewDialogLayer")[1]);
 		Assert.False(PlayerData.preferences.IsAllBoostersTaken(0));
 		Assert.False(PlayerData.preferences.IsAllBoostersTaken(2));
 	}
